@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BattleUserBtn : MonoBehaviour {
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class BigEyeRoadSQ {
+
+    public int sqNum;
+    public Vector2 anOffset;
+    public int colNum;
+    public int rawNum;
+    public string iconColor;
+
+    public BigEyeRoadSQ()
+    {
+
+    }
+}

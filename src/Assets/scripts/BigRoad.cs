@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class BigRoadSQ {
+    public int	 sqNum;
+    public Vector2 anOffset;
+    public int colNum;
+    public int rawNum;
+    public GameObject icon;
+    public string winner;
+    public BigRoadSQ()
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BreadRoadSQ{
+    public int sqNum;
+    public Vector2 anOffset;
+
+    public BreadRoadSQ()
+    {
+
+    }
+}

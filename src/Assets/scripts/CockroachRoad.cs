@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class CockroachRoadSQ {
+    public int sqNum;
+    public Vector2 anOffset;
+    public int colNum;
+    public int rawNum;
+    public string iconColor;
+
+    public CockroachRoadSQ() {
+        
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class IgnoreTouch : Button,ICanvasRaycastFilter
+{
+    public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
+    {
+        return false;
+    }
+}

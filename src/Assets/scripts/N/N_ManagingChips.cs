@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class N_ManagingChips : MonoBehaviour
+{
+    public N_ManagingChips()
+    {
+    }
+}

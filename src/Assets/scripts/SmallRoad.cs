@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SmallRoadSQ {
+
+    public int sqNum;
+    public Vector2 anOffset;
+    public int colNum;
+    public int rawNum;
+    public string iconColor;
+
+    public SmallRoadSQ() {
+        
+    }
+}
