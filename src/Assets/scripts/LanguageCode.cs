@@ -1,0 +1,6 @@
+// 言語コード (LanguageSOのlangCode, PlayerPrefsの"lang")
+public enum LanguageCode
+{
+    ja,
+    en
+}

@@ -1,0 +1,24 @@
+// Stands in for Unity's AudioSource and AudioClip: no sound device; plays are recorded.
+namespace UnityEngine {
+	public class AudioClip : Object {
+	}
+
+	public class AudioSource : Behaviour {
+		public AudioClip clip;
+		public bool isPlaying { get; private set; }
+		public AudioClip lastPlayed { get; private set; }
+
+		public void Play() {
+			isPlaying = true;
+			lastPlayed = clip;
+		}
+
+		public void Stop() {
+			isPlaying = false;
+		}
+
+		public void PlayOneShot(AudioClip clip) {
+			lastPlayed = clip;
+		}
+	}
+}

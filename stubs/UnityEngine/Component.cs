@@ -1,0 +1,97 @@
+// Stands in for Unity's UnityEngine.Component and Behaviour: what is attached to a GameObject, with Unity 4's shortcuts.
+using System;
+
+namespace UnityEngine {
+	public class Component : Object {
+		internal GameObject _gameObject;
+
+		public GameObject gameObject {
+			get { return _gameObject; }
+			internal set { _gameObject = value; }
+		}
+
+		public Transform transform {
+			get { return _gameObject.transform; }
+		}
+
+		public override string name {
+			get { return _gameObject.name; }
+			set { _gameObject.name = value; }
+		}
+
+		public string tag {
+			get { return _gameObject.tag; }
+			set { _gameObject.tag = value; }
+		}
+
+		public Renderer renderer {
+			get { return _gameObject.renderer; }
+		}
+
+		public Collider collider {
+			get { return _gameObject.collider; }
+		}
+
+		public Animation animation {
+			get { return _gameObject.animation; }
+		}
+
+		public T GetComponent<T>() {
+			return _gameObject.GetComponent<T>();
+		}
+
+		public Component GetComponent(Type type) {
+			return _gameObject.GetComponent(type);
+		}
+
+		public T[] GetComponents<T>() {
+			return _gameObject.GetComponents<T>();
+		}
+
+		public T GetComponentInChildren<T>() {
+			return _gameObject.GetComponentInChildren<T>();
+		}
+
+		public T[] GetComponentsInChildren<T>() {
+			return _gameObject.GetComponentsInChildren<T>();
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive) {
+			return _gameObject.GetComponentsInChildren<T>(includeInactive);
+		}
+
+		public void SendMessage(string methodName) {
+			_gameObject.SendMessage(methodName);
+		}
+
+		public void SendMessage(string methodName, object value) {
+			_gameObject.SendMessage(methodName, value);
+		}
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options) {
+			_gameObject.SendMessage(methodName, value, options);
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options) {
+			_gameObject.SendMessage(methodName, options);
+		}
+	}
+
+	public class Behaviour : Component {
+		bool _enabled = true;
+
+		public bool enabled {
+			get { return _enabled; }
+			set { _enabled = value; }
+		}
+
+		internal bool isActiveAndEnabled {
+			get { return _enabled && _gameObject.activeInHierarchy; }
+		}
+	}
+
+	public enum SendMessageOptions {
+		RequireReceiver,
+		DontRequireReceiver
+	}
+}

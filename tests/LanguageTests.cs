@@ -1,0 +1,58 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Job 25: LanguageStarter picks the device's language and loads Resources/LanguageData; LanguageController reads from it.
+public class LanguageTests : IDisposable {
+	string dir = Path.Combine(Path.GetTempPath(), "baccarat-lang-" + Guid.NewGuid().ToString("N"));
+	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+	CultureInfo culture = CultureInfo.CurrentCulture, uiCulture = CultureInfo.CurrentUICulture;
+
+	public LanguageTests() {
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+		LanguageController.langs = null;
+	}
+
+	public void Dispose() {
+		EngineHost.Reset();
+		CultureInfo.CurrentCulture = culture;
+		CultureInfo.CurrentUICulture = uiCulture;
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
+		Directory.Delete(dir, true);
+	}
+
+	static void StartOn(string device) {
+		CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo(device);
+		new GameObject("LanguageStarter").AddComponent<LanguageStarter>();
+	}
+
+	[Fact]
+	public void JapaneseDeviceReadsJapaneseTextsAndItsFlag() {
+		StartOn("ja-JP");
+		GameObject label = new GameObject("LoginLabel");
+		label.AddComponent<Text>();
+		label.AddComponent<LanguageController>().langParamName = "loginBtn";
+		EngineHost.Step();
+
+		Assert.Equal("ja", PlayerPrefs.GetString("lang"));
+		Assert.Equal("JP", PlayerPrefs.GetString("flag"));
+		Assert.NotNull(LanguageController.ReadSpriteCountryFlag(PlayerPrefs.GetString("flag")));
+		Assert.Equal("ログイン", label.GetComponent<Text>().text);
+		Assert.Equal("ログアウトしますか？", LanguageController.Read("logoutDialogTxt"));
+	}
+
+	[Fact]
+	public void OtherDevicesReadEnglishAndUnknownKeysComeBackAsThemselves() {
+		StartOn("en-US");
+		Assert.Equal("Do you want to log out?", LanguageController.Read("logoutDialogTxt"));
+		Assert.Equal("noSuchKey", LanguageController.Read("noSuchKey"));
+
+		LanguageController.langs = null;
+		StartOn("fr-FR");
+		Assert.Equal("en", PlayerPrefs.GetString("lang"));
+		Assert.Equal("Log In", LanguageController.Read("loginBtn"));
+	}
+}
