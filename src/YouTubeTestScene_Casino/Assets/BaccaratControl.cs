@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using Tapjoy;
 using System.Linq;
 
 public class BaccaratControl : Photon.MonoBehaviour {

@@ -4,7 +4,6 @@ using UnityEngine; // ユニティ
 using UnityEngine.UI;
 using ExitGames.Client.Photon;
 using System.Net.Sockets;
-using ParamData;
 
 /// <summary>
 /// ロビーコントローラー
