@@ -8,6 +8,7 @@ using Xunit;
 // DBpurchaseTransaction.AppendTransaction: the purchase record in the data store, and its network-error branch.
 public class PurchaseTransactionTests : IDisposable {
 	public PurchaseTransactionTests() {
+		EngineHost.Reset();
 		NCMBStore.Load(Path.Combine(AppContext.BaseDirectory, "NCMBMaster.json"));
 	}
 
@@ -20,6 +21,7 @@ public class PurchaseTransactionTests : IDisposable {
 		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("purchaseTransaction");
 		query.WhereEqualTo("userObjectId", userObjectId);
 		query.FindAsync((objList, e) => found = objList);
+		EngineHost.Step();
 		return found;
 	}
 
@@ -27,6 +29,7 @@ public class PurchaseTransactionTests : IDisposable {
 	public void AppendTransactionSavesTheRecord() {
 		(bool, bool) result = (false, true);
 		DBpurchaseTransaction.AppendTransaction((ok, networkError) => result = (ok, networkError), "u1", 120.0, "chips_10000", 3, null);
+		EngineHost.Step();
 
 		Assert.Equal((true, false), result);
 		NCMBObject record = Assert.Single(Records("u1"));
@@ -42,6 +45,7 @@ public class PurchaseTransactionTests : IDisposable {
 		NCMBStore.networkDown = true;
 		(bool, bool) result = (true, false);
 		DBpurchaseTransaction.AppendTransaction((ok, networkError) => result = (ok, networkError), "u2", 120.0, "chips_10000", 1, "sig");
+		EngineHost.Step();
 
 		Assert.Equal((false, true), result);
 		NCMBStore.networkDown = false;

@@ -20,6 +20,7 @@ public class DBgameRoom {
 	public static string secretKey;													// 秘密鍵
 	private static bool isRetGameDataAll = false;
 	public static bool isNowLoading = false;
+	public const int NOT_EOF = 0;														// AppendGameData の最終引数（ゲーム速度）の既定値
 
 	// 処理結果をコールバックで戻すための定義
 	public delegate void DBgameRoomCallBack( bool result, bool networkError );

@@ -53,14 +53,14 @@ namespace NCMB {
 		public void SaveAsync(NCMBCallback callback = null) {
 			NCMBException error = NCMBStore.Save(this);
 			if (callback != null) {
-				callback(error);
+				NCMBStore.Answer(() => callback(error));
 			}
 		}
 
 		public void FetchAsync(NCMBCallback callback) {
 			NCMBException error = NCMBStore.Fetch(this);
 			if (callback != null) {
-				callback(error);
+				NCMBStore.Answer(() => callback(error));
 			}
 		}
 	}

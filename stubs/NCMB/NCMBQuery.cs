@@ -51,7 +51,7 @@ namespace NCMB {
 					found.Add(NCMBStore.CopyOut<T>(row));
 				}
 			}
-			callback(found, error);
+			NCMBStore.Answer(() => callback(found, error));
 		}
 
 		int Compare(NCMBObject a, NCMBObject b) {

@@ -10,8 +10,7 @@ namespace UnityEngine {
 		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 		static readonly List<MonoBehaviour> deferred = new List<MonoBehaviour>();
 		static int building;
-		static string pendingLevel;
-		static bool pendingAdditive;
+		static readonly List<KeyValuePair<string, bool>> pendingLoads = new List<KeyValuePair<string, bool>>();
 
 		// Raised once per Step before the scripts' updates.
 		public static event Action Frame;
@@ -49,7 +48,7 @@ namespace UnityEngine {
 			prefabs.Clear();
 			deferred.Clear();
 			building = 0;
-			pendingLevel = null;
+			pendingLoads.Clear();
 			Frame = null;
 			pointerOver = null;
 			pointerPoint = Vector3.zero;
@@ -108,11 +107,16 @@ namespace UnityEngine {
 					destroys.Remove(d);
 					DestroyNow(d.Key);
 				}
-			if (pendingLevel == null)
-				return;
-			string level = pendingLevel;
-			pendingLevel = null;
-			if (!pendingAdditive) {
+			while (pendingLoads.Count > 0) {
+				KeyValuePair<string, bool> load = pendingLoads[0];
+				pendingLoads.RemoveAt(0);
+				Load(load.Key, load.Value);
+			}
+		}
+
+		// Every load asked for in a frame, in order: LoadLevel first destroys the loaded objects.
+		static void Load(string level, bool additive) {
+			if (!additive) {
 				foreach (GameObject go in SceneObjects())
 					if (go.transform.parent == null && !go.keepOnLoad)
 						DestroyNow(go);
@@ -133,8 +137,7 @@ namespace UnityEngine {
 		}
 
 		internal static void LoadLevel(string name, bool additive) {
-			pendingLevel = name;
-			pendingAdditive = additive;
+			pendingLoads.Add(new KeyValuePair<string, bool>(name, additive));
 		}
 
 		internal static void Register(GameObject go) {

@@ -19,6 +19,12 @@ namespace UnityEngine {
 		public GameObject(string name) : this(name, false, true) {
 		}
 
+		public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0, true) {
+			foreach (Type type in components)
+				if (type != typeof(RectTransform))
+					AddComponent(type);
+		}
+
 		internal GameObject(string name, bool rect, bool active) {
 			this.name = name;
 			_active = active;

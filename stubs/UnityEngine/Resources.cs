@@ -101,6 +101,8 @@ namespace UnityEngine {
 
 		// Missing art: a blank image named after the file.
 		static Object Placeholder(string path, Type type) {
+			if (type == typeof(Object))
+				type = typeof(Texture2D);
 			if (type != typeof(Texture2D) && type != typeof(Texture) && type != typeof(Sprite))
 				return null;
 			Texture2D tex = new Texture2D(64, 64);

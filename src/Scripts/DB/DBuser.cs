@@ -30,6 +30,9 @@ public class DBuser {
 
 	public delegate void DBuserCallBack(bool result, bool networkError);
 
+	// loginType: CreateGuest 0, CreateUser 1, Facebook 2
+	public enum LOGIN_TYPE { GUEST, USER, FACEBOOK }
+
 	public static void Login (DBuserCallBack _callback, string _email, string _password) {
 		bool retval = false;
 		bool networkError = false;

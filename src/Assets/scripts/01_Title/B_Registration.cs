@@ -19,7 +19,7 @@ public class B_Registration : MonoBehaviour {
 
 	void Start () {
 		Debug.Log("Config.loginMode "+Config.loginMode);
-		if (Config.loginMode == (int)Config.LOGIN_TYPE.FROM_MAIL || Config.loginMode == (int)Config.LOGIN_TYPE.FROM_FACEBOOK) {
+		if (Config.loginMode == Config.CONFIG_LOGIN_MODE_REGUSER || Config.loginMode == Config.CONFIG_LOGIN_MODE_FACEBOOK) {
 			guestBtn.interactable   = false;
 			guestBtnOutline.enabled = false;
 		}
@@ -66,7 +66,7 @@ public class B_Registration : MonoBehaviour {
 		}
 		SystemControl.ShowLoading ("データを読み込み中です");
 
-		if (Config.loginMode != (int)Config.LOGIN_TYPE.FROM_GUEST) {
+		if (Config.loginMode != Config.CONFIG_LOGIN_MODE_GUEST) {
 			SystemControl.PrepareMessageDialog (101);
 			SystemControl.networkJob = 11;
 			DBuser.CreateGuest (PushToScreenC_callback);
@@ -89,7 +89,7 @@ public class B_Registration : MonoBehaviour {
 			Config.localUserName = DBuser.user.UserName;
 			Config.localPassword = DBuser.userPassword;
 			Config.localEmail	 = DBuser.user.Email;
-			Config.loginMode	 = (int)Config.LOGIN_TYPE.FROM_GUEST;
+			Config.loginMode	 = Config.CONFIG_LOGIN_MODE_GUEST;
 			Config.SaveConfig();
 			SystemControl.SaveAvatarToServer (PushToScreenC_callback_callback, DBuser.user.ObjectId);
 		}else{
@@ -219,7 +219,7 @@ public class B_Registration : MonoBehaviour {
 		if (resultOK == false) {
 			// 新規の場合はゲストからのコピー
 			SystemControl.networkJob = 12;
-			if (Config.loginMode == (int)Config.LOGIN_TYPE.FROM_GUEST) {
+			if (Config.loginMode == Config.CONFIG_LOGIN_MODE_GUEST) {
 				DBuser.GetTargetUserData (GuestCopy_callback, "userName", Config.localUserName);
 			}else{
 				Config.localUserName = string.Empty;
@@ -276,7 +276,7 @@ public class B_Registration : MonoBehaviour {
 			return;
 		}
 		if (loginOK == true) {
-			Config.loginMode = (int)Config.LOGIN_TYPE.FROM_FACEBOOK;
+			Config.loginMode = Config.CONFIG_LOGIN_MODE_FACEBOOK;
 
 			Config.SaveConfig();
 			FBFirstLoginBonus();
@@ -337,7 +337,7 @@ public class B_Registration : MonoBehaviour {
 
 				System.IO.File.WriteAllBytes (Application.persistentDataPath+"/myAvatar.png", result.Texture.EncodeToPNG());
 				SystemControl.LoadAvatar();
-				SystemControl.SaveAvatarToServer (T_ShootPicture.FinishShooting_callback, DBuser.user.ObjectId);
+				SystemControl.SaveAvatarToServer (CamRollSupport.FinishShooting_callback, DBuser.user.ObjectId);
 				
 			}else{
 				Debug.Log("GetPicture not img Variable");

@@ -193,7 +193,7 @@ public class K_Mypage : MonoBehaviour {
 
 			//	PushButtons as my page
 			if (isMyData) {
-				if (Config.loginMode != ConfigNCMB.loginModeStatus.facebook) {
+				if (Config.loginMode != Config.CONFIG_LOGIN_MODE_FACEBOOK) {
 					if (facebookObjStatic != null) {
 						facebookObjStatic.SetActive(true);
 					}
@@ -202,7 +202,7 @@ public class K_Mypage : MonoBehaviour {
 						logoutObjStatic.SetActive(true);
 					}
 				}
-				if (Config.loginMode != ConfigNCMB.loginModeStatus.user && FB.IsLoggedIn == false) {
+				if (Config.loginMode != Config.CONFIG_LOGIN_MODE_REGUSER && FB.IsLoggedIn == false) {
 					if (registObjStatic != null) {
 						registObjStatic.SetActive(true);
 					}

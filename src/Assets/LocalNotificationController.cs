@@ -1,4 +1,4 @@
-// Stands in for the device's local notifications (the LocalNotificationController plug-in the game calls): nothing is shown here; the notification is logged.
+// Schedules a local notification on the device (the game's wrapper of the platform plug-in): no device here, so the notification is logged.
 using UnityEngine;
 
 public static class LocalNotificationController {

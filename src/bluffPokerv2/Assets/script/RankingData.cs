@@ -1,0 +1,6 @@
+// ランキングのキャッシュ（DBuserList.rankingCache）
+public class RankingData {
+	public string[]	userNames;
+	public string[]	userObjectIds;
+	public long[]	userValues;
+}
