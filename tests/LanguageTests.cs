@@ -45,6 +45,18 @@ public class LanguageTests : IDisposable {
 	}
 
 	[Fact]
+	public void CoinFacesAndVoicesAreTheLanguagesOwn() {
+		StartOn("ja-JP");
+		Sprite jaCoin = LanguageController.ReadSprite("coin_10man_btn");
+		AudioClip jaVoice = LanguageController.ReadAudioClip("voice_bankerWin");
+		StartOn("en-US");
+		Assert.Equal(("coin_10man_btn", "voice_bankerWin"), (jaCoin.name, jaVoice.name));
+		Assert.NotSame(jaCoin, LanguageController.ReadSprite("coin_10man_btn"));
+		Assert.NotSame(jaVoice, LanguageController.ReadAudioClip("voice_bankerWin"));
+		Assert.NotNull(LanguageController.ReadAudioClip("voice_bankerWin"));
+	}
+
+	[Fact]
 	public void OtherDevicesReadEnglishAndUnknownKeysComeBackAsThemselves() {
 		StartOn("en-US");
 		Assert.Equal("Do you want to log out?", LanguageController.Read("logoutDialogTxt"));

@@ -1,12 +1,149 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using NCMB;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
-// The table's shoe (job 26): TrumpCards and the baccarat values of its cards.
+// Jobs 26 to 28: table_1 as examples/Host builds it, a guest seated alone at table 101 (this client the master of the Photon stand-in).
 public class TableTests : IDisposable {
+	string dir = Path.Combine(Path.GetTempPath(), "baccarat-table-" + Guid.NewGuid().ToString("N"));
+	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+	bool[] sounds = { MenuUI.isSound, MenuUI.isVoice, MenuUI.isVib };
+	BaccaratControl baccarat;
+	DealControl deal;
+
+	public TableTests() {
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+		NCMBStore.Load(AppContext.BaseDirectory + "NCMBMaster.json");
+		MenuUI.isSound = MenuUI.isVoice = MenuUI.isVib = false;
+		LogToJson.gameLogList.Clear();
+	}
+
 	public void Dispose() {
 		EngineHost.Reset();
+		PhotonHost.Reset();
+		MenuUI.isSound = sounds[0];
+		MenuUI.isVoice = sounds[1];
+		MenuUI.isVib = sounds[2];
+		TableControl.tens = 1;
+		BaccaratControl.isBanker6Rule = false;
+		LobbyTableBtnController.roomNumbers = null;
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
+		if (Directory.Exists(dir)) {
+			Directory.Delete(dir, true);
+		}
+	}
+
+	// Table 101's record in the data store: the results so far and the cards left in the shoe.
+	static void SeedRoom(int cards, int[] winners, int[] pairs, int[] naturals, int[] numbers) {
+		NCMBObject room = new NCMBObject("gameRoom");
+		room.Add("roomNo", 101);
+		room.Add("gameNo", 0);
+		room.Add("scoreWinner", new List<int>(winners));
+		room.Add("scorePair", new List<int>(pairs));
+		room.Add("scoreNatural", new List<int>(naturals));
+		room.Add("scoreNumber", new List<int>(numbers));
+		room.Add("scoreCards", cards);
+		room.Add("gameSpeed", 1);
+		room.Add("secretKey", string.Empty);
+		room.Add("userNum", 0);
+		room.SaveAsync();
+	}
+
+	// A shoe in progress: one result, 400 cards left.
+	static void SeedRoom() {
+		SeedRoom(400, new int[] { 1 }, new int[] { 0 }, new int[] { 0 }, new int[] { 95 });
+	}
+
+	// A new guest enters table 101 from the lobby (LobbyController.EnterRoom creates the room) at the stake and speed given.
+	void Sit(long tens = 1, int speed = 1, long chips = 100000) {
+		EngineHost.Reset();
+		PhotonHost.Reset();
+		SystemControl.showingDialog = SystemControl.showingLoading = false;
+		SystemControl.dialogMessages.Clear();
+		SystemControl.dialogInputStatus = 0;
+		Y_Dialog.isOpen = W_InputDialog.isOpen = false;
+		SecretKeyController.isDispSecretKey = false;
+		Scenes.RegisterAll();
+		TableControl.tens = tens;
+		new GameObject("LanguageStarter").AddComponent<LanguageStarter>();
+		NCMBObject before = DBuser.userData;
+		DBuser.CreateGuest(null);
+		PhotonNetwork.ConnectUsingSettings("0.1");
+		DBgameRoom.roomNo = 101;
+		Assert.True(BootTests.StepUntil(() => PhotonNetwork.connectionState == ConnectionState.Connected && DBuser.userData != before));
+		DBuser.userData["freeCredits"] = chips;
+		DBgameRoom.RetrieveGameData(null);
+		EngineHost.Step();
+		LobbyController.EnterRoom("101", speed);
+		Assert.True(BootTests.StepUntil(() => PhotonNetwork.room != null));
+		PhotonNetwork.isMessageQueueRunning = false;
+		Application.LoadLevel("table_1");
+		EngineHost.Step();
+		EngineHost.Step();
+		baccarat = GameObject.Find("GameControler").GetComponent<BaccaratControl>();
+		deal = baccarat.GetComponent<DealControl>();
+	}
+
+	// Steps the table (0.2 s a frame) until done; the player opens the squeezed cards at once.
+	bool Play(Func<bool> done, int frames = 1500) {
+		for (int i = 0; i < frames && !done(); i++) {
+			if (baccarat.state == BaccaratControl.GameState.SHOW) {
+				baccarat.OpenBtn();
+			}
+			EngineHost.Step(0.2f);
+		}
+		return done();
+	}
+
+	// A coin (1..5, the coin buttons' order) dragged from the tray onto a bet area.
+	static void Drop(int coin, string area) {
+		Drag("Draggable" + coin, area);
+	}
+
+	// Pressed, dragged over the area (the physics' trigger), released.
+	static void Drag(string dragged, string area) {
+		Collider collider = GameObject.Find(dragged).GetComponent<Collider>();
+		EngineHost.pointerOver = collider;
+		EngineHost.mouseHeld = true;
+		EngineHost.Step();
+		GameObject.Find(area).SendMessage("OnTriggerEnter", collider);
+		EngineHost.mouseHeld = false;
+		EngineHost.Step();
+		EngineHost.pointerOver = null;
+	}
+
+	static void Click(GameObject target) {
+		EngineHost.pointerOver = target.GetComponent<Collider>();
+		EngineHost.mouseHeld = true;
+		EngineHost.Step();
+		EngineHost.mouseHeld = false;
+		EngineHost.Step();
+		EngineHost.pointerOver = null;
+	}
+
+	// The master's deal as its RPC brings it, cards by rank (0: none) in the order p1 p2 p3 b1 b2 b3, once the betting has ended.
+	void Deal(params int[] ranks) {
+		int[] ids = ranks.Select((rank, i) => rank == 0 ? -1 : i % 4 * 13 + rank - 1).ToArray();
+		baccarat.state = BaccaratControl.GameState.DEAL;
+		baccarat.isDeal = true;
+		baccarat.GetComponent<NetworkGameController>().DealComplete(ids[0], ids[1], ids[2], ids[3], ids[4], ids[5]);
+	}
+
+	long Bet(string area) {
+		return baccarat.userScripts[0].betTable[area];
+	}
+
+	static GameResult LastResult() {
+		List<GameResult> results = GameObject.Find("GameControler").GetComponent<DataToJson>().resultList;
+		return results[results.Count - 1];
+	}
+
+	static string BoardText(string name) {
+		return System.Text.RegularExpressions.Regex.Replace(GameObject.Find(name).GetComponent<Text>().text, "<[^>]*>", string.Empty);
 	}
 
 	[Fact]
@@ -23,5 +160,316 @@ public class TableTests : IDisposable {
 		shoe.allCards[12].sets = 3;
 		shoe.Init();
 		Assert.Equal(416, shoe.allCards.Sum(card => card.sets));
+	}
+
+	// Job 26: a new shoe is cut, burned and opened with a demo game; then a coin on Player, the deal, the payout, the chips, exp, logs and records.
+	[Fact]
+	public void ARoundOnANewShoePaysTheBetAndRecordsIt() {
+		Sit();
+		Assert.True(Play(() => baccarat.CardCutCont.gameObject.activeSelf));
+		Click(GameObject.Find("CardCut/CardCutSet_40"));
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET && baccarat.totalCards < 414));
+		Assert.True(baccarat.CardCutCont.isFinish);
+		Assert.Single(DBgameRoom.scoreWinner);
+		long chips = DBuser.GetCreditsAll();
+		long exp = DBuser.GetExp();
+		Assert.Equal(100000, chips);
+		int shoe = baccarat.totalCards;
+
+		Drop(3, "P_area");
+		Assert.Equal(1000, Bet("Player"));
+		Assert.Equal("coin1000(Clone)", GameObject.Find("P_area").transform.Cast<Transform>().Single().name);
+		baccarat.RightBtn();
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.RESULT));
+		int left = baccarat.totalCards;
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET));
+
+		GameResult result = LastResult();
+		long won = result.winner == "Player" ? 1000 : result.winner == "Banker" ? -1000 : 0;
+		Assert.Equal(chips + won, DBuser.GetCreditsAll());
+		Assert.Equal(chips + won, baccarat.userScripts[0].holdMoney);
+		Assert.Equal(exp + 10, DBuser.GetExp());
+		Assert.Equal(result.winner == "Player", result.myWin);
+		Assert.Equal(new int[] { 2, 2 }, new int[] { DBgameRoom.scoreWinner.Count, GameObject.Find("GameControler").GetComponent<DataToJson>().resultList.Count });
+		Assert.Equal(left, Convert.ToInt32(DBgameRoom.objectGameRoom["scoreCards"]));
+		Assert.Equal(won, LogToJson.gameLogList.Single().getChip);
+		Assert.Equal(left + 2, baccarat.GetComponent<TrumpCards>().allCards.Sum(card => card.sets));
+		Assert.InRange(shoe - left, 4, 6);
+		Assert.True(baccarat.CoinCanvas.enabled);
+		Assert.Empty(GameObject.Find("P_area").transform.Cast<Transform>());
+	}
+
+	// Job 27: the board drawn from the table's record when seated, and redrawn by the settings.
+	[Fact]
+	public void BoardShowsTheRecordAndRedrawsOnTheSettings() {
+		SeedRoom(400, new int[] { 1, 2, 3 }, new int[] { 1, 0, 0 }, new int[] { 0, 2, 0 }, new int[] { 85, 90, 44 });
+		Sit();
+		Board board = baccarat.GetComponent<Board>();
+		Assert.Equal(new string[] { "3", "1", "1", "1", "1", "1", "0" }, new string[] { "gameNumTX", "pNumTX", "bNumTX", "tNumTX", "nNumTX", "ppNumTX", "bpNumTX" }.Select(BoardText));
+		Transform bigRoad = GameObject.Find("PanelBigRoad").transform;
+		Assert.Equal(new string[] { "8", "9", "4" }, bigRoad.Cast<Transform>().Select(icon => icon.FindChild("Text").GetComponent<Text>().text));
+		Assert.True(bigRoad.GetChild(0).FindChild("PpImage").GetComponent<Image>().enabled);
+		Assert.True(GameObject.Find("PanelBigRoad2").transform.GetChild(1).FindChild("TieImage").GetComponent<Image>().enabled);
+		Assert.Equal(3, GameObject.Find("PanelBreadRoad").transform.childCount);
+
+		MenuUI menu = GameObject.Find("Setting").GetComponent<MenuUI>();
+		GameObject.Find("Suuji_Toggle").GetComponent<Toggle>().isOn = false;
+		EngineHost.Step();
+		Assert.All(bigRoad.Cast<Transform>(), icon => Assert.False(icon.FindChild("Text").GetComponent<Text>().enabled));
+		bool blue = GameObject.Find("BoardLabel_P").GetComponent<Text>().text.Contains("blue");
+		menu.ChangeToggle("COLOR");
+		Assert.NotEqual(blue, GameObject.Find("BoardLabel_P").GetComponent<Text>().text.Contains("blue"));
+		GameObject.Find("Pair_Toggle").GetComponent<Toggle>().isOn = false;
+		menu.SelectBoardType(1);
+		EngineHost.Step();
+		Assert.False(bigRoad.GetChild(0).FindChild("PpImage").GetComponent<Image>().enabled);
+		Assert.Equal("0", BoardText("ppNumTX"));
+		GameObject.Find("Tie_Toggle").GetComponent<Toggle>().isOn = false;
+		board.ShowBoard();
+		Assert.Equal(1, PlayerPrefs.GetInt("BOARDTYPE"));
+		Assert.False(GameObject.Find("CanvasBigEyeRoad").GetComponent<Canvas>().enabled);
+		Assert.True(GameObject.Find("CanvasBigRoad2").GetComponent<Canvas>().enabled);
+		Assert.False(GameObject.Find("CanvasBigRoad").GetComponent<Canvas>().enabled);
+	}
+
+	// Job 28: leaving is refused while the player's bet is in play, then back to the lobby; a table change seats the player at another table.
+	[Fact]
+	public void LeavingTheTableWaitsForTheRoundThenGoesToTheLobbyOrAnotherTable() {
+		SeedRoom();
+		Sit();
+		RoomController room = GameObject.Find("RoomController").GetComponent<RoomController>();
+		Drop(3, "P_area");
+		Deal(4, 5, 0, 2, 3, 0);
+		EngineHost.Step();
+		room.BackToLobby();
+		room.PushRoomIn(GameObject.Find("RoomChangeBtn").GetComponent<Button>());
+		EngineHost.Step();
+		Assert.Equal(LanguageController.Read("notGoOutGameTxt"), BootTests.DialogText());
+		Assert.Null(GameObject.Find("W_InputDialog"));
+		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().CloseThisDialog();
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET));
+
+		LobbyTableBtnController.roomNumbers = new int[] { 3, 3, 3, 3, 3, 3 };
+		room.PushRoomIn(GameObject.Find("RoomChangeBtn").GetComponent<Button>());
+		EngineHost.Step();
+		GameObject.Find("W_InputDialog").GetComponent<W_InputDialog>().PushYes();
+		Assert.True(BootTests.StepUntil(() => PhotonNetwork.room != null && PhotonNetwork.room.name != "101" && GameObject.Find("GameControler") != null && GameObject.Find("GameControler").GetComponent<BaccaratControl>() != baccarat));
+		Assert.Equal("401", PhotonNetwork.room.name);
+		Assert.Equal(401, DBgameRoom.roomNo);
+		Assert.Equal(1000, TableControl.tens);
+		Assert.Equal("table_1", Application.loadedLevelName);
+
+		Sit();
+		GameObject.Find("RoomController").GetComponent<RoomController>().BackToLobby();
+		EngineHost.Step();
+		GameObject.Find("W_InputDialog").GetComponent<W_InputDialog>().PushYes();
+		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "C_Lobby"));
+		Assert.Equal("0", DBuser.userData["nowRoom"]);
+	}
+
+	// Job 28: the table's colour by stake, the watch and room number, chat messages, the chip stacks and the win effects.
+	[Fact]
+	public void TheTableShowsItsStakeWatchChatStacksAndWinEffects() {
+		SeedRoom();
+		Sit(10);
+		TableColorChanger table = GameObject.Find("Table").GetComponent<TableColorChanger>();
+		Assert.Same(table.textures[1], table.renderer.material.mainTexture);
+		Text watch = GameObject.Find("Watch/RoomNumberOrWatch/Text").GetComponent<Text>();
+		Assert.Matches("^[0-2][0-9]:[0-5][0-9]$", watch.text);
+		GameObject.Find("Watch").SendMessage("ChecngeDisp");
+		EngineHost.Step();
+		Assert.Equal("101", watch.text);
+		Assert.Equal(new string[] { "1,000", "1,000,000" }, new string[] { "MinInput", "MaxInput" }.Select(n => GameObject.Find("Watch/" + n + "/Text").GetComponent<Text>().text));
+
+		Text message = baccarat.userScripts[0].messageText;
+		baccarat.PushSendMessage(2);
+		Assert.True(message.enabled);
+		Assert.Equal(LanguageController.Read("messageTxt2"), message.text);
+		Play(() => false, 20);
+		Assert.False(message.enabled);
+
+		foreach (int coin in new int[] { 4, 3, 2, 1, 1 }) {
+			Drop(coin, "P_area");
+		}
+		Assert.Equal(67000, Bet("Player"));
+		Assert.Equal(new string[] { "coin5man", "coin10000", "coin5000", "coin1000", "coin1000" }, GameObject.Find("P_area").transform.Cast<Transform>().Select(chip => chip.name.Replace("(Clone)", string.Empty)));
+
+		WinEffect effect = baccarat.userScripts[0].winEffect.GetComponent<WinEffect>();
+		bool shown = false;
+		Deal(4, 5, 0, 2, 3, 0);
+		Assert.True(Play(() => {
+			shown |= effect.haloObj.activeSelf && effect.coinTowerObj.activeSelf;
+			return baccarat.state == BaccaratControl.GameState.BET;
+		}));
+		Assert.True(shown);
+		Assert.False(effect.haloObj.activeSelf || effect.coinTowerObj.activeSelf);
+	}
+
+	// The drawing rules: the player draws on 0 to 5; the banker by its total against the player's third card; naturals stand.
+	[Theory]
+	[InlineData(2, 3, 1, 3, 4, 1, 6, 7, false, false)]	// player 5 draws, banker 7 stands
+	[InlineData(2, 4, 1, 2, 5, 1, 6, 7, false, false)]	// player 6 stands, banker 7 stands
+	[InlineData(3, 5, 1, 2, 3, 1, 8, 5, true, false)]	// player's natural: nobody draws
+	[InlineData(2, 3, 1, 4, 5, 1, 5, 9, false, true)]	// banker's natural
+	[InlineData(2, 4, 1, 1, 13, 3, 6, 4, false, false)]	// banker 1 draws
+	[InlineData(2, 3, 8, 1, 2, 4, 3, 3, false, false)]	// banker 3 stands on an 8
+	[InlineData(2, 3, 9, 1, 2, 4, 4, 7, false, false)]	// banker 3 draws on a 9
+	[InlineData(2, 3, 1, 1, 3, 2, 6, 4, false, false)]	// banker 4 stands on a 1
+	[InlineData(2, 3, 2, 1, 3, 2, 7, 6, false, false)]	// banker 4 draws on a 2
+	[InlineData(1, 4, 3, 2, 3, 1, 8, 5, false, false)]	// banker 5 stands on a 3
+	[InlineData(1, 4, 4, 2, 3, 1, 9, 6, false, false)]	// banker 5 draws on a 4
+	[InlineData(1, 4, 5, 2, 4, 1, 0, 6, false, false)]	// banker 6 stands on a 5
+	[InlineData(1, 4, 6, 2, 4, 1, 1, 7, false, false)]	// banker 6 draws on a 6
+	[InlineData(3, 4, 1, 2, 4, 1, 7, 6, false, false)]	// banker 6 stands when the player stood
+	[InlineData(3, 4, 1, 2, 3, 2, 7, 7, false, false)]	// banker 5 draws when the player stood
+	[InlineData(1, 4, 1, 3, 4, 1, 6, 7, false, false)]	// banker 7 stands
+	public void CardsAreDrawnByTheBaccaratRules(int p1, int p2, int p3, int b1, int b2, int b3, int player, int banker, bool playerNatural, bool bankerNatural) {
+		SeedRoom();
+		Sit();
+		Deal(p1, p2, p3, b1, b2, b3);
+		Assert.True(Play(() => !baccarat.isDeal));
+		Assert.Equal(new int[] { player, banker }, new int[] { deal.playerPoint % 10, deal.bankerPoint % 10 });
+		Assert.Equal(new bool[] { playerNatural, bankerNatural }, new bool[] { baccarat.isPlayerNatural, baccarat.isBankerNatural });
+	}
+
+	// The payouts (Player 2, Banker 1.95 or the banker-6 rule, Tie 8 with Player and Banker returned, pairs 11), the chips saved and the result recorded.
+	[Theory]
+	[InlineData("P_area", 4, 5, 0, 2, 3, 0, false, 1000, "Player", 0, 1)]
+	[InlineData("B_area", 2, 4, 0, 3, 4, 0, false, 950, "Banker", 0, 0)]
+	[InlineData("B_area", 2, 3, 10, 7, 9, 0, true, 500, "Banker", 0, 0)]
+	[InlineData("P_area TIE_area", 2, 5, 0, 3, 4, 0, false, 7000, "TIE", 0, 0)]
+	[InlineData("PP_area BP_area", 3, 3, 0, 2, 2, 10, false, 20000, "Player", 3, 0)]
+	public void RoundsPayByTheirResult(string areas, int p1, int p2, int p3, int b1, int b2, int b3, bool banker6, long won, string winner, int pair, int natural) {
+		BaccaratControl.isBanker6Rule = banker6;
+		SeedRoom();
+		Sit();
+		long chips = DBuser.GetCreditsAll();
+		foreach (string area in areas.Split(' ')) {
+			Drop(3, area);
+		}
+		Deal(p1, p2, p3, b1, b2, b3);
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET));
+		Assert.Equal(chips + won, DBuser.GetCreditsAll());
+		Assert.Equal(chips + won, baccarat.userScripts[0].holdMoney);
+		GameResult result = LastResult();
+		Assert.Equal(winner, result.winner);
+		Assert.Equal(new int[] { pair, natural }, new int[] { (result.playerPair ? 1 : 0) + (result.bankerPair ? 2 : 0), (result.isPlayerNatural ? 1 : 0) + (result.isBankerNatural ? 2 : 0) });
+		Assert.Equal(new int[] { pair, natural }, new int[] { DBgameRoom.scorePair[1], DBgameRoom.scoreNatural[1] });
+	}
+
+	// The bet's limit (tens x TENS_FACTOR), Player and Banker not both bet, swap, a stack moved, undo, clear; after a round, same bet, double and max.
+	[Fact]
+	public void BetButtonsKeepTheLimitAndTheirOwnMeaning() {
+		SeedRoom();
+		Sit(chips: 200000);
+		for (int i = 0; i < 11; i++) {
+			Drop(5, "P_area");
+		}
+		Assert.Equal(new long[] { 100000, 100000 }, new long[] { Bet("Player"), baccarat.userScripts[0].holdMoney });
+		Drop(1, "B_area");
+		Assert.Equal(0, Bet("Banker"));
+		baccarat.LeftOppositeBtn();
+		Assert.Equal(new long[] { 0, 100000 }, new long[] { Bet("Player"), Bet("Banker") });
+		Drop(1, "P_area");
+		Drop(1, "TIE_area");
+		Assert.Equal(new long[] { 0, 100, 99900 }, new long[] { Bet("Player"), Bet("TIE"), baccarat.userScripts[0].holdMoney });
+		baccarat.LeftBackBtn();
+		baccarat.LeftBackBtn();
+		Assert.Equal(new long[] { 100000, 0, 0, 100000 }, new long[] { Bet("Player"), Bet("Banker"), Bet("TIE"), baccarat.userScripts[0].holdMoney });
+		Drag("P_area", "B_area");
+		Assert.Equal(new long[] { 0, 100000 }, new long[] { Bet("Player"), Bet("Banker") });
+		baccarat.LeftBackBtn();
+		Assert.Equal(new long[] { 100000, 0 }, new long[] { Bet("Player"), Bet("Banker") });
+		for (int i = 0; i < 11; i++) {
+			baccarat.LeftBackBtn();
+		}
+		Assert.Equal(new long[] { 0, 200000 }, new long[] { Bet("Player"), baccarat.userScripts[0].holdMoney });
+		Drop(2, "TIE_area");
+		baccarat.LeftBtn();
+		Assert.Equal(new long[] { 0, 200000 }, new long[] { Bet("TIE"), baccarat.userScripts[0].holdMoney });
+
+		Drop(3, "P_area");
+		baccarat.RightBtn();
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.RESULT));
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET));
+		long hold = baccarat.userScripts[0].holdMoney;
+		baccarat.RightBtn();
+		Assert.Equal(new long[] { 1000, hold - 1000 }, new long[] { Bet("Player"), baccarat.userScripts[0].holdMoney });
+		baccarat.LeftBtn();
+		baccarat.RightDubbleBtn();
+		Assert.Equal(new long[] { 2000, 0 }, new long[] { Bet("Player"), Bet("Banker") });
+		baccarat.LeftBtn();
+		baccarat.RightMaxBtn();
+		Assert.Equal(new long[] { 100000, hold - 100000 }, new long[] { Bet("Player"), baccarat.userScripts[0].holdMoney });
+	}
+
+	// The roads of a known sequence: a streak, a switch, a tie; the big road with and without ties, big eye, small and cockroach roads and the next marks.
+	[Fact]
+	public void RoadsFollowTheResults() {
+		int[] winners = { 1, 1, 1, 2, 2, 1, 3, 2, 2, 1 };
+		SeedRoom(400, winners, new int[10], new int[10], Enumerable.Repeat(95, 10).ToArray());
+		Sit();
+		Board board = baccarat.GetComponent<Board>();
+		Func<string[], int[]> cells = road => Enumerable.Range(0, road.Length).Where(i => road[i] != null).ToArray();
+
+		Assert.Equal(new int[] { 0, 1, 2, 6, 7, 12, 13, 18, 19, 24 }, cells(board.bigRoadSQs.Select(sq => sq.winner).ToArray()));
+		Assert.Equal("TIE", board.bigRoadSQs[13].winner);
+		Assert.Equal(new int[] { 0, 1, 2, 6, 7, 12, 18, 19, 24 }, cells(board.bigRoadSQs2.Select(sq => sq.winner).ToArray()));
+		Assert.True(board.bigRoadSQs2[12].icon.transform.FindChild("TieImage").GetComponent<Image>().enabled);
+		Assert.Equal(new string[] { "RED", "BLUE", "BLUE", "BLUE", "BLUE" }, new int[] { 0, 6, 7, 8, 9 }.Select(i => board.bigEyeRoadSQs[i].iconColor));
+		Assert.Equal(new string[] { "BLUE", "RED", "RED" }, new int[] { 0, 6, 7 }.Select(i => board.smallRoadSQs[i].iconColor));
+		Assert.Equal(new string[] { "RED", "BLUE" }, new int[] { 0, 6 }.Select(i => board.cockroachRoadSQs[i].iconColor));
+		Assert.Equal(new string[] { "miniRedCircle", "miniBlueDot", "redSlush" }, new string[] { "pNextBigEyeImg", "pNextSmallImg", "pNextCockroachImg" }.Select(n => GameObject.Find(n).GetComponent<Image>().sprite.name));
+		Assert.Equal("PPPBBPTBBP", string.Concat(GameObject.Find("PanelBreadRoad").transform.Cast<Transform>().Select(icon => icon.FindChild("Text").GetComponent<Text>().text)));
+		Assert.Equal(new string[] { "10", "5", "4", "1" }, new string[] { "gameNumTX", "pNumTX", "bNumTX", "tNumTX" }.Select(BoardText));
+	}
+
+	// A result saved to the room record (GameResult.ServerSave) and the local record (DataToJson) reads back the same through DataLoad.
+	[Fact]
+	public void ResultsComeBackFromTheRoomAndLocalRecords() {
+		DBgameRoom.roomNo = 102;
+		DBgameRoom.RetrieveGameData(null);
+		EngineHost.Step();
+		DataToJson record = new GameObject("GameControler").AddComponent<DataToJson>();
+		GameResult[] results = { new GameResult("Banker", true, 7, false, true, false, 380, 3, true), new GameResult("TIE", false, 5, true, false, false, 374, 5, false) };
+		foreach (GameResult result in results) {
+			result.ServerSave(2);
+			record.writeResult(result);
+		}
+		record.saveJson();
+		EngineHost.Step();
+
+		DBgameRoom.scoreWinner.Clear();
+		DBgameRoom.RetrieveGameData(null);
+		EngineHost.Step();
+		record.DataLoad();
+		Assert.Equal(2, DBgameRoom.gameSpeed);
+		Assert.Equal(results.Select(JsonUtility), record.resultList.Select(JsonUtility));
+	}
+
+	static string JsonUtility(GameResult result) {
+		return LitJson.JsonMapper.ToJson(result);
+	}
+
+	// When the shoe runs under finCardNum it is renewed after the round: the board cleared, a new card cut, burned cards and a demo game.
+	[Fact]
+	public void ALowShoeIsRenewedAndCutAgain() {
+		SeedRoom(31, new int[] { 1 }, new int[] { 0 }, new int[] { 0 }, new int[] { 95 });
+		Sit();
+		Assert.Equal(31, baccarat.totalCards);
+		CardCutController used = baccarat.CardCutCont;
+		Deal(2, 4, 0, 3, 4, 0);
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET));
+		Assert.Equal(416, baccarat.totalCards);
+		Assert.All(baccarat.GetComponent<TrumpCards>().allCards, card => Assert.Equal(8, card.sets));
+		Assert.Empty(baccarat.GetComponent<DataToJson>().resultList);
+		Assert.Empty(DBgameRoom.scoreWinner);
+		Assert.Equal(0, GameObject.Find("PanelBigRoad").transform.childCount);
+
+		Assert.True(Play(() => baccarat.CardCutCont.gameObject.activeSelf));
+		Assert.NotSame(used, baccarat.CardCutCont);
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET && baccarat.totalCards < 414));
+		Assert.True(baccarat.CardCutCont.isFinish);
+		Assert.Single(DBgameRoom.scoreWinner);
 	}
 }

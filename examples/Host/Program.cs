@@ -1,5 +1,5 @@
 // The host's part of the start: a fresh data folder, the data store from the game's master data,
-// the scene builders, then A_Splash stepped frame by frame until the game moves on to B_Registration.
+// the scene builders, then A_Splash stepped frame by frame and the short session a player would play.
 using System;
 using System.IO;
 using NCMB;
@@ -16,18 +16,23 @@ public static partial class Program {
 		Scenes.RegisterAll();
 
 		Application.LoadLevel("A_Splash");
+		bool played = Reach("B_Registration") && GuestPlay() && QuickSeat() && PlayRound() && OpenRanking();
+		Directory.Delete(dataPath, true);
+		return played ? 0 : 1;
+	}
+
+	// Steps frames until the scene is up; says so, or that it did not get there.
+	static bool Reach(string scene) {
 		int frame = 0;
-		while (frame < MAX_FRAMES && Application.loadedLevelName != "B_Registration") {
+		while (frame < MAX_FRAMES && Application.loadedLevelName != scene) {
 			EngineHost.Step();
 			frame++;
 		}
-		Directory.Delete(dataPath, true);
-
-		if (Application.loadedLevelName != "B_Registration") {
-			Console.Error.WriteLine("The game did not reach B_Registration (scene: " + Application.loadedLevelName + ").");
-			return 1;
+		if (Application.loadedLevelName != scene) {
+			Console.Error.WriteLine("The game did not reach " + scene + " (scene: " + Application.loadedLevelName + ").");
+			return false;
 		}
-		Console.WriteLine("B_Registration is up after " + frame + " frames.");
-		return 0;
+		Console.WriteLine(scene + " is up after " + frame + " frames.");
+		return true;
 	}
 }

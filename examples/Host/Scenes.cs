@@ -16,6 +16,11 @@ public static partial class Scenes {
 		EngineHost.RegisterScene("X_Log", X_LogScene);
 		EngineHost.RegisterScene("T_ShootPicture", T_ShootPictureScene);
 		EngineHost.RegisterScene("U_SelectPicture", U_SelectPictureScene);
+		RegisterAccountScenes();
+		RegisterLobbyScenes();
+		RegisterTableScenes();
+		RegisterSocialScenes();
+		RegisterShopScenes();
 	}
 
 	// The title: the splash script, the language data and the sound effects (SoundControl takes its 13 AudioSources in order).
@@ -38,16 +43,26 @@ public static partial class Scenes {
 		script.FBGuideObj = Child("B_FBGuide", root);
 	}
 
-	// The lobby's user panel and C_Lobby's script object ("C_Script", looked up by LobbyController).
+	// The lobby: the user panel, the area the panes (SystemControl.SwitchPane) load into, the quick seat button,
+	// the board type toggles of the settings menu (read by the table preview's board) and the scripts' object
+	// ("C_Script", looked up by LobbyController) with the lobby entry (StartControl) and the Photon lobby (LobbyController).
 	public static void C_LobbyScene() {
 		GameObject root = new GameObject("C_Lobby");
 		Child("C_MyName", root).AddComponent<Text>();
 		Child("C_MyScore", root).AddComponent<Text>();
 		Child("C_MyLevel", root).AddComponent<Text>();
-		Child("C_MyExp", root);
+		new GameObject("C_MyExp", typeof(RectTransform)).transform.SetParent(root.transform, false);
 		Child("C_Flag", root).AddComponent<Image>();
 		Child("C_AvatarImage", root).AddComponent<Image>();
-		new GameObject("C_Script").AddComponent<C_Lobby>();
+		Child("C_Pane", root);
+		Child("C_buttonRoomIn", root).AddComponent<Button>();
+		GameObject setting = Child("Setting", root);
+		foreach (string boardType in new string[] { "Syokyu", "Chukyu", "Kokyu" }) {
+			Child(boardType, setting).AddComponent<Toggle>();
+		}
+		GameObject script = new GameObject("C_Script");
+		script.AddComponent<C_Lobby>().lobbyCont = script.AddComponent<LobbyController>();
+		script.AddComponent<StartControl>();
 	}
 
 	public static void Y_DialogScene() {
@@ -95,7 +110,7 @@ public static partial class Scenes {
 		root.AddComponent<U_SelectPicture>().camRollSupport = root.AddComponent<CamRollSupport>();
 	}
 
-	static GameObject Child(string name, GameObject parent) {
+	internal static GameObject Child(string name, GameObject parent) {
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);
 		return go;

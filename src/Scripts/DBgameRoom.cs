@@ -72,6 +72,7 @@ public class DBgameRoom {
 					scorePair = new List<int> ();						// 新しい配列を生成する
 					scoreNatural = new List<int> ();					// 新しい配列を生成する
 					scoreNumber = new List<int> ();						// 新しい配列を生成する
+					gameSpeed = 0;										// ゲーム速度は未決定
 					objectGameRoom = new NCMBObject ("gameRoom");		// 「gameRoom」クラスの新規オブジェクトを生成する
 					objectGameRoom.Add("roomNo", roomNo);				// ゲームルーム番号
 					objectGameRoom.Add("gameNo", 0);					// ゲーム番号。ヒストリーとしてだけ使う。
@@ -143,7 +144,7 @@ public class DBgameRoom {
 				Debug.Log ("********** 008 ************");
 				errorMessage = e.ErrorMessage;
 				retval = false;
-				networkError = false;
+				networkError = (e.ErrorCode == "1");
 			}
 			Debug.Log ("********** 009 ************" + ( _callback == null ));
 			if ( _callback != null ) {

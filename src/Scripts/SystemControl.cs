@@ -163,10 +163,10 @@ public static class SystemControl {
 	 * ポップアップとペイン
 	 **********************************************************
 	 */
-	// 開いたフレームより後に見つからないポップアップ（シーン切り替えで消えたもの）は数えない
+	// 開いた次のフレーム（読み込みの終わるフレーム）より後に見つからないポップアップ（シーン切り替えで消えたもの）は数えない
 	public static int popupLevel {
 		get {
-			openPopups.RemoveAll(p => p.Value < Time.frameCount && GameObject.Find(p.Key) == null);
+			openPopups.RemoveAll(p => p.Value + 1 < Time.frameCount && GameObject.Find(p.Key) == null);
 			return openPopups.Count;
 		}
 	}

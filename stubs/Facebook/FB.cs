@@ -1,6 +1,6 @@
 // Stands in for the Facebook SDK for Unity (sign-in): FB, FBResult and the Facebook namespace's delegates and HttpMethod.
 // FB.Login signs in the account that FACEBOOK_USER_NAME / FACEBOOK_USER_EMAIL name (read at each login), cancelled when neither is set;
-// FB.API answers /me (name, email) and the picture (a blank texture); AppRequest answers cancelled.
+// FB.API answers /me (name, email) and the picture (a blank texture) on the next frame; AppRequest answers cancelled.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -64,7 +64,13 @@ public sealed class FB {
 			}
 			result = new FBResult(JsonConvert.SerializeObject(me));
 		}
-		Answer(callback, result);
+		// the answer comes on the next frame, as the SDK's web requests do
+		Action answer = null;
+		answer = () => {
+			EngineHost.Frame -= answer;
+			Answer(callback, result);
+		};
+		EngineHost.Frame += answer;
 	}
 
 	public static void AppRequest(string message, string[] to, List<object> filters, string[] excludeIds, int? maxRecipients, string data, string title, FacebookDelegate callback) {

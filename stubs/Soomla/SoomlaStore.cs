@@ -36,13 +36,13 @@ namespace Soomla.Store {
 			Later(() => StoreEvents.OnIabServiceStopped());
 		}
 
-		// The market's details of the goods sold for money: title from the good's name, the price as it is set.
+		// The market's details of the goods sold for money: title from the good's name (its id when it has none), the price as it is set.
 		public static void RefreshMarketItemsDetails() {
 			List<MarketItem> items = new List<MarketItem>();
 			foreach (VirtualGood good in assets.GetGoods())
 				if (good.PurchaseType is PurchaseWithMarket) {
 					MarketItem item = ((PurchaseWithMarket)good.PurchaseType).MarketItem;
-					item.MarketTitle = good.Name;
+					item.MarketTitle = good.Name.Length > 0 ? good.Name : good.ItemId;
 					item.MarketPriceAndCurrency = item.Price.ToString();
 					items.Add(item);
 				}

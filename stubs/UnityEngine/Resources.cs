@@ -1,7 +1,8 @@
 // Stands in for Unity's UnityEngine.Resources: assets read from the Resources folder beside the build (<AppContext.BaseDirectory>/Resources), prefabs from EngineHost.RegisterPrefab.
 //
 // Files for a path "a/b" are looked up as Resources/a/b.<extension>:
-// - .png, .jpg: images (Texture2D, or Sprite when a Sprite is asked for). An image path with no file gives a blank 64x64 placeholder named after the file.
+// - .png, .jpg: images (Texture2D, or Sprite when a Sprite is asked for). An image path with no file gives a blank 64x64 placeholder named after the file,
+//   an AudioClip path with no file a silent clip named after the file.
 // - .asset: ScriptableObject data, read when that ScriptableObject type is asked for. One field a line, "field: value", like Unity's .asset files:
 //   strings as they are (\n is a line break, \\ a backslash), enums by name, numbers in invariant form, true/false,
 //   Sprite, Texture and AudioClip fields as resource paths (empty: none). Fields not listed keep the serializer's defaults ("" for strings).
@@ -99,8 +100,10 @@ namespace UnityEngine {
 			return text;
 		}
 
-		// Missing art: a blank image named after the file.
+		// Missing art: a blank image (or a silent clip) named after the file.
 		static Object Placeholder(string path, Type type) {
+			if (type == typeof(AudioClip))
+				return new AudioClip { name = Path.GetFileName(path) };
 			if (type == typeof(Object))
 				type = typeof(Texture2D);
 			if (type != typeof(Texture2D) && type != typeof(Texture) && type != typeof(Sprite))

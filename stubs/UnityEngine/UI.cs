@@ -9,7 +9,26 @@ namespace UnityEngine {
 	}
 }
 
+namespace UnityEngine.Events {
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public class UnityEvent<T0> {
+		UnityAction<T0> listeners;
+
+		public void AddListener(UnityAction<T0> call) {
+			listeners += call;
+		}
+
+		public void Invoke(T0 arg0) {
+			if (listeners != null)
+				listeners(arg0);
+		}
+	}
+}
+
 namespace UnityEngine.UI {
+	using UnityEngine.Events;
+
 	public class Graphic : MonoBehaviour {
 		public Color color = Color.white;
 
@@ -34,8 +53,23 @@ namespace UnityEngine.UI {
 	public class Button : Selectable {
 	}
 
+	// isOn set by a tap or by a script raises onValueChanged (the scene's On Value Changed), as Unity's Toggle does.
 	public class Toggle : Selectable {
-		public bool isOn;
+		public class ToggleEvent : UnityEvent<bool> {
+		}
+
+		public ToggleEvent onValueChanged = new ToggleEvent();
+		bool on;
+
+		public bool isOn {
+			get { return on; }
+			set {
+				if (on == value)
+					return;
+				on = value;
+				onValueChanged.Invoke(value);
+			}
+		}
 	}
 
 	public class InputField : Selectable {

@@ -53,7 +53,7 @@ public class DBuser {
 					//検索失敗時の処理
 					Debug.Log("失敗 : " + e.Message);
 					if (_callback != null) {
-						_callback(false, false);
+						_callback(false, e.ErrorCode == "1");
 					}
 				} else {
 					//検索成功時の処理
@@ -305,6 +305,7 @@ public class DBuser {
 		user.Add("followed", new List<string>());
 		user.Add("exp", 0);
 		user.Add("level", 1);
+		user.Add("nowRoom", "0");
 		// if FacebookLogin
 		if (_isFacebook == false) {
 			user.Add("loginType", 1);

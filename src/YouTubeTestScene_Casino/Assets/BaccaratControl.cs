@@ -161,6 +161,7 @@ public class BaccaratControl : Photon.MonoBehaviour {
 	private bool isWaitCardCut;
 	private bool isCardCutterIsMe;
 	private bool isEndCardCut;
+	private GameObject cardCutOrigin;	//新しいシューでカットし直すための未使用のカードカット
 
 
 
@@ -580,26 +581,21 @@ public class BaccaratControl : Photon.MonoBehaviour {
 			case "Player" :
 				if (userScripts[0].betTable["Banker"] == 0){ //もしバンカーにベットされていなかったなら
 					isChipMoved = TransferMoney("Player");
-					preBetTableOne.Add(new BetLog("Player", betCoin));
 				}
 				break;
 			case "Banker" :
 				if (userScripts[0].betTable["Player"] == 0){ //プレイヤーにベットされていない場合
 					isChipMoved = TransferMoney("Banker");
-					preBetTableOne.Add(new BetLog("Banker", betCoin));
 				}
 				break;
 			case "TIE" :
 				isChipMoved = TransferMoney("TIE");
-				preBetTableOne.Add(new BetLog("TIE", betCoin));
 				break;
 			case "PP" :
 				isChipMoved = TransferMoney("PP");
-				preBetTableOne.Add(new BetLog("PP", betCoin));
 				break;
 			case "BP" :
 				isChipMoved = TransferMoney("BP");
-				preBetTableOne.Add(new BetLog("BP", betCoin));
 				break;
 			}
 			if (j.tag == "Player" && userScripts[0].betTable["Banker"] != 0) { //プレイヤーベットは、バンカーベットが０以外の場合処理を中断
@@ -638,6 +634,7 @@ public class BaccaratControl : Photon.MonoBehaviour {
 			userScripts[0].betTable[t] += betCoin;
 			userScripts[0].holdMoney = userScripts[0].holdMoney - betCoin;
 			nowTurnMoney -= betCoin;
+			preBetTableOne.Add(new BetLog(t, betCoin));
 			return total == (TableControl.tens * TableControl.TENS_FACTOR);
 		}
 	}
@@ -948,7 +945,7 @@ public class BaccaratControl : Photon.MonoBehaviour {
 				if (isBanker6Rule) {
 					//バンカー6ルール
 					Debug.Log("バンカー6ルールです");
-					if (dealControl.bankerPoint == 6) {
+					if (dealControl.bankerPoint % 10 == 6) {
 						Debug.Log("バンカーが6で勝ったので配当は半分");
 						getChip = userScripts[0].betTable["Banker"] + System.Convert.ToInt64(userScripts[0].betTable["Banker"] * 0.5);
 					} else {
@@ -1145,6 +1142,7 @@ public class BaccaratControl : Photon.MonoBehaviour {
 
 		leftSlideObj.SetActive (false);
 		rightSlideObj.SetActive (false);
+		cardCutOrigin = Instantiate(CardCutCont.gameObject) as GameObject;
 
 
 		DBuser.ClearAddChipId ();
@@ -1441,7 +1439,8 @@ public class BaccaratControl : Photon.MonoBehaviour {
 					gameCount = 0;
 					scoreBoard.DataDelete();
 					scoreBoard.ClearBoards();
-					CardCutCont.isStart = false;
+					Destroy(CardCutCont.gameObject);
+					CardCutCont = (Instantiate(cardCutOrigin) as GameObject).GetComponent<CardCutController>();
 				}
 		
 				//ゲーム開始までの時間

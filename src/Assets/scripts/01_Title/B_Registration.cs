@@ -132,6 +132,7 @@ public class B_Registration : MonoBehaviour {
 			SoundControl.ButtonSE.PlayOneShot(SoundControl.ButtonSE.clip);
 		}
 		SystemControl.ShowLoading ("データを読み込み中です");
+		isFacebookCallback = false;
         if (!FB.IsLoggedIn)
         {
             FB.Login("public_profile,email,user_friends", FBAuthCallback);
@@ -260,8 +261,10 @@ public class B_Registration : MonoBehaviour {
 			DBuser.userData["level"] = DBuser.targetUserData["level"];
 			DBuser.userData["loginType"] = (int)DBuser.LOGIN_TYPE.FACEBOOK;
 			DBuser.userData["country"] = PlayerPrefs.GetString("lang","unknown");
-			DBuser.userData["chipRecoverNum"] = DBuser.targetUserData["chipRecoverNum"];
-			DBuser.userData["chipRecoverTime"] = DBuser.targetUserData["chipRecoverTime"];
+			if (DBuser.targetUserData.ContainsKey("chipRecoverNum")) {
+				DBuser.userData["chipRecoverNum"] = DBuser.targetUserData["chipRecoverNum"];
+				DBuser.userData["chipRecoverTime"] = DBuser.targetUserData["chipRecoverTime"];
+			}
 
 			DBuser.ChangeUserData (Login_callback, "isActive", false);
 		}else{

@@ -68,7 +68,9 @@ public class CamRollSupport : MonoBehaviour {
 			tempObj.GetComponent<Image>().sprite = C_Lobby.myAvatarSprite;
 			
 			tempObj = GameObject.Find("K_myImage");
-			tempObj.GetComponent<Image>().sprite = C_Lobby.myAvatarSprite;
+			if (tempObj != null) {
+				tempObj.GetComponent<Image>().sprite = C_Lobby.myAvatarSprite;
+			}
 
 			//アバターの同期タイミングのため、ここでもDBから最新情報を取る
 			C_Lobby.UpdateUserInfo();

@@ -265,6 +265,7 @@ public class J_ItemPurchase : MonoBehaviour {
 		//	Verify credits over max before purchase
 		if (DBuser.GetCreditsAll() >= SystemControl.MAX_CHIP) {
 			SystemControl.ShowMessageDialog(LanguageController.Read("ERROR_OVER_CHIP"));
+			X_Loading.CloseThisDialog();
 			return;
 		}
 		try {

@@ -158,6 +158,9 @@ public class DealControl : MonoBehaviour
 			bankerPoint += b3Card.value;
 			PreCardSetCount (tempAllCards, b3Card);
 		}
+		foreach (CardAssets card in new CardAssets[] { p1Card, p2Card, p3Card, b1Card, b2Card, b3Card }) {
+			if (card != null) card.sets++;	// ここでは選ぶだけ。シューから引くのはDealCardsのCardSetCount
+		}
 		
 		cardIDs = new int[6];
 		for(int i=0; i<trumpCards.allCards.Length; i++){

@@ -135,6 +135,7 @@ public class DBuserList {
 				data.userNames = userName;
 				data.userObjectIds = userObjectId;
 				data.userValues = userValue;
+				data.userCountries = userCountry;
 				
 				if ( _category == LEADER_DAILY ) {
 					rankingCache.Add( (dailyDate.Year*10000 + dailyDate.Month*100 + dailyDate.Day).ToString(), data);
@@ -234,6 +235,7 @@ public class DBuserList {
 			userName = data.userNames;
 			userObjectId = data.userObjectIds;
 			userValue = data.userValues;
+			userCountry = data.userCountries;
 			b = true;
 		}
 		

@@ -112,7 +112,7 @@ public class D_CreateAccount : MonoBehaviour
 		}
 		else
 		{
-			SystemControl.ShowErrorDialog(LanguageController.Read("ERROR_LOGOUT_FILLED"));
+			SystemControl.ShowErrorDialog(LanguageController.Read("ERROR_LOGOUT_FAILED"));
 			X_Loading.CloseThisDialog();
 		}
 	}

@@ -3,4 +3,5 @@ public class RankingData {
 	public string[]	userNames;
 	public string[]	userObjectIds;
 	public long[]	userValues;
+	public string[]	userCountries;
 }

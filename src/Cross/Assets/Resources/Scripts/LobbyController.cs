@@ -310,11 +310,14 @@ public class LobbyController : Photon.MonoBehaviour {
         else if (retrievingDataOK == true)
         {
             //ゲームスピードを反映
-            if (dataToJson == null)
+            if (dataToJson == null && GameObject.Find("Q_RoomSelect") != null)
             {
                 dataToJson = GameObject.Find("Q_RoomSelect/GameControler").GetComponent<DataToJson>();
             }
-            dataToJson.DataLoad();
+            if (dataToJson != null)
+            {
+                dataToJson.DataLoad();
+            }
 
             RoomInLoop();
         }

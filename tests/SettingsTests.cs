@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using NCMB;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Job 23: the settings menu (MenuUI on "Setting", as at the table) of a guest: toggles kept in PlayerPrefs and in the static flags,
+// board type, card direction, colours, the support mail, the game and bonus logs (X_Log) and the shop.
+public class SettingsTests : IDisposable {
+	string dir = Path.Combine(Path.GetTempPath(), "baccarat-settings-" + Guid.NewGuid().ToString("N"));
+	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+
+	public SettingsTests() {
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+		NCMBStore.Load(AppContext.BaseDirectory + "NCMBMaster.json");
+		Config.loginMode = Config.CONFIG_LOGIN_MODE_UNPLAYED;
+		Config.localUserName = Config.localPassword = Config.localEmail = string.Empty;
+		LogToJson.gameLogList.Clear();
+		LogToJson.bonusLogList.Clear();
+		ShopTests.GuestInLobby();
+	}
+
+	public void Dispose() {
+		ShopTests.CloseShop();
+		EngineHost.Reset();
+		MenuUI.isSound = MenuUI.isVoice = MenuUI.isVib = MenuUI.isSqueeze = MenuUI.isAlarm = true;
+		Board.isAutoBoardShow = Board.isPairShow = Board.isNumShow = Board.isColorChange = true;
+		Board.isTieView = false;
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
+		Directory.Delete(dir, true);
+	}
+
+	// The toggles that MenuUI looks up (on, as saved in the scene) and the key each one's On Value Changed hands to MenuUI.ChangeToggle.
+	static readonly Dictionary<string, string> keys = new Dictionary<string, string> {
+		{ "Kouka_Toggle", "SQUEEZE" }, { "SE_Toggle", "SOUND" }, { "Voice_Toggle", "VOICE" }, { "Vib_Toggle", "VIB" }, { "Tie_Toggle", "TIE" },
+		{ "Auto_Toggle", "AUTO" }, { "Pair_Toggle", "PAIR" }, { "Suuji_Toggle", "NUMSHOW" }, { "Alarm_Toggle", "ALARM" }, { "T_Toggle", "TIE2" },
+	};
+
+	// What MenuUI looks up: the menu's canvases, the toggles, the colour label and the game controller whose board it redraws.
+	static MenuUI OpenSettings() {
+		GameObject setting = GameObject.Find("Setting");
+		if (setting != null) {
+			UnityEngine.Object.Destroy(setting);
+			EngineHost.Step();
+		}
+		setting = new GameObject("Setting");
+		MenuUI menu = setting.AddComponent<MenuUI>();
+		foreach (string name in new string[] { "MenuCanvas", "SettingCanvas", "SoundCanvas", "ScoreBoardCanvas", "SqueezeCanvas" }) {
+			Child(name, setting).AddComponent<Canvas>();
+		}
+		foreach (KeyValuePair<string, string> toggle in keys) {
+			// The side tie toggle is the score board's, when one is up.
+			if (toggle.Key != "T_Toggle" || GameObject.Find("T_Toggle") == null) {
+				Toggle on = Child(toggle.Key, setting).AddComponent<Toggle>();
+				on.isOn = true;
+				on.onValueChanged.AddListener(value => menu.ChangeToggle(toggle.Value));
+			}
+		}
+		foreach (string name in new string[] { "Syokyu", "Chukyu", "Kokyu", "Suityoku", "Suihei" }) {
+			Child(name, setting).AddComponent<Toggle>();
+		}
+		Child("SettingPanelsColorText", setting).AddComponent<Text>();
+		Child("GameControler", setting);
+		EngineHost.Step();
+		return menu;
+	}
+
+	static GameObject Child(string name, GameObject parent) {
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static Toggle Toggle(string name) {
+		return GameObject.Find("Setting/" + name).GetComponent<Toggle>();
+	}
+
+	// A tap flips the toggle; its On Value Changed does the rest.
+	static void Tap(string toggle) {
+		Toggle(toggle).isOn = !Toggle(toggle).isOn;
+	}
+
+	[Theory]
+	[InlineData("SE_Toggle", typeof(MenuUI), "isSound")]
+	[InlineData("Voice_Toggle", typeof(MenuUI), "isVoice")]
+	[InlineData("Vib_Toggle", typeof(MenuUI), "isVib")]
+	[InlineData("Kouka_Toggle", typeof(MenuUI), "isSqueeze")]
+	[InlineData("Alarm_Toggle", typeof(MenuUI), "isAlarm")]
+	[InlineData("Auto_Toggle", typeof(Board), "isAutoBoardShow")]
+	[InlineData("Pair_Toggle", typeof(Board), "isPairShow")]
+	[InlineData("Suuji_Toggle", typeof(Board), "isNumShow")]
+	[InlineData("Tie_Toggle", typeof(Board), "isTieView")]
+	public void ToggleSavesItsKeyAndFlag(string toggle, Type owner, string flag) {
+		string key = keys[toggle];
+		OpenSettings();
+		Assert.True(Toggle(toggle).isOn);
+		Tap(toggle);
+		Assert.Equal(0, PlayerPrefs.GetInt(key, -1));
+		Assert.False((bool)owner.GetField(flag).GetValue(null));
+		Assert.Equal(Toggle("Tie_Toggle").isOn, GameObject.Find("T_Toggle").GetComponent<Toggle>().isOn);
+
+		OpenSettings();
+		Assert.False(Toggle(toggle).isOn);
+		Tap(toggle);
+		Assert.Equal(1, PlayerPrefs.GetInt(key, -1));
+		Assert.True((bool)owner.GetField(flag).GetValue(null));
+	}
+
+	// At the next start the saved settings turn the toggles, and through them the flags, off.
+	[Fact]
+	public void SavedTogglesSetTheFlagsAtStart() {
+		PlayerPrefs.SetInt("VOICE", 0);
+		PlayerPrefs.SetInt("PAIR", 0);
+		OpenSettings();
+		Assert.Equal((false, false), (MenuUI.isVoice, Board.isPairShow));
+		Assert.Equal((true, true), (MenuUI.isVib, Board.isNumShow));
+	}
+
+	[Fact]
+	public void BoardTypeCardDirectionAndColoursAreKept() {
+		MenuUI menu = OpenSettings();
+		Assert.Equal((false, true, true), (Toggle("Syokyu").isOn, Toggle("Kokyu").isOn, Toggle("Suityoku").isOn));
+		string playerFirst = "<color=red>" + LanguageController.Read("playerTxt") + "</color>  <color=blue>" + LanguageController.Read("bankerTxt") + "</color>";
+		Assert.Equal(playerFirst, GameObject.Find("SettingPanelsColorText").GetComponent<Text>().text);
+
+		menu.SelectBoardType(1);
+		menu.SelectCardDirection(2);
+		menu.ChangeToggle("COLOR");
+		Assert.Equal((1, 2, 1), (PlayerPrefs.GetInt("BOARDTYPE"), PlayerPrefs.GetInt("CARDDIRECTION"), PlayerPrefs.GetInt("COLOR")));
+		Assert.True(Board.isColorChange);
+
+		OpenSettings();
+		Assert.Equal((true, false, true, false), (Toggle("Syokyu").isOn, Toggle("Kokyu").isOn, Toggle("Suihei").isOn, Toggle("Suityoku").isOn));
+		Assert.Equal(playerFirst.Replace("red", "x").Replace("blue", "red").Replace("x", "blue"), GameObject.Find("SettingPanelsColorText").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void SupportMailNamesTheUserAndTheDevice() {
+		OpenSettings().MailAppear();
+		string url = Application.openedURL;
+		Assert.StartsWith("mailto:support@mail.example?subject=Baccarat3D&body=", url);
+		string body = Uri.UnescapeDataString(url.Substring(url.IndexOf("&body=") + 6));
+		Assert.Contains("UserName : " + DBuser.user.UserName + "\n", body);
+		Assert.Contains("Device   : " + SystemInfo.deviceModel + "\n", body);
+		Assert.Contains(LanguageController.Read("mailContentFooter3"), body);
+	}
+
+	// The logs are listed newest first: game logs by table with wins/bets and chips, bonus logs with what gave them.
+	[Fact]
+	public void LogsOpenInXLog() {
+		LogToJson.writeGameLog("3", true, true, 1500);
+		LogToJson.writeGameLog("7", true, false, -200);
+		LogToJson.writeBonusLog("Tapjoy", 6000);
+		MenuUI menu = OpenSettings();
+
+		menu.GameLogAppear();
+		Assert.True(BootTests.StepUntil(() => GameObject.Find("X_Log/X_Title") != null && GameObject.Find("X_Log/X_Title").GetComponent<Text>().text != ""));
+		X_Log log = GameObject.Find("X_Log").GetComponent<X_Log>();
+		Assert.Equal(LanguageController.Read("gameLogTxt"), log.titleText.text);
+		string[] lines = log.logText.text.Split('\n');
+		Assert.EndsWith("  " + LanguageController.Read("tableTxt") + "7  0/1  " + (-200).ToString("N0"), lines[0]);
+		Assert.EndsWith("  " + LanguageController.Read("tableTxt") + "3  1/1  " + 1500.ToString("N0"), lines[1]);
+		log.CloseThisDialog();
+		EngineHost.Step();
+
+		menu.BonusLogAppear();
+		Assert.True(BootTests.StepUntil(() => GameObject.Find("X_Log/X_Title") != null && GameObject.Find("X_Log/X_Title").GetComponent<Text>().text != ""));
+		log = GameObject.Find("X_Log").GetComponent<X_Log>();
+		Assert.Equal(LanguageController.Read("bonusLogTxt"), log.titleText.text);
+		Assert.EndsWith("  Tapjoy  " + 6000.ToString("N0") + "\n", log.logText.text);
+	}
+
+	[Fact]
+	public void ShopOpensTheItemPurchase() {
+		OpenSettings().ShopAppear();
+		Assert.True(BootTests.StepUntil(() => GameObject.Find("J_ItemGroup") != null && GameObject.Find("J_ItemGroup").transform.childCount == 7));
+		Assert.Equal(SystemControl.popupLevel, J_ItemPurchase.myPopupLevel);
+	}
+}

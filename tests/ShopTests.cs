@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using NCMB;
+using Soomla.Store;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs 21 and 22: the shop (J_ItemPurchase) opened from the lobby by a guest, the store that answers unpaid, and behind the store
+// the game's after-purchase handler and the ad reward (Ads.HandleEarnedCurrency); S_ItemPurchase.
+public class ShopTests : IDisposable {
+	string dir = Path.Combine(Path.GetTempPath(), "baccarat-shop-" + Guid.NewGuid().ToString("N"));
+	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+
+	public ShopTests() {
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+		NCMBStore.Load(AppContext.BaseDirectory + "NCMBMaster.json");
+		Config.loginMode = Config.CONFIG_LOGIN_MODE_UNPLAYED;
+		Config.localUserName = Config.localPassword = Config.localEmail = string.Empty;
+		LogToJson.bonusLogList.Clear();
+	}
+
+	public void Dispose() {
+		CloseShop();
+		NCMBStore.networkDown = false;
+		EngineHost.Reset();
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
+		Directory.Delete(dir, true);
+	}
+
+	// The shop's store handlers are let go when it closes.
+	internal static void CloseShop() {
+		GameObject shop = GameObject.Find("J_Script");
+		if (shop != null) {
+			shop.GetComponent<J_ItemPurchase>().CloseThisDialog();
+		}
+	}
+
+	// A guest who has just started to play, in the lobby with the welcome message read.
+	internal static void GuestInLobby() {
+		BootTests.Launch();
+		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "B_Registration"));
+		GameObject.Find("B_Registration").GetComponent<B_Registration>().PushToScreenC();
+		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "C_Lobby" && BootTests.DialogText() != null && !SystemControl.showingLoading));
+		CloseDialog();
+	}
+
+	static void CloseDialog() {
+		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().CloseThisDialog();
+		EngineHost.Step();
+	}
+
+	static J_ItemPurchase OpenShop() {
+		GameObject.Find("C_Script").GetComponent<C_Lobby>().PushToScreenJ();
+		Assert.True(BootTests.StepUntil(() => GameObject.Find("J_ItemGroup") != null && GameObject.Find("J_ItemGroup").transform.childCount == 7));
+		EngineHost.Step();
+		return GameObject.Find("J_Script").GetComponent<J_ItemPurchase>();
+	}
+
+	static Text Label(string item, string label) {
+		return GameObject.Find("J_ItemGroup").transform.FindChild(item).FindChild(label).GetComponent<Text>();
+	}
+
+	static NCMBObject Record(string itemID) {
+		NCMBObject found = null;
+		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("purchaseTransaction");
+		query.WhereEqualTo("itemID", itemID);
+		query.FindAsync((objList, e) => found = objList.Count == 1 ? objList[0] : null);
+		EngineHost.Step();
+		return found;
+	}
+
+	[Fact]
+	public void ShopListsTheGoodsAndTheStoreAnswersUnpaid() {
+		GuestInLobby();
+		OpenShop();
+
+		Assert.Equal(LanguageController.Read("firstPurchaseBonusTxt"), GameObject.Find("J_TitleText").GetComponent<Text>().text);
+		Assert.Equal(("10man_chip", "100000", "×2"), (Label("0", "itemName").text, Label("0", "itemPrice").text, Label("0", "itemFactor").text));
+		Assert.Equal(("1oku_chip", "100000000"), (Label("6", "itemName").text, Label("6", "itemPrice").text));
+		Assert.Equal(LanguageController.ReadSprite("coin_1oku_btn"), GameObject.Find("J_ItemGroup/6/itemIcon").GetComponent<Image>().sprite);
+		Assert.NotNull(GameObject.Find("FreeChip"));
+
+		long credits = DBuser.GetCreditsAll();
+		GameObject.Find("J_ItemGroup/0/J_buttonItem").GetComponent<J_ItemPurchaseBtn>().PushBtn();
+		Assert.True(SystemControl.showingLoading);
+		Assert.True(BootTests.StepUntil(() => !SystemControl.showingLoading, 5));
+		BootTests.StepUntil(() => false, 5);
+		Assert.Equal(credits, DBuser.GetCreditsAll());
+		Assert.Null(Record("10man_chip"));
+		Assert.False(SystemControl.showingDialog);
+	}
+
+	// Behind the store: the first purchase doubles the chips (and closes the shop), later ones follow purchaseChipFactor.
+	[Theory]
+	[InlineData(false, 1.0f, 200000L, "×2")]
+	[InlineData(true, 1.5f, 150000L, "×1.5")]
+	[InlineData(true, 1.0f, 100000L, "")]
+	public void PurchaseRecordsTheTransactionAndAddsPaidChips(bool boughtBefore, float factor, long chips, string label) {
+		GuestInLobby();
+		if (boughtBefore) {
+			PlayerPrefs.SetInt("FIRST_PURCHASE_BONUS", 1);
+		}
+		SystemControl.systemMaster.purchaseChipFactor = factor;
+		J_ItemPurchase shop = OpenShop();
+		Assert.Equal(label, Label("0", "itemFactor").text);
+		Assert.Equal(LanguageController.Read(boughtBefore ? "shopBtn" : "firstPurchaseBonusTxt"), GameObject.Find("J_TitleText").GetComponent<Text>().text);
+		long free = Convert.ToInt64(DBuser.userData["freeCredits"]);
+
+		shop.onMarketPurchase(ItemsForSale.CREDITS100000, "", new Dictionary<string, string> { { "signature", "store-signature" } });
+		shop.onItemPurchased(ItemsForSale.CREDITS100000, "");
+		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() != null));
+
+		Assert.Equal(LanguageController.Read("MESSAGE_ITEM_PURCHASED"), BootTests.DialogText());
+		NCMBObject record = Record("10man_chip");
+		Assert.Equal((DBuser.user.ObjectId, 100000.0, "store-signature"), ((string)record["userObjectId"], (double)record["itemPrice"], (string)record["signature"]));
+		Assert.Equal((chips, free), (Convert.ToInt64(DBuser.userData["paidCredits"]), Convert.ToInt64(DBuser.userData["freeCredits"])));
+		BonusLog log = Assert.Single(LogToJson.bonusLogList);
+		Assert.Equal((LanguageController.Read("shopBtn"), chips), (log.content, log.getChip));
+		Assert.Equal(1, PlayerPrefs.GetInt("FIRST_PURCHASE_BONUS", 2));
+		EngineHost.Step();
+		Assert.Equal(boughtBefore, GameObject.Find("J_ItemPurchase") != null);
+	}
+
+	// A network error while recording: the dialog's retry records it again, marked as a retry, and the chips follow.
+	[Fact]
+	public void PurchaseRecordIsRetriedAfterANetworkError() {
+		GuestInLobby();
+		J_ItemPurchase shop = OpenShop();
+		shop.onMarketPurchase(ItemsForSale.CREDITS500000, "", new Dictionary<string, string> { { "signature", "sig" } });
+		NCMBStore.networkDown = true;
+		shop.onItemPurchased(ItemsForSale.CREDITS500000, "");
+		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() != null));
+		Assert.Equal(LanguageController.Read("ERROR_NETWORK_FAILED"), BootTests.DialogText());
+
+		NCMBStore.networkDown = false;
+		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().Retry();
+		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() == LanguageController.Read("MESSAGE_ITEM_PURCHASED")));
+		Assert.Equal("Retry: sig", Record("50man_chip")["signature"]);
+		Assert.Equal(1000000L, Convert.ToInt64(DBuser.userData["paidCredits"]));
+	}
+
+	// At MAX_CHIP the shop refuses before the store; near it, the chips added stop at MAX_CHIP.
+	[Fact]
+	public void ChipsStopAtMaxChip() {
+		GuestInLobby();
+		J_ItemPurchase shop = OpenShop();
+		DBuser.userData["paidCredits"] = SystemControl.MAX_CHIP - Convert.ToInt64(DBuser.userData["freeCredits"]);
+		GameObject.Find("J_ItemGroup/0/J_buttonItem").GetComponent<J_ItemPurchaseBtn>().PushBtn();
+		Assert.Equal(LanguageController.Read("ERROR_OVER_CHIP"), SystemControl.dialogMessages.Peek().Key);
+		Assert.False(SystemControl.showingLoading);
+		BootTests.StepUntil(() => false, 5);
+		CloseDialog();
+		Assert.False(SystemControl.showingDialog);
+
+		DBuser.userData["paidCredits"] = (long)DBuser.userData["paidCredits"] - 50000;
+		shop.onItemPurchased(ItemsForSale.CREDITS100000, "");
+		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() != null));
+		Assert.Equal(LanguageController.Read("ERROR_OVER_CHIP"), BootTests.DialogText());
+		Assert.True(BootTests.StepUntil(() => Record("10man_chip") != null && !SystemControl.showingLoading));
+		Assert.Equal((long)SystemControl.MAX_CHIP, DBuser.GetCreditsAll());
+	}
+
+	// The ad button waits for Tapjoy's connection; behind it, the earned currency times bonusChipFactor becomes free chips.
+	[Fact]
+	public void AdRewardAddsFreeChips() {
+		GuestInLobby();
+		SystemControl.systemMaster.bonusChipFactor = 2f;
+		OpenShop();
+		Assert.Equal("×2", GameObject.Find("FreeChip/itemFactor").GetComponent<Text>().text);
+		GameObject.Find("FreeChip/J_buttonAd").GetComponent<J_ItemPurchaseBtn>().PushAd();
+		Assert.False(SystemControl.showingLoading);
+
+		long free = Convert.ToInt64(DBuser.userData["freeCredits"]);
+		Ads.HandleEarnedCurrency("chips", 3000);
+		Assert.True(BootTests.StepUntil(() => Convert.ToInt64(DBuser.userData["freeCredits"]) == free + 6000));
+		NCMBObject record = Record("Tapjoy");
+		Assert.Equal((6000.0, "chips"), ((double)record["itemPrice"], (string)record["signature"]));
+		Assert.Equal(("Tapjoy", 6000L), (LogToJson.bonusLogList[0].content, LogToJson.bonusLogList[0].getChip));
+		Assert.Equal(0L, Convert.ToInt64(DBuser.userData["paidCredits"]));
+	}
+
+	[Fact]
+	public void ItemPurchaseShowsItsItem() {
+		GuestInLobby();
+		S_ItemPurchase.itemName = "VIP";
+		S_ItemPurchase.itemPrice = 480;
+		SystemControl.OpenPopup("S_ItemPurchase");
+		EngineHost.Step();
+		EngineHost.Step();
+		Assert.Equal("VIP", GameObject.Find("S_Item/itemName").GetComponent<Text>().text);
+		Assert.Equal("480円", GameObject.Find("S_Item/itemPrice").GetComponent<Text>().text);
+	}
+}
