@@ -14,9 +14,7 @@ namespace Facebook {
 	public delegate void FacebookDelegate(FBResult result);
 
 	public enum HttpMethod {
-		GET,
-		POST,
-		DELETE
+		GET
 	}
 }
 

@@ -71,7 +71,6 @@ namespace UnityEngine {
 
 	public enum NetworkReachability {
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork
 	}
 
@@ -112,10 +111,6 @@ namespace UnityEngine {
 	}
 
 	public enum ScreenOrientation {
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		LandscapeRight = 4,
 		AutoRotation = 5
 	}
 

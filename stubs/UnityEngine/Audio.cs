@@ -5,17 +5,7 @@ namespace UnityEngine {
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
-		public bool isPlaying { get; private set; }
 		public AudioClip lastPlayed { get; private set; }
-
-		public void Play() {
-			isPlaying = true;
-			lastPlayed = clip;
-		}
-
-		public void Stop() {
-			isPlaying = false;
-		}
 
 		public void PlayOneShot(AudioClip clip) {
 			lastPlayed = clip;

@@ -1,6 +1,4 @@
 // Stands in for Unity's UnityEngine.Component and Behaviour: what is attached to a GameObject, with Unity 4's shortcuts.
-using System;
-
 namespace UnityEngine {
 	public class Component : Object {
 		internal GameObject _gameObject;
@@ -19,11 +17,6 @@ namespace UnityEngine {
 			set { _gameObject.name = value; }
 		}
 
-		public string tag {
-			get { return _gameObject.tag; }
-			set { _gameObject.tag = value; }
-		}
-
 		public Renderer renderer {
 			get { return _gameObject.renderer; }
 		}
@@ -40,10 +33,6 @@ namespace UnityEngine {
 			return _gameObject.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type) {
-			return _gameObject.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>() {
 			return _gameObject.GetComponents<T>();
 		}
@@ -54,26 +43,6 @@ namespace UnityEngine {
 
 		public T[] GetComponentsInChildren<T>() {
 			return _gameObject.GetComponentsInChildren<T>();
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) {
-			return _gameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName) {
-			_gameObject.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value) {
-			_gameObject.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options) {
-			_gameObject.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) {
-			_gameObject.SendMessage(methodName, options);
 		}
 	}
 

@@ -19,10 +19,6 @@ namespace UnityEngine {
 			return new Vector2(a.x + b.x, a.y + b.y);
 		}
 
-		public static implicit operator Vector3(Vector2 v) {
-			return new Vector3(v.x, v.y, 0f);
-		}
-
 		public static implicit operator Vector2(Vector3 v) {
 			return new Vector2(v.x, v.y);
 		}
@@ -79,20 +75,8 @@ namespace UnityEngine {
 			return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		}
 
-		public static Vector3 operator -(Vector3 a) {
-			return new Vector3(-a.x, -a.y, -a.z);
-		}
-
 		public static Vector3 operator *(Vector3 a, float d) {
 			return new Vector3(a.x * d, a.y * d, a.z * d);
-		}
-
-		public static Vector3 operator *(float d, Vector3 a) {
-			return a * d;
-		}
-
-		public static Vector3 operator /(Vector3 a, float d) {
-			return new Vector3(a.x / d, a.y / d, a.z / d);
 		}
 
 		public static bool operator ==(Vector3 a, Vector3 b) {
@@ -232,15 +216,7 @@ namespace UnityEngine {
 			return Math.Abs(f);
 		}
 
-		public static int Abs(int i) {
-			return Math.Abs(i);
-		}
-
 		public static float Clamp(float value, float min, float max) {
-			return value < min ? min : value > max ? max : value;
-		}
-
-		public static int Clamp(int value, int min, int max) {
 			return value < min ? min : value > max ? max : value;
 		}
 
