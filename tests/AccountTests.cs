@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using NCMB;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,35 +7,21 @@ using Xunit;
 
 // Jobs 2 to 8 (account): from B_Registration's buttons and the popups of examples/Host, with the data store from the master data
 // and the Facebook stand-in; then the refusals and the network failures.
-public class AccountTests : IDisposable {
+public class AccountTests : GameTest {
 	const string FB_NAME = "Taro Facebook";
 	const string FB_EMAIL = "taro@facebook.example";
 
-	string dir = Path.Combine(Path.GetTempPath(), "baccarat-account-" + Guid.NewGuid().ToString("N"));
-	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-
 	public AccountTests() {
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-		NCMBStore.Load(AppContext.BaseDirectory + "NCMBMaster.json");
-		Config.loginMode = Config.CONFIG_LOGIN_MODE_UNPLAYED;
-		Config.localUserName = Config.localPassword = Config.localEmail = string.Empty;
-		PhotonHost.Reset();
-		LogToJson.gameLogList.Clear();
-		LogToJson.bonusLogList.Clear();
 		B_Registration.isFacebookCallback = false;
 		Facebook(null, null);
 	}
 
-	public void Dispose() {
+	public override void Dispose() {
 		foreach (string popup in new string[] { "D_CreateAccount", "E_Facebook", "F_Login", "R_PasswordReset", "K_Mypage" }) {
 			SystemControl.ClosePopup(popup);
 		}
-		NCMBStore.networkDown = false;
 		Facebook(null, null);
-		EngineHost.Reset();
-		PhotonHost.Reset();
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
-		Directory.Delete(dir, true);
+		base.Dispose();
 	}
 
 	// The account the Facebook stand-in signs in from now on (none: cancelled), signed out of the last one.
@@ -50,24 +35,14 @@ public class AccountTests : IDisposable {
 
 	// The app started (as after a log-out: no auto-login) up to B_Registration.
 	static B_Registration Registration() {
-		BootTests.Launch();
+		Launch();
 		A_Splash.autoLogin = false;
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "B_Registration"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "B_Registration"));
 		return GameObject.Find("B_Registration").GetComponent<B_Registration>();
 	}
 
-	// In the lobby, its entry done and its dialogs closed.
-	static void Lobby() {
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "C_Lobby"));
-		Assert.True(BootTests.StepUntil(() => !StartControl.isAwaked && !SystemControl.showingLoading && !DBuser.isNowLoading));
-		while (BootTests.DialogText() != null) {
-			GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().CloseThisDialog();
-			EngineHost.Step();
-		}
-	}
-
 	static T Popup<T>(string name) where T : Component {
-		Assert.True(BootTests.StepUntil(() => GameObject.Find(name) != null));
+		Assert.True(StepUntil(() => GameObject.Find(name) != null));
 		return GameObject.Find(name).GetComponent<T>();
 	}
 
@@ -77,8 +52,8 @@ public class AccountTests : IDisposable {
 
 	// The first dialog shown from now on.
 	static string Dialog() {
-		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() != null));
-		return BootTests.DialogText();
+		Assert.True(StepUntil(() => DialogText() != null));
+		return DialogText();
 	}
 
 	static string Read(string key) {
@@ -102,12 +77,12 @@ public class AccountTests : IDisposable {
 	static void Registered(string name, string password, string email, bool facebook) {
 		bool done = false;
 		DBuser.CreateUser((bool result, bool networkError) => done = result, name, password, email, facebook);
-		Assert.True(BootTests.StepUntil(() => done));
+		Assert.True(StepUntil(() => done));
 	}
 
 	static void Guest() {
 		Registration().PushToScreenC();
-		Lobby();
+		InLobby();
 	}
 
 	// The retry of the network dialog.
@@ -131,7 +106,7 @@ public class AccountTests : IDisposable {
 		Assert.Single(Find("avatarImages", "userObjectId", guest.ObjectId));
 
 		Registration().PushToScreenC();
-		Lobby();
+		InLobby();
 		Assert.Equal(guest.ObjectId, DBuser.user.ObjectId);
 		Assert.Single(Find("user", "loginType", 0));
 	}
@@ -154,7 +129,7 @@ public class AccountTests : IDisposable {
 		Type("D_InputEmail", "taro@example.com");
 		create.PushToScreenC();
 
-		Assert.True(BootTests.StepUntil(() => GameObject.Find("C_MyName").GetComponent<Text>().text == "taro"));
+		Assert.True(StepUntil(() => GameObject.Find("C_MyName").GetComponent<Text>().text == "taro"));
 		Assert.Null(GameObject.Find("D_CreateAccount"));
 		Assert.Equal("taro", GameObject.Find("K_NameText").GetComponent<Text>().text);
 		NCMBObject user = User("mailAddress", "taro@example.com");
@@ -220,8 +195,8 @@ public class AccountTests : IDisposable {
 		EngineHost.Step();
 		Assert.True(loggedIn);
 
-		BootTests.Launch();
-		Lobby();
+		Launch();
+		InLobby();
 		Assert.Equal(user.ObjectId, DBuser.user.ObjectId);
 		Assert.Equal(chips + 200000, DBuser.GetCreditsAll(User("mailAddress", FB_EMAIL)));
 	}
@@ -237,8 +212,8 @@ public class AccountTests : IDisposable {
 		connect.CloseThisDialog();
 		Assert.Equal(Config.CONFIG_LOGIN_MODE_FACEBOOK, Config.loginMode);
 
-		BootTests.Launch();
-		Lobby();
+		Launch();
+		InLobby();
 		NCMBObject user = User("mailAddress", FB_EMAIL);
 		Assert.Equal((FB_NAME, 2L, 300000L), (DBuser.user.UserName, user["loginType"], DBuser.GetCreditsAll(user)));
 	}
@@ -249,7 +224,7 @@ public class AccountTests : IDisposable {
 	[InlineData(true)]
 	public void LogOutReleasesTheDeviceAndGoesBackToTheTitle(bool fromMyPage) {
 		Guest();
-		Assert.True(BootTests.StepUntil(() => DBuser.userData.ContainsKey("activeDevice") && (string)DBuser.userData["activeDevice"] != ""));
+		Assert.True(StepUntil(() => DBuser.userData.ContainsKey("activeDevice") && (string)DBuser.userData["activeDevice"] != ""));
 		string id = DBuser.user.ObjectId;
 		if (fromMyPage) {
 			GameObject.Find("C_Script").GetComponent<C_Lobby>().PushToScreenK();
@@ -262,8 +237,8 @@ public class AccountTests : IDisposable {
 		Assert.Equal(Read("logoutDialogTxt"), dialog.messageText.text);
 		dialog.PushYes();
 
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "A_Splash"));
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "B_Registration"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "A_Splash"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "B_Registration"));
 		Assert.Null(NCMBUser.CurrentUser);
 		NCMBObject user = User("objectId", id);
 		Assert.Equal((false, ""), (user["isActive"], user["activeDevice"]));
@@ -363,7 +338,7 @@ public class AccountTests : IDisposable {
 		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().CloseThisDialog();
 		Facebook(FB_NAME, FB_EMAIL);
 		title.PushToScreenE();
-		Lobby();
+		InLobby();
 		Assert.Equal(FB_NAME, DBuser.user.UserName);
 	}
 
@@ -388,8 +363,8 @@ public class AccountTests : IDisposable {
 		NCMBStore.networkDown = false;
 		Retry();
 
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "A_Splash"));
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName != "A_Splash"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "A_Splash"));
+		Assert.True(StepUntil(() => Application.loadedLevelName != "A_Splash"));
 		Assert.Equal(savedGuest ? "C_Lobby" : "B_Registration", Application.loadedLevelName);
 	}
 

@@ -1,55 +1,10 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using NCMB;
 using UnityEngine;
 using Xunit;
 
 // Job 1 (boot): A_Splash as the host starts it, with the scenes of examples/Host and the data store from the master data.
-public class BootTests : IDisposable {
-	string dir = Path.Combine(Path.GetTempPath(), "baccarat-boot-" + Guid.NewGuid().ToString("N"));
-	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-
-	public BootTests() {
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-		NCMBStore.Load(AppContext.BaseDirectory + "NCMBMaster.json");
-		Config.loginMode = Config.CONFIG_LOGIN_MODE_UNPLAYED;
-		Config.localUserName = Config.localPassword = Config.localEmail = string.Empty;
-	}
-
-	public void Dispose() {
-		EngineHost.Reset();
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
-		Directory.Delete(dir, true);
-	}
-
-	// The app (re)started on this device: nothing on screen, the game's statics as at launch, A_Splash loading.
-	internal static void Launch() {
-		EngineHost.Reset();
-		SystemControl.showingDialog = SystemControl.showingLoading = false;
-		SystemControl.dialogMessages.Clear();
-		SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
-		SystemControl.networkJob = SystemControl.NETWORK_JOB_NONE;
-		SystemControl.dialogInputStatus = 0;
-		Y_Dialog.isOpen = W_InputDialog.isOpen = Y_Dialog.isUseCallbackFlag = false;
-		A_Splash.autoLogin = true;
-		DBuser.user = new NCMBUser();
-		Scenes.RegisterAll();
-		Application.LoadLevel("A_Splash");
-	}
-
-	internal static bool StepUntil(Func<bool> done, int frames = 300) {
-		for (int i = 0; i < frames && !done(); i++) {
-			EngineHost.Step();
-		}
-		return done();
-	}
-
-	internal static string DialogText() {
-		GameObject dialog = GameObject.Find("Y_Dialog");
-		return dialog == null ? null : dialog.GetComponent<Y_Dialog>().messageText.text;
-	}
-
+public class BootTests : GameTest {
 	static void SetSystemMaster(string key, object value) {
 		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("systemMaster");
 		query.FindAsync((List<NCMBObject> objList, NCMBException e) => {

@@ -1,23 +1,7 @@
-using System;
-using System.IO;
 using Xunit;
 
 // The local config (login mode and account) that the boot (job 1) reads back.
-public class ConfigTests : IDisposable {
-	string dir = Path.Combine(Path.GetTempPath(), "baccarat-config-" + Guid.NewGuid().ToString("N"));
-	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-
-	public ConfigTests() {
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-	}
-
-	public void Dispose() {
-		Config.loginMode = Config.CONFIG_LOGIN_MODE_UNPLAYED;
-		Config.localUserName = Config.localPassword = Config.localEmail = string.Empty;
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
-		Directory.Delete(dir, true);
-	}
-
+public class ConfigTests : GameTest {
 	[Fact]
 	public void SavedConfigLoadsBackInAFreshFolder() {
 		Config.loginMode = Config.CONFIG_LOGIN_MODE_REGUSER;

@@ -1,27 +1,20 @@
-using System;
 using System.Globalization;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 // Job 25: LanguageStarter picks the device's language and loads Resources/LanguageData; LanguageController reads from it.
-public class LanguageTests : IDisposable {
-	string dir = Path.Combine(Path.GetTempPath(), "baccarat-lang-" + Guid.NewGuid().ToString("N"));
-	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+public class LanguageTests : GameTest {
 	CultureInfo culture = CultureInfo.CurrentCulture, uiCulture = CultureInfo.CurrentUICulture;
 
 	public LanguageTests() {
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
 		LanguageController.langs = null;
 	}
 
-	public void Dispose() {
-		EngineHost.Reset();
+	public override void Dispose() {
 		CultureInfo.CurrentCulture = culture;
 		CultureInfo.CurrentUICulture = uiCulture;
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
-		Directory.Delete(dir, true);
+		base.Dispose();
 	}
 
 	static void StartOn(string device) {

@@ -1,45 +1,21 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using NCMB;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 // Jobs 9 to 15: the lobby (C_Lobby with the Q_RoomSelect pane of examples/Host), the data store from the master data and the Photon stand-in.
-public class LobbyTests : IDisposable {
-	string dir = Path.Combine(Path.GetTempPath(), "baccarat-lobby-" + Guid.NewGuid().ToString("N"));
-	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-
+public class LobbyTests : GameTest {
 	public LobbyTests() {
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-		NCMBStore.Load(AppContext.BaseDirectory + "NCMBMaster.json");
-		Config.loginMode = Config.CONFIG_LOGIN_MODE_UNPLAYED;
-		Config.localUserName = Config.localPassword = Config.localEmail = string.Empty;
-		PhotonHost.Reset();
 		DBuserList.rankingCache = null;
-		LogToJson.bonusLogList.Clear();
-	}
-
-	// The data store's answers still on their way are delivered: a lost one would leave DBgameRoom loading for the next test.
-	public void Dispose() {
-		NCMBStore.networkDown = false;
-		BootTests.StepUntil(() => !DBgameRoom.isNowLoading && !DBuser.isNowLoading, 30);
-		EngineHost.Reset();
-		PhotonHost.Reset();
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
-		Directory.Delete(dir, true);
 	}
 
 	// A new guest's first lobby entry; table_1 is only its name here. The dialogs shown, closed.
 	static List<string> EnterLobby() {
-		BootTests.Launch();
+		List<string> shown = GuestInLobby();
 		EngineHost.RegisterScene("table_1", () => { });
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "B_Registration"));
-		GameObject.Find("B_Registration").GetComponent<B_Registration>().PushToScreenC();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "C_Lobby"));
-		Settle();
-		return CloseDialogs();
+		return shown;
 	}
 
 	// Back to the lobby with the user's data as set.
@@ -53,23 +29,6 @@ public class LobbyTests : IDisposable {
 	static void BackToLobby() {
 		PhotonNetwork.isMessageQueueRunning = true;
 		ReenterLobby();
-	}
-
-	// The lobby entry saved and the tables listed.
-	static void Settle() {
-		Assert.True(BootTests.StepUntil(() => !StartControl.isAwaked && !SystemControl.showingLoading && !DBuser.isNowLoading && !DBgameRoom.isNowLoading));
-	}
-
-	// The texts of the dialogs shown (on the next frame), each closed with OK.
-	static List<string> CloseDialogs() {
-		EngineHost.Step();
-		List<string> texts = new List<string>();
-		for (string text = BootTests.DialogText(); text != null; text = BootTests.DialogText()) {
-			texts.Add(text);
-			GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().CloseThisDialog();
-			EngineHost.Step();
-		}
-		return texts;
 	}
 
 	static string Read(string key) {
@@ -173,13 +132,13 @@ public class LobbyTests : IDisposable {
 	public void SecondDeviceGetsSameTimeLogin() {
 		EnterLobby();
 		PlayerPrefs.SetString("ACTIVE_DEVICE", string.Empty);
-		BootTests.Launch();
+		Launch();
 		EngineHost.RegisterScene("table_1", () => { });
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "B_Registration"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "B_Registration"));
 		GameObject.Find("B_Registration").GetComponent<B_Registration>().PushToScreenC();
-		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() == Read("ERROR_SAME_TIME_LOGIN")));
+		Assert.True(StepUntil(() => DialogText() == Read("ERROR_SAME_TIME_LOGIN")));
 		CloseDialogs();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "A_Splash"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "A_Splash"));
 		Assert.Null(NCMBUser.CurrentUser);
 	}
 
@@ -211,7 +170,7 @@ public class LobbyTests : IDisposable {
 
 	static void OpenPreview(string table) {
 		GameObject.Find(table).GetComponent<LobbyTableBtnGUI>().SelectTable();
-		Assert.True(BootTests.StepUntil(() => DBgameRoom.objectGameRoom != null && Tables().seatBtn.interactable));
+		Assert.True(StepUntil(() => DBgameRoom.objectGameRoom != null && Tables().seatBtn.interactable));
 		EngineHost.Step();
 	}
 
@@ -279,7 +238,7 @@ public class LobbyTests : IDisposable {
 		Assert.Equal(offered, tables.resetBtn.gameObject.activeSelf);
 		if (offered) {
 			tables.OnResetButton();
-			Assert.True(BootTests.StepUntil(() => tables.speedSelectCanvas.activeSelf));
+			Assert.True(StepUntil(() => tables.speedSelectCanvas.activeSelf));
 			NCMBObject room = StoredRoom(102);
 			Assert.Empty((System.Collections.IList)room["scoreWinner"]);
 			Assert.Equal(0L, room["gameSpeed"]);
@@ -294,7 +253,7 @@ public class LobbyTests : IDisposable {
 		OpenPreview("103");
 		Tables().speedLow.isOn = true;
 		Tables().GoToTable();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "table_1"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "table_1"));
 		Assert.Equal("103", PhotonNetwork.room.name);
 		Assert.Equal("1", PhotonNetwork.room.customProperties["speed"]);
 		EngineHost.Step();
@@ -317,12 +276,12 @@ public class LobbyTests : IDisposable {
 		OpenPreview("104");
 		Tables().GoToTable();
 		if (joined) {
-			Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "table_1"));
+			Assert.True(StepUntil(() => Application.loadedLevelName == "table_1"));
 			EngineHost.Step();
 			Assert.Equal(3L, StoredRoom(104)["userNum"]);
 		} else {
-			Assert.True(BootTests.StepUntil(() => BootTests.DialogText() != null));
-			Assert.Equal(Read("ERROR_ROOM_PLAYER_FULL"), BootTests.DialogText());
+			Assert.True(StepUntil(() => DialogText() != null));
+			Assert.Equal(Read("ERROR_ROOM_PLAYER_FULL"), DialogText());
 			Assert.Equal("C_Lobby", Application.loadedLevelName);
 		}
 	}
@@ -335,7 +294,7 @@ public class LobbyTests : IDisposable {
 	public void QuickSeatTakesTheFirstTableOfTheStake() {
 		EnterLobby();
 		PushRoomIn();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "table_1"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "table_1"));
 		Assert.Equal(1000, TableControl.tens);
 		Assert.Equal("401", PhotonNetwork.room.name);
 		EngineHost.Step();
@@ -353,7 +312,7 @@ public class LobbyTests : IDisposable {
 		EnterLobby();
 		DBuser.userData["freeCredits"] = chips;
 		PushRoomIn();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "table_1"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "table_1"));
 		Assert.Equal(tens, TableControl.tens);
 		Assert.Equal(table, PhotonNetwork.room.name);
 	}
@@ -365,10 +324,10 @@ public class LobbyTests : IDisposable {
 		EnterLobby();
 		DBuser.userData["freeCredits"] = chips;
 		PushRoomIn();
-		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() != null));
-		Assert.Equal(Read(message), BootTests.DialogText());
+		Assert.True(StepUntil(() => DialogText() != null));
+		Assert.Equal(Read(message), DialogText());
 		Assert.True(GameObject.Find("C_buttonRoomIn").GetComponent<Button>().interactable);
-		BootTests.StepUntil(() => false, 10);
+		StepUntil(() => false, 10);
 		Assert.Equal("C_Lobby", Application.loadedLevelName);
 	}
 
@@ -382,7 +341,7 @@ public class LobbyTests : IDisposable {
 		DBgameRoom.objectGameRoom.SaveAsync();
 		SeedRoom(403, 2, LobbyController.GAME_MAX_PLAYER_COUNT - 1);
 		PushRoomIn();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "table_1"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "table_1"));
 		Assert.Equal("403", PhotonNetwork.room.name);
 
 		BackToLobby();
@@ -391,7 +350,7 @@ public class LobbyTests : IDisposable {
 			SeedRoom(table, 2, LobbyController.GAME_MAX_PLAYER_COUNT);
 		}
 		PushRoomIn();
-		BootTests.StepUntil(() => false, 10);
+		StepUntil(() => false, 10);
 		Assert.Equal("C_Lobby", Application.loadedLevelName);
 		Assert.True(GameObject.Find("C_buttonRoomIn").GetComponent<Button>().interactable);
 		Assert.False(SystemControl.showingLoading);
@@ -415,7 +374,7 @@ public class LobbyTests : IDisposable {
 		TypeSecretKey("1234");
 		Assert.False(SecretKeyController.secretKeyDialog.enabled);
 		Tables().GoToTable();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "table_1"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "table_1"));
 		Assert.Equal("1234", StoredRoom(401)["secretKey"]);
 		Assert.True(SecretKeyController.isDispSecretKey);
 		Assert.Equal("1234", SecretKeyController.dispSecretKey);
@@ -426,10 +385,10 @@ public class LobbyTests : IDisposable {
 		Assert.True(SecretKeyController.secretKeyDialog.enabled);
 		Assert.Equal(Read("SecretKeyTxt3"), GameObject.Find("SecretKeyDialog/Message").GetComponent<Text>().text);
 		TypeSecretKey("9999");
-		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() != null));
+		Assert.True(StepUntil(() => DialogText() != null));
 		Assert.Equal(Read("SecretKeyTxt6"), CloseDialogs()[0]);
 		TypeSecretKey("1234");
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "table_1"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "table_1"));
 		Assert.Equal("401", PhotonNetwork.room.name);
 		Assert.Equal("1234", SecretKeyController.dispSecretKey);
 
@@ -467,11 +426,11 @@ public class LobbyTests : IDisposable {
 		Text results = GameObject.Find("P_fieldResult/Text").GetComponent<Text>();
 		NCMBStore.networkDown = true;
 		room.CallRoomData(102);
-		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() != null));
-		Assert.Equal(Read("ERROR_NETWORK_FAILED"), BootTests.DialogText());
+		Assert.True(StepUntil(() => DialogText() != null));
+		Assert.Equal(Read("ERROR_NETWORK_FAILED"), DialogText());
 		NCMBStore.networkDown = false;
 		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().Retry();
-		Assert.True(BootTests.StepUntil(() => results.text != ""));
+		Assert.True(StepUntil(() => results.text != ""));
 		Assert.Equal("1/0/0/52\n2/0/0/52\n", results.text);
 	}
 }

@@ -1,23 +1,7 @@
-using System;
-using System.IO;
 using Xunit;
 
 // Job 24: game and bonus logs written to, read back from and deleted in persistentDataPath/Database.
-public class LogTests : IDisposable {
-	string dir = Path.Combine(Path.GetTempPath(), "baccarat-log-" + Guid.NewGuid().ToString("N"));
-	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-
-	public LogTests() {
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-		LogToJson.gameLogList.Clear();
-		LogToJson.bonusLogList.Clear();
-	}
-
-	public void Dispose() {
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
-		Directory.Delete(dir, true);
-	}
-
+public class LogTests : GameTest {
 	[Fact]
 	public void GameLogAddsUpPerTableAndReadsBackFromTheFile() {
 		LogToJson.writeGameLog("3", true, true, 500);

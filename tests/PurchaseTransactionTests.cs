@@ -1,21 +1,10 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using NCMB;
 using UnityEngine;
 using Xunit;
 
 // DBpurchaseTransaction.AppendTransaction: the purchase record in the data store, and its network-error branch.
-public class PurchaseTransactionTests : IDisposable {
-	public PurchaseTransactionTests() {
-		EngineHost.Reset();
-		NCMBStore.Load(Path.Combine(AppContext.BaseDirectory, "NCMBMaster.json"));
-	}
-
-	public void Dispose() {
-		NCMBStore.networkDown = false;
-	}
-
+public class PurchaseTransactionTests : GameTest {
 	static List<NCMBObject> Records(string userObjectId) {
 		List<NCMBObject> found = null;
 		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("purchaseTransaction");

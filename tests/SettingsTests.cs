@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using NCMB;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,28 +7,17 @@ using Xunit;
 
 // Job 23: the settings menu (MenuUI on "Setting", as at the table) of a guest: toggles kept in PlayerPrefs and in the static flags,
 // board type, card direction, colours, the support mail, the game and bonus logs (X_Log) and the shop.
-public class SettingsTests : IDisposable {
-	string dir = Path.Combine(Path.GetTempPath(), "baccarat-settings-" + Guid.NewGuid().ToString("N"));
-	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-
+public class SettingsTests : GameTest {
 	public SettingsTests() {
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-		NCMBStore.Load(AppContext.BaseDirectory + "NCMBMaster.json");
-		Config.loginMode = Config.CONFIG_LOGIN_MODE_UNPLAYED;
-		Config.localUserName = Config.localPassword = Config.localEmail = string.Empty;
-		LogToJson.gameLogList.Clear();
-		LogToJson.bonusLogList.Clear();
-		ShopTests.GuestInLobby();
+		GuestInLobby();
 	}
 
-	public void Dispose() {
+	public override void Dispose() {
 		ShopTests.CloseShop();
-		EngineHost.Reset();
 		MenuUI.isSound = MenuUI.isVoice = MenuUI.isVib = MenuUI.isSqueeze = MenuUI.isAlarm = true;
 		Board.isAutoBoardShow = Board.isPairShow = Board.isNumShow = Board.isColorChange = true;
 		Board.isTieView = false;
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
-		Directory.Delete(dir, true);
+		base.Dispose();
 	}
 
 	// The toggles that MenuUI looks up (on, as saved in the scene) and the key each one's On Value Changed hands to MenuUI.ChangeToggle.
@@ -156,7 +144,7 @@ public class SettingsTests : IDisposable {
 		MenuUI menu = OpenSettings();
 
 		menu.GameLogAppear();
-		Assert.True(BootTests.StepUntil(() => GameObject.Find("X_Log/X_Title") != null && GameObject.Find("X_Log/X_Title").GetComponent<Text>().text != ""));
+		Assert.True(StepUntil(() => GameObject.Find("X_Log/X_Title") != null && GameObject.Find("X_Log/X_Title").GetComponent<Text>().text != ""));
 		X_Log log = GameObject.Find("X_Log").GetComponent<X_Log>();
 		Assert.Equal(LanguageController.Read("gameLogTxt"), log.titleText.text);
 		string[] lines = log.logText.text.Split('\n');
@@ -166,7 +154,7 @@ public class SettingsTests : IDisposable {
 		EngineHost.Step();
 
 		menu.BonusLogAppear();
-		Assert.True(BootTests.StepUntil(() => GameObject.Find("X_Log/X_Title") != null && GameObject.Find("X_Log/X_Title").GetComponent<Text>().text != ""));
+		Assert.True(StepUntil(() => GameObject.Find("X_Log/X_Title") != null && GameObject.Find("X_Log/X_Title").GetComponent<Text>().text != ""));
 		log = GameObject.Find("X_Log").GetComponent<X_Log>();
 		Assert.Equal(LanguageController.Read("bonusLogTxt"), log.titleText.text);
 		Assert.EndsWith("  Tapjoy  " + 6000.ToString("N0") + "\n", log.logText.text);
@@ -175,7 +163,7 @@ public class SettingsTests : IDisposable {
 	[Fact]
 	public void ShopOpensTheItemPurchase() {
 		OpenSettings().ShopAppear();
-		Assert.True(BootTests.StepUntil(() => GameObject.Find("J_ItemGroup") != null && GameObject.Find("J_ItemGroup").transform.childCount == 7));
+		Assert.True(StepUntil(() => GameObject.Find("J_ItemGroup") != null && GameObject.Find("J_ItemGroup").transform.childCount == 7));
 		Assert.Equal(SystemControl.popupLevel, J_ItemPurchase.myPopupLevel);
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using NCMB;
 using Soomla.Store;
 using UnityEngine;
@@ -9,24 +8,10 @@ using Xunit;
 
 // Jobs 21 and 22: the shop (J_ItemPurchase) opened from the lobby by a guest, the store that answers unpaid, and behind the store
 // the game's after-purchase handler and the ad reward (Ads.HandleEarnedCurrency); S_ItemPurchase.
-public class ShopTests : IDisposable {
-	string dir = Path.Combine(Path.GetTempPath(), "baccarat-shop-" + Guid.NewGuid().ToString("N"));
-	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-
-	public ShopTests() {
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-		NCMBStore.Load(AppContext.BaseDirectory + "NCMBMaster.json");
-		Config.loginMode = Config.CONFIG_LOGIN_MODE_UNPLAYED;
-		Config.localUserName = Config.localPassword = Config.localEmail = string.Empty;
-		LogToJson.bonusLogList.Clear();
-	}
-
-	public void Dispose() {
+public class ShopTests : GameTest {
+	public override void Dispose() {
 		CloseShop();
-		NCMBStore.networkDown = false;
-		EngineHost.Reset();
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
-		Directory.Delete(dir, true);
+		base.Dispose();
 	}
 
 	// The shop's store handlers are let go when it closes.
@@ -37,23 +22,9 @@ public class ShopTests : IDisposable {
 		}
 	}
 
-	// A guest who has just started to play, in the lobby with the welcome message read.
-	internal static void GuestInLobby() {
-		BootTests.Launch();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "B_Registration"));
-		GameObject.Find("B_Registration").GetComponent<B_Registration>().PushToScreenC();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "C_Lobby" && BootTests.DialogText() != null && !SystemControl.showingLoading));
-		CloseDialog();
-	}
-
-	static void CloseDialog() {
-		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().CloseThisDialog();
-		EngineHost.Step();
-	}
-
 	static J_ItemPurchase OpenShop() {
 		GameObject.Find("C_Script").GetComponent<C_Lobby>().PushToScreenJ();
-		Assert.True(BootTests.StepUntil(() => GameObject.Find("J_ItemGroup") != null && GameObject.Find("J_ItemGroup").transform.childCount == 7));
+		Assert.True(StepUntil(() => GameObject.Find("J_ItemGroup") != null && GameObject.Find("J_ItemGroup").transform.childCount == 7));
 		EngineHost.Step();
 		return GameObject.Find("J_Script").GetComponent<J_ItemPurchase>();
 	}
@@ -85,8 +56,8 @@ public class ShopTests : IDisposable {
 		long credits = DBuser.GetCreditsAll();
 		GameObject.Find("J_ItemGroup/0/J_buttonItem").GetComponent<J_ItemPurchaseBtn>().PushBtn();
 		Assert.True(SystemControl.showingLoading);
-		Assert.True(BootTests.StepUntil(() => !SystemControl.showingLoading, 5));
-		BootTests.StepUntil(() => false, 5);
+		Assert.True(StepUntil(() => !SystemControl.showingLoading, 5));
+		StepUntil(() => false, 5);
 		Assert.Equal(credits, DBuser.GetCreditsAll());
 		Assert.Null(Record("10man_chip"));
 		Assert.False(SystemControl.showingDialog);
@@ -110,9 +81,9 @@ public class ShopTests : IDisposable {
 
 		shop.onMarketPurchase(ItemsForSale.CREDITS100000, "", new Dictionary<string, string> { { "signature", "store-signature" } });
 		shop.onItemPurchased(ItemsForSale.CREDITS100000, "");
-		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() != null));
+		Assert.True(StepUntil(() => DialogText() != null));
 
-		Assert.Equal(LanguageController.Read("MESSAGE_ITEM_PURCHASED"), BootTests.DialogText());
+		Assert.Equal(LanguageController.Read("MESSAGE_ITEM_PURCHASED"), DialogText());
 		NCMBObject record = Record("10man_chip");
 		Assert.Equal((DBuser.user.ObjectId, 100000.0, "store-signature"), ((string)record["userObjectId"], (double)record["itemPrice"], (string)record["signature"]));
 		Assert.Equal((chips, free), (Convert.ToInt64(DBuser.userData["paidCredits"]), Convert.ToInt64(DBuser.userData["freeCredits"])));
@@ -131,12 +102,12 @@ public class ShopTests : IDisposable {
 		shop.onMarketPurchase(ItemsForSale.CREDITS500000, "", new Dictionary<string, string> { { "signature", "sig" } });
 		NCMBStore.networkDown = true;
 		shop.onItemPurchased(ItemsForSale.CREDITS500000, "");
-		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() != null));
-		Assert.Equal(LanguageController.Read("ERROR_NETWORK_FAILED"), BootTests.DialogText());
+		Assert.True(StepUntil(() => DialogText() != null));
+		Assert.Equal(LanguageController.Read("ERROR_NETWORK_FAILED"), DialogText());
 
 		NCMBStore.networkDown = false;
 		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().Retry();
-		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() == LanguageController.Read("MESSAGE_ITEM_PURCHASED")));
+		Assert.True(StepUntil(() => DialogText() == LanguageController.Read("MESSAGE_ITEM_PURCHASED")));
 		Assert.Equal("Retry: sig", Record("50man_chip")["signature"]);
 		Assert.Equal(1000000L, Convert.ToInt64(DBuser.userData["paidCredits"]));
 	}
@@ -150,15 +121,16 @@ public class ShopTests : IDisposable {
 		GameObject.Find("J_ItemGroup/0/J_buttonItem").GetComponent<J_ItemPurchaseBtn>().PushBtn();
 		Assert.Equal(LanguageController.Read("ERROR_OVER_CHIP"), SystemControl.dialogMessages.Peek().Key);
 		Assert.False(SystemControl.showingLoading);
-		BootTests.StepUntil(() => false, 5);
-		CloseDialog();
+		StepUntil(() => false, 5);
+		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().CloseThisDialog();
+		EngineHost.Step();
 		Assert.False(SystemControl.showingDialog);
 
 		DBuser.userData["paidCredits"] = (long)DBuser.userData["paidCredits"] - 50000;
 		shop.onItemPurchased(ItemsForSale.CREDITS100000, "");
-		Assert.True(BootTests.StepUntil(() => BootTests.DialogText() != null));
-		Assert.Equal(LanguageController.Read("ERROR_OVER_CHIP"), BootTests.DialogText());
-		Assert.True(BootTests.StepUntil(() => Record("10man_chip") != null && !SystemControl.showingLoading));
+		Assert.True(StepUntil(() => DialogText() != null));
+		Assert.Equal(LanguageController.Read("ERROR_OVER_CHIP"), DialogText());
+		Assert.True(StepUntil(() => Record("10man_chip") != null && !SystemControl.showingLoading));
 		Assert.Equal((long)SystemControl.MAX_CHIP, DBuser.GetCreditsAll());
 	}
 
@@ -174,7 +146,7 @@ public class ShopTests : IDisposable {
 
 		long free = Convert.ToInt64(DBuser.userData["freeCredits"]);
 		Ads.HandleEarnedCurrency("chips", 3000);
-		Assert.True(BootTests.StepUntil(() => Convert.ToInt64(DBuser.userData["freeCredits"]) == free + 6000));
+		Assert.True(StepUntil(() => Convert.ToInt64(DBuser.userData["freeCredits"]) == free + 6000));
 		NCMBObject record = Record("Tapjoy");
 		Assert.Equal((6000.0, "chips"), ((double)record["itemPrice"], (string)record["signature"]));
 		Assert.Equal(("Tapjoy", 6000L), (LogToJson.bonusLogList[0].content, LogToJson.bonusLogList[0].getChip));

@@ -9,49 +9,14 @@ using Xunit;
 
 // Jobs 16 to 20 from the lobby a new guest reaches (the scenes of examples/Host, the data store from the master data):
 // the ranking and friends panes, my page and follows, the vault, the avatar; then the rules they rest on.
-public class SocialTests : IDisposable {
-	string dir = Path.Combine(Path.GetTempPath(), "baccarat-social-" + Guid.NewGuid().ToString("N"));
-	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-
-	public SocialTests() {
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-		NCMBStore.Load(AppContext.BaseDirectory + "NCMBMaster.json");
-		Config.loginMode = Config.CONFIG_LOGIN_MODE_UNPLAYED;
-		Config.localUserName = Config.localPassword = Config.localEmail = string.Empty;
-	}
-
-	public void Dispose() {
-		EngineHost.Reset();
-		PhotonHost.Reset();
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
-		Directory.Delete(dir, true);
-	}
-
-	// A new guest in the lobby, its messages closed.
-	static void ToLobby() {
-		PhotonHost.Reset();
-		BootTests.Launch();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "B_Registration"));
-		GameObject.Find("B_Registration").GetComponent<B_Registration>().PushToScreenC();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "C_Lobby"));
-		BootTests.StepUntil(() => false, 10);
-		CloseDialogs();
-	}
-
-	static void CloseDialogs() {
-		for (GameObject dialog = GameObject.Find("Y_Dialog"); dialog != null; dialog = GameObject.Find("Y_Dialog")) {
-			dialog.GetComponent<Y_Dialog>().CloseThisDialog();
-			EngineHost.Step();
-		}
-	}
-
+public class SocialTests : GameTest {
 	static C_Lobby Lobby() {
 		return GameObject.Find("C_Script").GetComponent<C_Lobby>();
 	}
 
 	static T Popup<T>(Action open, string name) {
 		open();
-		BootTests.StepUntil(() => false, 6);
+		StepUntil(() => false, 6);
 		return GameObject.Find(name).GetComponent<T>();
 	}
 
@@ -115,23 +80,23 @@ public class SocialTests : IDisposable {
 
 	static void StepUntilShown(Action push) {
 		push();
-		BootTests.StepUntil(() => false, 8);
+		StepUntil(() => false, 8);
 		Assert.False(SystemControl.showingLoading);
 	}
 
 	// Job 16: chips won and lost feed the day's and the year's boards; the ranking pane shows yesterday's board, the year's and the gold board.
 	[Fact]
 	public void RankingPaneShowsTheBoardsThatAddChipsFeeds() {
-		ToLobby();
+		GuestInLobby();
 		string me = DBuser.user.UserName;
 		DateTime yesterday = DateTime.UtcNow.Date.AddDays(-1);
 		NCMBObject rival = Save("user", "userName", "RIVAL", "gold", 3L, "paidCredits", 0L, "country", "JP");
 		Save("avatarImages", "userObjectId", rival.ObjectId, "imageData", Convert.ToBase64String(new Texture2D(32, 32).EncodeToPNG()));
 		Save("leaderBoardDaily", "userName", "RIVAL", "userObjectId", rival.ObjectId, "credits", 9000L, "recordDate", Day(yesterday), "country", "JP");
 		DBuser.AddChips(null, 5000, true);
-		BootTests.StepUntil(() => false, 5);
+		StepUntil(() => false, 5);
 		DBuser.AddChips(null, -2000, true);
-		BootTests.StepUntil(() => false, 5);
+		StepUntil(() => false, 5);
 
 		C_Lobby lobby = Lobby();
 		StepUntilShown(lobby.PushToScreenG);
@@ -148,14 +113,14 @@ public class SocialTests : IDisposable {
 		StepUntilShown(ranking.ShowGoldData);
 		Assert.Null(GameObject.Find("G_rankingHeader"));
 		Assert.Equal(new[] { "1 RIVAL 3 JP", "2 " + me + " 0 " + DBuser.GetCountry() }, RankingLines());
-		BootTests.StepUntil(() => false, 5);
+		StepUntil(() => false, 5);
 		Assert.Equal(32, RankingAvatar(0).texture.width);
 	}
 
 	// Previous and next term move the board's date, next hidden at the newest; a board fetched once comes from the cache (flags too) until the pane opens again.
 	[Fact]
 	public void RankingTermsAndCache() {
-		ToLobby();
+		GuestInLobby();
 		DateTime yesterday = DateTime.UtcNow.Date.AddDays(-1);
 		Save("leaderBoardDaily", "userName", "RIVAL", "userObjectId", "r1", "credits", 9000L, "recordDate", Day(yesterday), "country", "JP");
 		C_Lobby lobby = Lobby();
@@ -207,14 +172,14 @@ public class SocialTests : IDisposable {
 	// Job 17: the following and followers lists; a friend's table joined from the list.
 	[Fact]
 	public void FriendsPaneListsFriendsAndJoinsTheirTable() {
-		ToLobby();
+		GuestInLobby();
 		NCMBObject ann = Player("ANN", "JP", 3, 250000, "101");
 		NCMBObject bob = Player("BOB", "US", 1, 1200, "0");
 		DBuser.userData["following"] = new List<string> { ann.ObjectId, bob.ObjectId };
 		DBuser.userData["followed"] = new List<string> { ann.ObjectId };
 		DBuser.userData.SaveAsync();
 		PhotonHost.AddRoom("101", 1, 5, new ExitGames.Client.Photon.Hashtable { { "rn", "101" }, { "speed", "1" }, { "enter", "1" } });
-		BootTests.StepUntil(() => false, 5);
+		StepUntil(() => false, 5);
 
 		StepUntilShown(Lobby().PushToScreenH);
 		Assert.Equal(new[] { "ANN JP Lv.3 250,000 101 seated", "BOB US Lv.1 1,200 " }, FriendLines());
@@ -223,7 +188,7 @@ public class SocialTests : IDisposable {
 		Assert.Equal(new[] { "ANN JP Lv.3 250,000 101 seated" }, FriendLines());
 
 		GameObject.Find("101").GetComponent<H_FriendsBtn>().PushBtn();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "table_1"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "table_1"));
 		Assert.Equal("101", PhotonNetwork.room.name);
 		Assert.Equal(2, PhotonNetwork.room.playerCount);
 		Assert.Equal("101", Stored(DBuser.user.ObjectId)["nowRoom"]);
@@ -234,22 +199,22 @@ public class SocialTests : IDisposable {
 	[InlineData(150000L, "ERROR_LESS_CHIP")]
 	[InlineData(SystemControl.MAX_CHIP, "ERROR_OVER_CHIP")]
 	public void FriendsTableChipChecks(long chips, string message) {
-		ToLobby();
+		GuestInLobby();
 		NCMBObject ann = Player("ANN", "JP", 3, 250000, "601");
 		DBuser.userData["following"] = new List<string> { ann.ObjectId };
 		SetChips(chips, 0, 0);
 		StepUntilShown(Lobby().PushToScreenH);
 		H_FriendsBtn join = GameObject.Find("601").GetComponent<H_FriendsBtn>();
 		join.PushBtn();
-		BootTests.StepUntil(() => false, 5);
-		Assert.Equal(LanguageController.Read(message), BootTests.DialogText());
+		StepUntil(() => false, 5);
+		Assert.Equal(LanguageController.Read(message), DialogText());
 		Assert.True(join.btn.interactable);
 		Assert.Equal("C_Lobby", Application.loadedLevelName);
 	}
 
 	[Fact]
 	public void FriendsInviteGoesToFacebook() {
-		ToLobby();
+		GuestInLobby();
 		Environment.SetEnvironmentVariable("FACEBOOK_USER_NAME", null);
 		FB.Login("public_profile,email,user_friends", null);
 		StepUntilShown(Lobby().PushToScreenH);
@@ -286,7 +251,7 @@ public class SocialTests : IDisposable {
 	// Job 18: one's own page with its buttons; another user's page follows and unfollows, on both users' lists.
 	[Fact]
 	public void MyPageShowsOwnPageAndFollowsAnother() {
-		ToLobby();
+		GuestInLobby();
 		SetChips(120000, 3000, 2);
 		K_Mypage page = Popup<K_Mypage>(Lobby().PushToScreenK, "K_Mypage");
 		Assert.Equal(DBuser.user.UserName, TextOf("K_NameText"));
@@ -305,8 +270,8 @@ public class SocialTests : IDisposable {
 		Assert.Equal("ANN", TextOf("K_NameText"));
 		Assert.NotNull(GameObject.Find("K_buttonFollow"));
 		page.AddFollowing();
-		BootTests.StepUntil(() => false, 3);
-		Assert.Equal(LanguageController.Read("MESSAGE_FOLLOW_ADDED"), BootTests.DialogText());
+		StepUntil(() => false, 3);
+		Assert.Equal(LanguageController.Read("MESSAGE_FOLLOW_ADDED"), DialogText());
 		Assert.Equal(new[] { ann.ObjectId }, List(Stored(DBuser.user.ObjectId), "following"));
 		Assert.Equal(new[] { DBuser.user.ObjectId }, List(Stored(ann.ObjectId), "followed"));
 		CloseDialogs();
@@ -319,19 +284,19 @@ public class SocialTests : IDisposable {
 	// Following twice keeps one entry on each list; unfollowing clears both, and again changes nothing.
 	[Fact]
 	public void FollowTwiceAndUnfollow() {
-		ToLobby();
+		GuestInLobby();
 		NCMBObject ann = Player("ANN", "JP", 3, 250000, "0");
 		K_Mypage page = OtherPage("ANN");
 		page.AddFollowing();
-		BootTests.StepUntil(() => false, 3);
+		StepUntil(() => false, 3);
 		page.AddFollowing();
-		BootTests.StepUntil(() => false, 3);
+		StepUntil(() => false, 3);
 		Assert.Equal(new[] { ann.ObjectId }, List(Stored(DBuser.user.ObjectId), "following"));
 		Assert.Equal(new[] { DBuser.user.ObjectId }, List(Stored(ann.ObjectId), "followed"));
 		page.UnFollowing();
-		BootTests.StepUntil(() => false, 3);
+		StepUntil(() => false, 3);
 		page.UnFollowing();
-		BootTests.StepUntil(() => false, 3);
+		StepUntil(() => false, 3);
 		Assert.Empty(List(Stored(DBuser.user.ObjectId), "following"));
 		Assert.Empty(List(Stored(ann.ObjectId), "followed"));
 	}
@@ -343,22 +308,22 @@ public class SocialTests : IDisposable {
 	// Job 19: the vault changes EXCHANGE_RATE chips for one gold and back; the fields, my page and the lobby follow.
 	[Fact]
 	public void VaultExchangesChipsAndGold() {
-		ToLobby();
+		GuestInLobby();
 		SetChips(M_Vault.EXCHANGE_RATE + 500, 0, 0);
 		K_Mypage page = Popup<K_Mypage>(Lobby().PushToScreenK, "K_Mypage");
 		M_Vault vault = Popup<M_Vault>(page.PushToScreenM, "M_Vault");
 		Assert.Equal((M_Vault.EXCHANGE_RATE + 500).ToString("N0"), Field("M_fieldChips"));
 
 		vault.ExchangeChipsToGolds();
-		BootTests.StepUntil(() => false, 4);
-		Assert.Equal(LanguageController.Read("MESSAGE_EXCHANGE_CHIPS_TO_GOLDS_OK"), BootTests.DialogText());
+		StepUntil(() => false, 4);
+		Assert.Equal(LanguageController.Read("MESSAGE_EXCHANGE_CHIPS_TO_GOLDS_OK"), DialogText());
 		Assert.Equal(new[] { "500", "1", "500", "1", "500" },
 			new[] { Field("M_fieldChips"), Field("M_fieldGolds"), TextOf("K_ChipText"), TextOf("K_GoldText"), TextOf("C_MyScore") });
 		CloseDialogs();
 
 		vault.ExchangeGoldsToChips();
-		BootTests.StepUntil(() => false, 4);
-		Assert.Equal(LanguageController.Read("MESSAGE_EXCHANGE_GOLDS_TO_CHIPS_OK"), BootTests.DialogText());
+		StepUntil(() => false, 4);
+		Assert.Equal(LanguageController.Read("MESSAGE_EXCHANGE_GOLDS_TO_CHIPS_OK"), DialogText());
 		Assert.Equal((M_Vault.EXCHANGE_RATE + 500).ToString("N0"), TextOf("C_MyScore"));
 		NCMBObject me = Stored(DBuser.user.ObjectId);
 		Assert.Equal(new object[] { 0L, M_Vault.EXCHANGE_RATE + 500 }, new[] { me["gold"], me["freeCredits"] });
@@ -371,7 +336,7 @@ public class SocialTests : IDisposable {
 	[InlineData(30000000L, 60000000L, true, 30000000L, 60000000L, 0L, "ERROR_EXCHANGE_CHIPS_TO_GOLDS_FAILED")]
 	[InlineData(0L, 5000L, false, 0L, 5000L, 0L, "ERROR_EXCHANGE_GOLDS_TO_CHIPS_FAILED")]
 	public void VaultExchangeRules(long paid, long free, bool toGold, long paidAfter, long freeAfter, long goldAfter, string message) {
-		ToLobby();
+		GuestInLobby();
 		SetChips(free, paid, 0);
 		M_Vault vault = Popup<M_Vault>(Popup<K_Mypage>(Lobby().PushToScreenK, "K_Mypage").PushToScreenM, "M_Vault");
 		if (toGold) {
@@ -379,8 +344,8 @@ public class SocialTests : IDisposable {
 		} else {
 			vault.ExchangeGoldsToChips();
 		}
-		BootTests.StepUntil(() => false, 4);
-		Assert.Equal(LanguageController.Read(message), BootTests.DialogText());
+		StepUntil(() => false, 4);
+		Assert.Equal(LanguageController.Read(message), DialogText());
 		NCMBObject me = Stored(DBuser.user.ObjectId);
 		Assert.Equal(new object[] { paidAfter, freeAfter, goldAfter }, new[] { me["paidCredits"], me["freeCredits"], me["gold"] });
 	}
@@ -401,14 +366,14 @@ public class SocialTests : IDisposable {
 	// Job 20: a picture from the device (the image selector's callback) becomes myAvatar.png and the avatarImages record, shown in the lobby and my page.
 	[Fact]
 	public void AvatarFromTheDevice() {
-		ToLobby();
+		GuestInLobby();
 		K_Mypage page = Popup<K_Mypage>(Lobby().PushToScreenK, "K_Mypage");
 		L_SettingIcon settings = Popup<L_SettingIcon>(page.PushToScreenL, "L_SettingIcon");
 		U_SelectPicture select = Popup<U_SelectPicture>(settings.PushToScreenU, "U_SelectPicture");
 		byte[] picture = new Texture2D(90, 90).EncodeToPNG();
 		File.WriteAllBytes(Path.Combine(dir, "picked.png"), picture);
 		select.camRollSupport.OnCallback(Path.Combine(dir, "picked.png"));
-		BootTests.StepUntil(() => false, 5);
+		StepUntil(() => false, 5);
 		Assert.Equal(picture, File.ReadAllBytes(Path.Combine(dir, "myAvatar.png")));
 		Assert.Equal(Convert.ToBase64String(picture), AvatarSaved());
 		Assert.Equal(new[] { 90, 90 }, new[] { ShownWidth("C_AvatarImage"), ShownWidth("K_myImage") });
@@ -418,11 +383,11 @@ public class SocialTests : IDisposable {
 	// A camera shot and the Facebook picture take the same way; with no camera the shot is refused.
 	[Fact]
 	public void AvatarFromTheCamera() {
-		ToLobby();
+		GuestInLobby();
 		K_Mypage page = Popup<K_Mypage>(Lobby().PushToScreenK, "K_Mypage");
 		L_SettingIcon settings = Popup<L_SettingIcon>(page.PushToScreenL, "L_SettingIcon");
 		Popup<L_SettingIcon>(settings.PushToScreenT, "L_SettingIcon");
-		Assert.Equal(LanguageController.Read("ERROR_NO_CAMERA_FOUND"), BootTests.DialogText());
+		Assert.Equal(LanguageController.Read("ERROR_NO_CAMERA_FOUND"), DialogText());
 		Assert.Null(GameObject.Find("T_ShootPicture"));
 		CloseDialogs();
 
@@ -432,7 +397,7 @@ public class SocialTests : IDisposable {
 		} finally {
 			WebCamTexture.devices = new WebCamDevice[0];
 		}
-		BootTests.StepUntil(() => false, 5);
+		StepUntil(() => false, 5);
 		byte[] shot = File.ReadAllBytes(Path.Combine(dir, "myAvatar.png"));
 		Assert.Equal(Convert.ToBase64String(shot), AvatarSaved());
 		Assert.Equal(new[] { 640, 640 }, new[] { ShownWidth("C_AvatarImage"), ShownWidth("K_myImage") });
@@ -441,13 +406,13 @@ public class SocialTests : IDisposable {
 
 	[Fact]
 	public void AvatarFromFacebook() {
-		ToLobby();
+		GuestInLobby();
 		K_Mypage page = Popup<K_Mypage>(Lobby().PushToScreenK, "K_Mypage");
 		Environment.SetEnvironmentVariable("FACEBOOK_USER_NAME", "Ann Facebook");
 		Environment.SetEnvironmentVariable("FACEBOOK_USER_EMAIL", "ann@example.com");
 		try {
 			page.PushToScreenE();
-			BootTests.StepUntil(() => false, 30);
+			StepUntil(() => false, 30);
 		} finally {
 			Environment.SetEnvironmentVariable("FACEBOOK_USER_NAME", null);
 			Environment.SetEnvironmentVariable("FACEBOOK_USER_EMAIL", null);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using NCMB;
 using UnityEngine;
@@ -8,33 +7,23 @@ using UnityEngine.UI;
 using Xunit;
 
 // Jobs 26 to 28: table_1 as examples/Host builds it, a guest seated alone at table 101 (this client the master of the Photon stand-in).
-public class TableTests : IDisposable {
-	string dir = Path.Combine(Path.GetTempPath(), "baccarat-table-" + Guid.NewGuid().ToString("N"));
-	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+public class TableTests : GameTest {
 	bool[] sounds = { MenuUI.isSound, MenuUI.isVoice, MenuUI.isVib };
 	BaccaratControl baccarat;
 	DealControl deal;
 
 	public TableTests() {
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-		NCMBStore.Load(AppContext.BaseDirectory + "NCMBMaster.json");
 		MenuUI.isSound = MenuUI.isVoice = MenuUI.isVib = false;
-		LogToJson.gameLogList.Clear();
 	}
 
-	public void Dispose() {
-		EngineHost.Reset();
-		PhotonHost.Reset();
+	public override void Dispose() {
 		MenuUI.isSound = sounds[0];
 		MenuUI.isVoice = sounds[1];
 		MenuUI.isVib = sounds[2];
 		TableControl.tens = 1;
 		BaccaratControl.isBanker6Rule = false;
 		LobbyTableBtnController.roomNumbers = null;
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
-		if (Directory.Exists(dir)) {
-			Directory.Delete(dir, true);
-		}
+		base.Dispose();
 	}
 
 	// Table 101's record in the data store: the results so far and the cards left in the shoe.
@@ -74,12 +63,12 @@ public class TableTests : IDisposable {
 		DBuser.CreateGuest(null);
 		PhotonNetwork.ConnectUsingSettings("0.1");
 		DBgameRoom.roomNo = 101;
-		Assert.True(BootTests.StepUntil(() => PhotonNetwork.connectionState == ConnectionState.Connected && DBuser.userData != before));
+		Assert.True(StepUntil(() => PhotonNetwork.connectionState == ConnectionState.Connected && DBuser.userData != before));
 		DBuser.userData["freeCredits"] = chips;
 		DBgameRoom.RetrieveGameData(null);
 		EngineHost.Step();
 		LobbyController.EnterRoom("101", speed);
-		Assert.True(BootTests.StepUntil(() => PhotonNetwork.room != null));
+		Assert.True(StepUntil(() => PhotonNetwork.room != null));
 		PhotonNetwork.isMessageQueueRunning = false;
 		Application.LoadLevel("table_1");
 		EngineHost.Step();
@@ -244,7 +233,7 @@ public class TableTests : IDisposable {
 		room.BackToLobby();
 		room.PushRoomIn(GameObject.Find("RoomChangeBtn").GetComponent<Button>());
 		EngineHost.Step();
-		Assert.Equal(LanguageController.Read("notGoOutGameTxt"), BootTests.DialogText());
+		Assert.Equal(LanguageController.Read("notGoOutGameTxt"), DialogText());
 		Assert.Null(GameObject.Find("W_InputDialog"));
 		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().CloseThisDialog();
 		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET));
@@ -253,7 +242,7 @@ public class TableTests : IDisposable {
 		room.PushRoomIn(GameObject.Find("RoomChangeBtn").GetComponent<Button>());
 		EngineHost.Step();
 		GameObject.Find("W_InputDialog").GetComponent<W_InputDialog>().PushYes();
-		Assert.True(BootTests.StepUntil(() => PhotonNetwork.room != null && PhotonNetwork.room.name != "101" && GameObject.Find("GameControler") != null && GameObject.Find("GameControler").GetComponent<BaccaratControl>() != baccarat));
+		Assert.True(StepUntil(() => PhotonNetwork.room != null && PhotonNetwork.room.name != "101" && GameObject.Find("GameControler") != null && GameObject.Find("GameControler").GetComponent<BaccaratControl>() != baccarat));
 		Assert.Equal("401", PhotonNetwork.room.name);
 		Assert.Equal(401, DBgameRoom.roomNo);
 		Assert.Equal(1000, TableControl.tens);
@@ -263,7 +252,7 @@ public class TableTests : IDisposable {
 		GameObject.Find("RoomController").GetComponent<RoomController>().BackToLobby();
 		EngineHost.Step();
 		GameObject.Find("W_InputDialog").GetComponent<W_InputDialog>().PushYes();
-		Assert.True(BootTests.StepUntil(() => Application.loadedLevelName == "C_Lobby"));
+		Assert.True(StepUntil(() => Application.loadedLevelName == "C_Lobby"));
 		Assert.Equal("0", DBuser.userData["nowRoom"]);
 	}
 
