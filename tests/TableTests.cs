@@ -105,15 +105,6 @@ public class TableTests : GameTest {
 		EngineHost.pointerOver = null;
 	}
 
-	static void Click(GameObject target) {
-		EngineHost.pointerOver = target.GetComponent<Collider>();
-		EngineHost.mouseHeld = true;
-		EngineHost.Step();
-		EngineHost.mouseHeld = false;
-		EngineHost.Step();
-		EngineHost.pointerOver = null;
-	}
-
 	// The master's deal as its RPC brings it, cards by rank (0: none) in the order p1 p2 p3 b1 b2 b3, once the betting has ended.
 	void Deal(params int[] ranks) {
 		int[] ids = ranks.Select((rank, i) => rank == 0 ? -1 : i % 4 * 13 + rank - 1).ToArray();
@@ -156,7 +147,7 @@ public class TableTests : GameTest {
 	public void ARoundOnANewShoePaysTheBetAndRecordsIt() {
 		Sit();
 		Assert.True(Play(() => baccarat.CardCutCont.gameObject.activeSelf));
-		Click(GameObject.Find("CardCut/CardCutSet_40"));
+		Program.Click(GameObject.Find("CardCut/CardCutSet_40"));
 		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET && baccarat.totalCards < 414));
 		Assert.True(baccarat.CardCutCont.isFinish);
 		Assert.Single(DBgameRoom.scoreWinner);

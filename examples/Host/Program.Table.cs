@@ -95,7 +95,7 @@ public static partial class Program {
 	}
 
 	// A tap on an object: pressed for a frame, then released.
-	static void Click(GameObject target) {
+	public static void Click(GameObject target) {
 		EngineHost.pointerOver = target.GetComponent<Collider>();
 		EngineHost.mouseHeld = true;
 		EngineHost.Step();
