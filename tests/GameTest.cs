@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using NCMB;
 using UnityEngine;
@@ -9,9 +10,11 @@ using Xunit;
 public abstract class GameTest : IDisposable {
 	protected string dir = Path.Combine(Path.GetTempPath(), "baccarat-test-" + Guid.NewGuid().ToString("N"));
 	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+	CultureInfo culture = CultureInfo.CurrentCulture, uiCulture = CultureInfo.CurrentUICulture;
 
 	protected GameTest() {
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+		CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
 		NCMBStore.Load(AppContext.BaseDirectory + "NCMBMaster.json");
 		Config.loginMode = Config.CONFIG_LOGIN_MODE_UNPLAYED;
 		Config.localUserName = Config.localPassword = Config.localEmail = string.Empty;
@@ -27,6 +30,8 @@ public abstract class GameTest : IDisposable {
 		EngineHost.Reset();
 		PhotonHost.Reset();
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", before);
+		CultureInfo.CurrentCulture = culture;
+		CultureInfo.CurrentUICulture = uiCulture;
 		if (Directory.Exists(dir)) {
 			Directory.Delete(dir, true);
 		}

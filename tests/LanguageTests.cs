@@ -5,16 +5,8 @@ using Xunit;
 
 // Job 25: LanguageStarter picks the device's language and loads Resources/LanguageData; LanguageController reads from it.
 public class LanguageTests : GameTest {
-	CultureInfo culture = CultureInfo.CurrentCulture, uiCulture = CultureInfo.CurrentUICulture;
-
 	public LanguageTests() {
 		LanguageController.langs = null;
-	}
-
-	public override void Dispose() {
-		CultureInfo.CurrentCulture = culture;
-		CultureInfo.CurrentUICulture = uiCulture;
-		base.Dispose();
 	}
 
 	static void StartOn(string device) {
