@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using NCMB;
 using UnityEngine;
 using UnityEngine.UI;
@@ -58,15 +59,6 @@ public class AccountTests : GameTest {
 
 	static string Read(string key) {
 		return LanguageController.Read(key);
-	}
-
-	static List<NCMBObject> Find(string className, string key, object value) {
-		List<NCMBObject> found = null;
-		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>(className);
-		query.WhereEqualTo(key, value);
-		query.FindAsync((List<NCMBObject> objList, NCMBException e) => found = objList);
-		EngineHost.Step();
-		return found;
 	}
 
 	static NCMBObject User(string key, object value) {
@@ -189,7 +181,9 @@ public class AccountTests : GameTest {
 		Assert.Equal(Config.CONFIG_LOGIN_MODE_FACEBOOK, Config.loginMode);
 		LogToJson.DataLoad(false);
 		Assert.Single(LogToJson.bonusLogList, l => l.content == Read("fbBonusTxt") && l.getChip == 200000);
-		Assert.Single(Find("avatarImages", "userObjectId", user.ObjectId));
+		byte[] picture = File.ReadAllBytes(Path.Combine(dir, "myAvatar.png"));
+		Assert.Equal(Convert.ToBase64String(picture), Assert.Single(Find("avatarImages", "userObjectId", user.ObjectId))["imageData"]);
+		Assert.Equal(180, GameObject.Find("C_AvatarImage").GetComponent<Image>().sprite.texture.width);
 		bool loggedIn = false;
 		NCMBUser.LogInAsync(FB_NAME, StringUtils.EncryptRJ256(FB_EMAIL), (NCMBException e) => loggedIn = e == null);
 		EngineHost.Step();

@@ -5,15 +5,6 @@ using Xunit;
 
 // Job 1 (boot): A_Splash as the host starts it, with the scenes of examples/Host and the data store from the master data.
 public class BootTests : GameTest {
-	static void SetSystemMaster(string key, object value) {
-		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("systemMaster");
-		query.FindAsync((List<NCMBObject> objList, NCMBException e) => {
-			objList[0][key] = value;
-			objList[0].SaveAsync();
-		});
-		EngineHost.Step();
-	}
-
 	[Fact]
 	public void FirstStartReachesRegistration() {
 		Launch();
@@ -25,7 +16,10 @@ public class BootTests : GameTest {
 	[InlineData("version", "1.1.0", "ERROR_NEW_VERSION")]
 	[InlineData("maintenanceFlag", true, "ERROR_MAINTENANCE")]
 	public void MasterDataStopsTheBoot(string key, object value, string message) {
-		SetSystemMaster(key, value);
+		NCMBObject master = Find("systemMaster", "maintenanceFlag", false)[0];
+		master[key] = value;
+		master.SaveAsync();
+		EngineHost.Step();
 		Launch();
 		Assert.True(StepUntil(() => DialogText() != null));
 		StepUntil(() => false, 90);
@@ -46,5 +40,22 @@ public class BootTests : GameTest {
 		Assert.Equal("C_Lobby", Application.loadedLevelName);
 		Assert.Equal(Config.CONFIG_LOGIN_MODE_GUEST, Config.loginMode);
 		Assert.Equal(guest, DBuser.user.UserName);
+	}
+
+	// Login mode 5: the registered user saved in the config logs in by mail and password at the start.
+	[Fact]
+	public void SavedMailUserLogsBackInToTheLobby() {
+		bool done = false;
+		DBuser.CreateUser((bool result, bool networkError) => done = result, "hanako", "secret", "hanako@example.com", false);
+		Assert.True(StepUntil(() => done));
+		Config.loginMode = Config.CONFIG_LOGIN_MODE_REGUSER;
+		Config.localEmail = "hanako@example.com";
+		Config.localPassword = "secret";
+		Config.SaveConfig();
+		Config.loginMode = Config.CONFIG_LOGIN_MODE_UNPLAYED;
+
+		Launch();
+		Assert.True(StepUntil(() => Application.loadedLevelName == "C_Lobby" || Application.loadedLevelName == "B_Registration"));
+		Assert.Equal(("C_Lobby", "hanako"), (Application.loadedLevelName, DBuser.user.UserName));
 	}
 }

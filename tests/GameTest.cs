@@ -59,6 +59,16 @@ public abstract class GameTest : IDisposable {
 		return done();
 	}
 
+	// The records of a class whose key holds the value, once the data store has answered.
+	internal static List<NCMBObject> Find(string className, string key, object value) {
+		List<NCMBObject> found = null;
+		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>(className);
+		query.WhereEqualTo(key, value);
+		query.FindAsync((List<NCMBObject> objList, NCMBException e) => found = objList);
+		Assert.True(StepUntil(() => found != null));
+		return found;
+	}
+
 	internal static string DialogText() {
 		GameObject dialog = GameObject.Find("Y_Dialog");
 		return dialog == null ? null : dialog.GetComponent<Y_Dialog>().messageText.text;

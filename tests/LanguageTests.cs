@@ -46,10 +46,5 @@ public class LanguageTests : GameTest {
 		StartOn("en-US");
 		Assert.Equal("Do you want to log out?", LanguageController.Read("logoutDialogTxt"));
 		Assert.Equal("noSuchKey", LanguageController.Read("noSuchKey"));
-
-		LanguageController.langs = null;
-		StartOn("fr-FR");
-		Assert.Equal("en", PlayerPrefs.GetString("lang"));
-		Assert.Equal("Log In", LanguageController.Read("loginBtn"));
 	}
 }

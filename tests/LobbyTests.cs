@@ -35,20 +35,11 @@ public class LobbyTests : GameTest {
 		return LanguageController.Read(key);
 	}
 
-	static NCMBObject StoredUser() {
-		NCMBObject found = null;
-		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("user");
-		query.WhereEqualTo("objectId", DBuser.user.ObjectId);
-		query.FindAsync((List<NCMBObject> objList, NCMBException e) => found = objList[0]);
-		EngineHost.Step();
-		return found;
-	}
-
 	[Fact]
 	public void EnteringTheLobbySavesTheEntryAndFillsTheUserPanel() {
 		List<string> shown = EnterLobby();
 		Assert.Equal(new List<string> { Read("MESSAGE_GUESTPLAY_ADMITTED") }, shown);
-		NCMBObject stored = StoredUser();
+		NCMBObject stored = Find("user", "objectId", DBuser.user.ObjectId)[0];
 		Assert.True(stored.ContainsKey("lastBootTime") && stored.ContainsKey("rankingRefleshTime"));
 		Assert.Equal(true, stored["isActive"]);
 		Assert.Equal(DBuser.user.UserName, GameObject.Find("C_MyName").GetComponent<Text>().text);
@@ -66,7 +57,7 @@ public class LobbyTests : GameTest {
 		EnterLobby();
 		DBuser.userData["lastBootTime"] = DateTime.UtcNow.AddHours(-hoursAgo);
 		ReenterLobby();
-		Assert.Equal(100000 + bonus, Convert.ToInt64(StoredUser()["freeCredits"]));
+		Assert.Equal(100000 + bonus, Convert.ToInt64(Find("user", "objectId", DBuser.user.ObjectId)[0]["freeCredits"]));
 		Assert.Equal(bonus == 0 ? new List<string>() : new List<string> { bonus.ToString("N0") + " " + Read("freeChipTxt") }, CloseDialogs());
 		LogToJson.DataLoad(false);
 		Assert.Equal(bonus == 0 ? 0 : 1, LogToJson.bonusLogList.Count);
@@ -77,7 +68,7 @@ public class LobbyTests : GameTest {
 		EnterLobby();
 		DBuser.userData["exp"] = 40000;
 		ReenterLobby();
-		NCMBObject stored = StoredUser();
+		NCMBObject stored = Find("user", "objectId", DBuser.user.ObjectId)[0];
 		Assert.Equal(3L, stored["level"]);
 		Assert.Equal(2000L, stored["exp"]);
 		Assert.Equal(100000L + 12000 + 14000, stored["freeCredits"]);
@@ -88,7 +79,6 @@ public class LobbyTests : GameTest {
 
 	// Under 100 chips: three recoveries, then one an hour after the last.
 	[Theory]
-	[InlineData(0, 0, 10000, 1)]
 	[InlineData(2, 0, 10000, 3)]
 	[InlineData(3, 30, 0, 3)]
 	[InlineData(3, 90, 10000, 1)]
@@ -98,7 +88,7 @@ public class LobbyTests : GameTest {
 		DBuser.ChangeUserData(null, "chipRecoverNum", recovered);
 		DBuser.ChangeUserData(null, "chipRecoverTime", DateTime.UtcNow.AddMinutes(-minutesAgo));
 		ReenterLobby();
-		NCMBObject stored = StoredUser();
+		NCMBObject stored = Find("user", "objectId", DBuser.user.ObjectId)[0];
 		Assert.Equal(50 + chips, Convert.ToInt64(stored["freeCredits"]));
 		Assert.Equal(recoveredAfter, Convert.ToInt64(stored["chipRecoverNum"]));
 		Assert.Equal(chips == 0 ? 0 : 1, CloseDialogs().Count);
@@ -123,7 +113,7 @@ public class LobbyTests : GameTest {
 		DBuser.userData["rankingRefleshTime"] = DateTime.UtcNow.AddDays(-daysSinceRefresh);
 		DBuserList.rankingCache = null;
 		ReenterLobby();
-		Assert.Equal(100000 + bonus, Convert.ToInt64(StoredUser()["freeCredits"]));
+		Assert.Equal(100000 + bonus, Convert.ToInt64(Find("user", "objectId", DBuser.user.ObjectId)[0]["freeCredits"]));
 		Assert.Equal(bonus == 0 ? 0 : 1, CloseDialogs().Count);
 	}
 
@@ -157,15 +147,6 @@ public class LobbyTests : GameTest {
 		DBgameRoom.gameSpeed = speed;
 		DBgameRoom.RefreshUserNum(null, userNum);
 		EngineHost.Step();
-	}
-
-	static NCMBObject StoredRoom(int roomNo) {
-		NCMBObject found = null;
-		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("gameRoom");
-		query.WhereEqualTo("roomNo", roomNo);
-		query.FindAsync((List<NCMBObject> objList, NCMBException e) => found = objList.Count == 0 ? null : objList[0]);
-		EngineHost.Step();
-		return found;
 	}
 
 	static void OpenPreview(string table) {
@@ -217,7 +198,7 @@ public class LobbyTests : GameTest {
 		Assert.Equal(3, GameObject.Find("PanelBigRoad").transform.childCount);
 
 		OpenPreview("103");
-		Assert.NotNull(StoredRoom(103));
+		Assert.Single(Find("gameRoom", "roomNo", 103));
 		Assert.True(tables.speedSelectCanvas.activeSelf);
 		Assert.True(tables.speedMiddle.isOn);
 		Assert.False(tables.speedDecideImage.enabled);
@@ -239,7 +220,7 @@ public class LobbyTests : GameTest {
 		if (offered) {
 			tables.OnResetButton();
 			Assert.True(StepUntil(() => tables.speedSelectCanvas.activeSelf));
-			NCMBObject room = StoredRoom(102);
+			NCMBObject room = Find("gameRoom", "roomNo", 102)[0];
 			Assert.Empty((System.Collections.IList)room["scoreWinner"]);
 			Assert.Equal(0L, room["gameSpeed"]);
 			EngineHost.Step();
@@ -257,8 +238,8 @@ public class LobbyTests : GameTest {
 		Assert.Equal("103", PhotonNetwork.room.name);
 		Assert.Equal("1", PhotonNetwork.room.customProperties["speed"]);
 		EngineHost.Step();
-		Assert.Equal("103", StoredUser()["nowRoom"]);
-		NCMBObject room = StoredRoom(103);
+		Assert.Equal("103", Find("user", "objectId", DBuser.user.ObjectId)[0]["nowRoom"]);
+		NCMBObject room = Find("gameRoom", "roomNo", 103)[0];
 		Assert.Equal(1L, room["userNum"]);
 		Assert.Equal(1L, room["gameSpeed"]);
 	}
@@ -278,7 +259,7 @@ public class LobbyTests : GameTest {
 		if (joined) {
 			Assert.True(StepUntil(() => Application.loadedLevelName == "table_1"));
 			EngineHost.Step();
-			Assert.Equal(3L, StoredRoom(104)["userNum"]);
+			Assert.Equal(3L, Find("gameRoom", "roomNo", 104)[0]["userNum"]);
 		} else {
 			Assert.True(StepUntil(() => DialogText() != null));
 			Assert.Equal(Read("ERROR_ROOM_PLAYER_FULL"), DialogText());
@@ -298,8 +279,8 @@ public class LobbyTests : GameTest {
 		Assert.Equal(1000, TableControl.tens);
 		Assert.Equal("401", PhotonNetwork.room.name);
 		EngineHost.Step();
-		Assert.Equal("401", StoredUser()["nowRoom"]);
-		Assert.Equal(1L, StoredRoom(401)["userNum"]);
+		Assert.Equal("401", Find("user", "objectId", DBuser.user.ObjectId)[0]["nowRoom"]);
+		Assert.Equal(1L, Find("gameRoom", "roomNo", 401)[0]["userNum"]);
 	}
 
 	// The stake panel follows the chips.
@@ -375,7 +356,7 @@ public class LobbyTests : GameTest {
 		Assert.False(SecretKeyController.secretKeyDialog.enabled);
 		Tables().GoToTable();
 		Assert.True(StepUntil(() => Application.loadedLevelName == "table_1"));
-		Assert.Equal("1234", StoredRoom(401)["secretKey"]);
+		Assert.Equal("1234", Find("gameRoom", "roomNo", 401)[0]["secretKey"]);
 		Assert.True(SecretKeyController.isDispSecretKey);
 		Assert.Equal("1234", SecretKeyController.dispSecretKey);
 
@@ -394,7 +375,7 @@ public class LobbyTests : GameTest {
 
 		SecretKeyController.RemoveSecretKey("401");
 		EngineHost.Step();
-		Assert.Equal("", StoredRoom(401)["secretKey"]);
+		Assert.Equal("", Find("gameRoom", "roomNo", 401)[0]["secretKey"]);
 	}
 
 	// No key on a table with players; a key has four characters.

@@ -26,39 +26,17 @@ public class SettingsTests : GameTest {
 		{ "Auto_Toggle", "AUTO" }, { "Pair_Toggle", "PAIR" }, { "Suuji_Toggle", "NUMSHOW" }, { "Alarm_Toggle", "ALARM" }, { "T_Toggle", "TIE2" },
 	};
 
-	// What MenuUI looks up: the menu's canvases, the toggles, the colour label and the game controller whose board it redraws.
+	// The table's settings menu as the start builds it; opened again, a new menu and a new side tie toggle, as at the next table.
 	static MenuUI OpenSettings() {
 		GameObject setting = GameObject.Find("Setting");
 		if (setting != null) {
 			UnityEngine.Object.Destroy(setting);
+			UnityEngine.Object.Destroy(GameObject.Find("T_Toggle"));
 			EngineHost.Step();
 		}
-		setting = new GameObject("Setting");
-		MenuUI menu = setting.AddComponent<MenuUI>();
-		foreach (string name in new string[] { "MenuCanvas", "SettingCanvas", "SoundCanvas", "ScoreBoardCanvas", "SqueezeCanvas" }) {
-			Child(name, setting).AddComponent<Canvas>();
-		}
-		foreach (KeyValuePair<string, string> toggle in keys) {
-			// The side tie toggle is the score board's, when one is up.
-			if (toggle.Key != "T_Toggle" || GameObject.Find("T_Toggle") == null) {
-				Toggle on = Child(toggle.Key, setting).AddComponent<Toggle>();
-				on.isOn = true;
-				on.onValueChanged.AddListener(value => menu.ChangeToggle(toggle.Value));
-			}
-		}
-		foreach (string name in new string[] { "Syokyu", "Chukyu", "Kokyu", "Suityoku", "Suihei" }) {
-			Child(name, setting).AddComponent<Toggle>();
-		}
-		Child("SettingPanelsColorText", setting).AddComponent<Text>();
-		Child("GameControler", setting);
+		Scenes.TableSetting();
 		EngineHost.Step();
-		return menu;
-	}
-
-	static GameObject Child(string name, GameObject parent) {
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
+		return GameObject.Find("Setting").GetComponent<MenuUI>();
 	}
 
 	static Toggle Toggle(string name) {

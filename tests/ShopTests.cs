@@ -33,15 +33,6 @@ public class ShopTests : GameTest {
 		return GameObject.Find("J_ItemGroup").transform.FindChild(item).FindChild(label).GetComponent<Text>();
 	}
 
-	static NCMBObject Record(string itemID) {
-		NCMBObject found = null;
-		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("purchaseTransaction");
-		query.WhereEqualTo("itemID", itemID);
-		query.FindAsync((objList, e) => found = objList.Count == 1 ? objList[0] : null);
-		EngineHost.Step();
-		return found;
-	}
-
 	[Fact]
 	public void ShopListsTheGoodsAndTheStoreAnswersUnpaid() {
 		GuestInLobby();
@@ -59,16 +50,16 @@ public class ShopTests : GameTest {
 		Assert.True(StepUntil(() => !SystemControl.showingLoading, 5));
 		StepUntil(() => false, 5);
 		Assert.Equal(credits, DBuser.GetCreditsAll());
-		Assert.Null(Record("10man_chip"));
+		Assert.Empty(Find("purchaseTransaction", "itemID", "10man_chip"));
 		Assert.False(SystemControl.showingDialog);
 	}
 
 	// Behind the store: the first purchase doubles the chips (and closes the shop), later ones follow purchaseChipFactor.
 	[Theory]
-	[InlineData(false, 1.0f, 200000L, "×2")]
-	[InlineData(true, 1.5f, 150000L, "×1.5")]
-	[InlineData(true, 1.0f, 100000L, "")]
-	public void PurchaseRecordsTheTransactionAndAddsPaidChips(bool boughtBefore, float factor, long chips, string label) {
+	[InlineData(false, 1.0f, 200000L, "×2", "store-signature")]
+	[InlineData(true, 1.5f, 150000L, "×1.5", "store-signature")]
+	[InlineData(true, 1.0f, 100000L, "", null)]
+	public void PurchaseRecordsTheTransactionAndAddsPaidChips(bool boughtBefore, float factor, long chips, string label, string signature) {
 		GuestInLobby();
 		if (boughtBefore) {
 			PlayerPrefs.SetInt("FIRST_PURCHASE_BONUS", 1);
@@ -79,13 +70,13 @@ public class ShopTests : GameTest {
 		Assert.Equal(LanguageController.Read(boughtBefore ? "shopBtn" : "firstPurchaseBonusTxt"), GameObject.Find("J_TitleText").GetComponent<Text>().text);
 		long free = Convert.ToInt64(DBuser.userData["freeCredits"]);
 
-		shop.onMarketPurchase(ItemsForSale.CREDITS100000, "", new Dictionary<string, string> { { "signature", "store-signature" } });
+		shop.onMarketPurchase(ItemsForSale.CREDITS100000, "", new Dictionary<string, string> { { "signature", signature } });
 		shop.onItemPurchased(ItemsForSale.CREDITS100000, "");
 		Assert.True(StepUntil(() => DialogText() != null));
 
 		Assert.Equal(LanguageController.Read("MESSAGE_ITEM_PURCHASED"), DialogText());
-		NCMBObject record = Record("10man_chip");
-		Assert.Equal((DBuser.user.ObjectId, 100000.0, "store-signature"), ((string)record["userObjectId"], (double)record["itemPrice"], (string)record["signature"]));
+		NCMBObject record = Assert.Single(Find("purchaseTransaction", "itemID", "10man_chip"));
+		Assert.Equal((DBuser.user.ObjectId, 100000.0, signature ?? string.Empty), ((string)record["userObjectId"], (double)record["itemPrice"], (string)record["signature"]));
 		Assert.Equal((chips, free), (Convert.ToInt64(DBuser.userData["paidCredits"]), Convert.ToInt64(DBuser.userData["freeCredits"])));
 		BonusLog log = Assert.Single(LogToJson.bonusLogList);
 		Assert.Equal((LanguageController.Read("shopBtn"), chips), (log.content, log.getChip));
@@ -108,7 +99,7 @@ public class ShopTests : GameTest {
 		NCMBStore.networkDown = false;
 		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().Retry();
 		Assert.True(StepUntil(() => DialogText() == LanguageController.Read("MESSAGE_ITEM_PURCHASED")));
-		Assert.Equal("Retry: sig", Record("50man_chip")["signature"]);
+		Assert.Equal("Retry: sig", Assert.Single(Find("purchaseTransaction", "itemID", "50man_chip"))["signature"]);
 		Assert.Equal(1000000L, Convert.ToInt64(DBuser.userData["paidCredits"]));
 	}
 
@@ -130,7 +121,7 @@ public class ShopTests : GameTest {
 		shop.onItemPurchased(ItemsForSale.CREDITS100000, "");
 		Assert.True(StepUntil(() => DialogText() != null));
 		Assert.Equal(LanguageController.Read("ERROR_OVER_CHIP"), DialogText());
-		Assert.True(StepUntil(() => Record("10man_chip") != null && !SystemControl.showingLoading));
+		Assert.True(StepUntil(() => Find("purchaseTransaction", "itemID", "10man_chip").Count == 1 && !SystemControl.showingLoading));
 		Assert.Equal((long)SystemControl.MAX_CHIP, DBuser.GetCreditsAll());
 	}
 
@@ -147,7 +138,7 @@ public class ShopTests : GameTest {
 		long free = Convert.ToInt64(DBuser.userData["freeCredits"]);
 		Ads.HandleEarnedCurrency("chips", 3000);
 		Assert.True(StepUntil(() => Convert.ToInt64(DBuser.userData["freeCredits"]) == free + 6000));
-		NCMBObject record = Record("Tapjoy");
+		NCMBObject record = Assert.Single(Find("purchaseTransaction", "itemID", "Tapjoy"));
 		Assert.Equal((6000.0, "chips"), ((double)record["itemPrice"], (string)record["signature"]));
 		Assert.Equal(("Tapjoy", 6000L), (LogToJson.bonusLogList[0].content, LogToJson.bonusLogList[0].getChip));
 		Assert.Equal(0L, Convert.ToInt64(DBuser.userData["paidCredits"]));

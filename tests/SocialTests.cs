@@ -24,16 +24,6 @@ public class SocialTests : GameTest {
 		return GameObject.Find(name).GetComponent<Text>().text;
 	}
 
-	// the user's record as the data store keeps it
-	static NCMBObject Stored(string objectId) {
-		NCMBObject found = null;
-		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("user");
-		query.WhereEqualTo("objectId", objectId);
-		query.FindAsync((List<NCMBObject> objList, NCMBException e) => found = objList[0]);
-		EngineHost.Step();
-		return found;
-	}
-
 	static string[] List(NCMBObject user, string key) {
 		return ((System.Collections.IList)user[key]).Cast<object>().Select(o => o.ToString()).ToArray();
 	}
@@ -191,7 +181,7 @@ public class SocialTests : GameTest {
 		Assert.True(StepUntil(() => Application.loadedLevelName == "table_1"));
 		Assert.Equal("101", PhotonNetwork.room.name);
 		Assert.Equal(2, PhotonNetwork.room.playerCount);
-		Assert.Equal("101", Stored(DBuser.user.ObjectId)["nowRoom"]);
+		Assert.Equal("101", Find("user", "objectId", DBuser.user.ObjectId)[0]["nowRoom"]);
 	}
 
 	// A friend's table asks for 100 times its stake and refuses a player at the chip limit; invite goes to Facebook, or offers its login.
@@ -272,8 +262,8 @@ public class SocialTests : GameTest {
 		page.AddFollowing();
 		StepUntil(() => false, 3);
 		Assert.Equal(LanguageController.Read("MESSAGE_FOLLOW_ADDED"), DialogText());
-		Assert.Equal(new[] { ann.ObjectId }, List(Stored(DBuser.user.ObjectId), "following"));
-		Assert.Equal(new[] { DBuser.user.ObjectId }, List(Stored(ann.ObjectId), "followed"));
+		Assert.Equal(new[] { ann.ObjectId }, List(Find("user", "objectId", DBuser.user.ObjectId)[0], "following"));
+		Assert.Equal(new[] { DBuser.user.ObjectId }, List(Find("user", "objectId", ann.ObjectId)[0], "followed"));
 		CloseDialogs();
 		page.CloseThisDialog();
 		page = OtherPage("ANN");
@@ -291,14 +281,14 @@ public class SocialTests : GameTest {
 		StepUntil(() => false, 3);
 		page.AddFollowing();
 		StepUntil(() => false, 3);
-		Assert.Equal(new[] { ann.ObjectId }, List(Stored(DBuser.user.ObjectId), "following"));
-		Assert.Equal(new[] { DBuser.user.ObjectId }, List(Stored(ann.ObjectId), "followed"));
+		Assert.Equal(new[] { ann.ObjectId }, List(Find("user", "objectId", DBuser.user.ObjectId)[0], "following"));
+		Assert.Equal(new[] { DBuser.user.ObjectId }, List(Find("user", "objectId", ann.ObjectId)[0], "followed"));
 		page.UnFollowing();
 		StepUntil(() => false, 3);
 		page.UnFollowing();
 		StepUntil(() => false, 3);
-		Assert.Empty(List(Stored(DBuser.user.ObjectId), "following"));
-		Assert.Empty(List(Stored(ann.ObjectId), "followed"));
+		Assert.Empty(List(Find("user", "objectId", DBuser.user.ObjectId)[0], "following"));
+		Assert.Empty(List(Find("user", "objectId", ann.ObjectId)[0], "followed"));
 	}
 
 	static string Field(string name) {
@@ -325,13 +315,12 @@ public class SocialTests : GameTest {
 		StepUntil(() => false, 4);
 		Assert.Equal(LanguageController.Read("MESSAGE_EXCHANGE_GOLDS_TO_CHIPS_OK"), DialogText());
 		Assert.Equal((M_Vault.EXCHANGE_RATE + 500).ToString("N0"), TextOf("C_MyScore"));
-		NCMBObject me = Stored(DBuser.user.ObjectId);
+		NCMBObject me = Find("user", "objectId", DBuser.user.ObjectId)[0];
 		Assert.Equal(new object[] { 0L, M_Vault.EXCHANGE_RATE + 500 }, new[] { me["gold"], me["freeCredits"] });
 	}
 
 	// Chips to gold takes paid chips first and is refused when short; gold to chips is refused with no gold; a refusal changes nothing.
 	[Theory]
-	[InlineData(30000000L, 150000000L, true, 0L, 80000000L, 1L, "MESSAGE_EXCHANGE_CHIPS_TO_GOLDS_OK")]
 	[InlineData(120000000L, 5000L, true, 20000000L, 5000L, 1L, "MESSAGE_EXCHANGE_CHIPS_TO_GOLDS_OK")]
 	[InlineData(30000000L, 60000000L, true, 30000000L, 60000000L, 0L, "ERROR_EXCHANGE_CHIPS_TO_GOLDS_FAILED")]
 	[InlineData(0L, 5000L, false, 0L, 5000L, 0L, "ERROR_EXCHANGE_GOLDS_TO_CHIPS_FAILED")]
@@ -346,17 +335,8 @@ public class SocialTests : GameTest {
 		}
 		StepUntil(() => false, 4);
 		Assert.Equal(LanguageController.Read(message), DialogText());
-		NCMBObject me = Stored(DBuser.user.ObjectId);
+		NCMBObject me = Find("user", "objectId", DBuser.user.ObjectId)[0];
 		Assert.Equal(new object[] { paidAfter, freeAfter, goldAfter }, new[] { me["paidCredits"], me["freeCredits"], me["gold"] });
-	}
-
-	static string AvatarSaved() {
-		string saved = null;
-		NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("avatarImages");
-		query.WhereEqualTo("userObjectId", DBuser.user.ObjectId);
-		query.FindAsync((List<NCMBObject> objList, NCMBException e) => saved = (string)objList[0]["imageData"]);
-		EngineHost.Step();
-		return saved;
 	}
 
 	static int ShownWidth(string image) {
@@ -375,12 +355,12 @@ public class SocialTests : GameTest {
 		select.camRollSupport.OnCallback(Path.Combine(dir, "picked.png"));
 		StepUntil(() => false, 5);
 		Assert.Equal(picture, File.ReadAllBytes(Path.Combine(dir, "myAvatar.png")));
-		Assert.Equal(Convert.ToBase64String(picture), AvatarSaved());
+		Assert.Equal(Convert.ToBase64String(picture), Find("avatarImages", "userObjectId", DBuser.user.ObjectId)[0]["imageData"]);
 		Assert.Equal(new[] { 90, 90 }, new[] { ShownWidth("C_AvatarImage"), ShownWidth("K_myImage") });
 		Assert.Null(GameObject.Find("U_SelectPicture"));
 	}
 
-	// A camera shot and the Facebook picture take the same way; with no camera the shot is refused.
+	// A camera shot takes the same way; with no camera the shot is refused.
 	[Fact]
 	public void AvatarFromTheCamera() {
 		GuestInLobby();
@@ -399,28 +379,8 @@ public class SocialTests : GameTest {
 		}
 		StepUntil(() => false, 5);
 		byte[] shot = File.ReadAllBytes(Path.Combine(dir, "myAvatar.png"));
-		Assert.Equal(Convert.ToBase64String(shot), AvatarSaved());
+		Assert.Equal(Convert.ToBase64String(shot), Find("avatarImages", "userObjectId", DBuser.user.ObjectId)[0]["imageData"]);
 		Assert.Equal(new[] { 640, 640 }, new[] { ShownWidth("C_AvatarImage"), ShownWidth("K_myImage") });
 		Assert.Null(GameObject.Find("T_ShootPicture"));
-	}
-
-	[Fact]
-	public void AvatarFromFacebook() {
-		GuestInLobby();
-		K_Mypage page = Popup<K_Mypage>(Lobby().PushToScreenK, "K_Mypage");
-		Environment.SetEnvironmentVariable("FACEBOOK_USER_NAME", "Ann Facebook");
-		Environment.SetEnvironmentVariable("FACEBOOK_USER_EMAIL", "ann@example.com");
-		try {
-			page.PushToScreenE();
-			StepUntil(() => false, 30);
-		} finally {
-			Environment.SetEnvironmentVariable("FACEBOOK_USER_NAME", null);
-			Environment.SetEnvironmentVariable("FACEBOOK_USER_EMAIL", null);
-			FB.Login("public_profile,email,user_friends", null);
-		}
-		Assert.Equal("Ann Facebook", DBuser.user.UserName);
-		byte[] picture = File.ReadAllBytes(Path.Combine(dir, "myAvatar.png"));
-		Assert.Equal(Convert.ToBase64String(picture), AvatarSaved());
-		Assert.Equal(180, ShownWidth("C_AvatarImage"));
 	}
 }

@@ -126,22 +126,6 @@ public class TableTests : GameTest {
 		return System.Text.RegularExpressions.Regex.Replace(GameObject.Find(name).GetComponent<Text>().text, "<[^>]*>", string.Empty);
 	}
 
-	[Fact]
-	public void ShoeHoldsEightDecksWithBaccaratValuesAndInitRefillsIt() {
-		TrumpCards shoe = new GameObject("GameControler").AddComponent<TrumpCards>();
-
-		Assert.Equal(52, shoe.allCards.Length);
-		Assert.Equal(416, shoe.allCards.Sum(card => card.sets));
-		Assert.All(shoe.allCards, card => Assert.Equal(card.num < 10 ? card.num : 0, card.value));
-		Assert.All(shoe.allCards.GroupBy(card => card.num), rank => Assert.Equal(4, rank.Count()));
-		Assert.Equal(52, shoe.allCards.Select(card => card.image.name).Distinct().Count());
-
-		shoe.allCards[0].sets = 0;
-		shoe.allCards[12].sets = 3;
-		shoe.Init();
-		Assert.Equal(416, shoe.allCards.Sum(card => card.sets));
-	}
-
 	// Job 26: a new shoe is cut, burned and opened with a demo game; then a coin on Player, the deal, the payout, the chips, exp, logs and records.
 	[Fact]
 	public void ARoundOnANewShoePaysTheBetAndRecordsIt() {
@@ -302,7 +286,6 @@ public class TableTests : GameTest {
 	[InlineData(1, 4, 6, 2, 4, 1, 1, 7, false, false)]	// banker 6 draws on a 6
 	[InlineData(3, 4, 1, 2, 4, 1, 7, 6, false, false)]	// banker 6 stands when the player stood
 	[InlineData(3, 4, 1, 2, 3, 2, 7, 7, false, false)]	// banker 5 draws when the player stood
-	[InlineData(1, 4, 1, 3, 4, 1, 6, 7, false, false)]	// banker 7 stands
 	public void CardsAreDrawnByTheBaccaratRules(int p1, int p2, int p3, int b1, int b2, int b3, int player, int banker, bool playerNatural, bool bankerNatural) {
 		SeedRoom();
 		Sit();

@@ -250,7 +250,7 @@ public static partial class Scenes {
 	}
 
 	// The menu (MenuUI on "Setting"): its canvases and the settings' toggles, on as saved in the scene, each handing its key to MenuUI.ChangeToggle.
-	static void TableSetting() {
+	public static void TableSetting() {
 		GameObject setting = new GameObject("Setting");
 		MenuUI menu = setting.AddComponent<MenuUI>();
 		foreach (string name in new string[] { "MenuCanvas", "SettingCanvas", "SoundCanvas", "ScoreBoardCanvas", "SqueezeCanvas" }) {
