@@ -396,8 +396,9 @@ public class LobbyTests : GameTest {
 		Assert.Equal(Read("SecretKeyTxt5"), CloseDialogs()[0]);
 	}
 
+	// Job 15: the room record's results; when the data store can't be read, the room data error, then the record on the next call.
 	[Fact]
-	public void RoomRecordScreenShowsTheResultsWithRetry() {
+	public void RoomRecordScreenShowsTheResultsAfterARoomDataError() {
 		EnterLobby();
 		SeedRoom(102, 2, 0, 1, 2);
 		SystemControl.OpenPopup("P_Room");
@@ -408,9 +409,10 @@ public class LobbyTests : GameTest {
 		NCMBStore.networkDown = true;
 		room.CallRoomData(102);
 		Assert.True(StepUntil(() => DialogText() != null));
-		Assert.Equal(Read("ERROR_NETWORK_FAILED"), DialogText());
+		Assert.Equal(Read("ERROR_RETRIEVING_ROOMDATA_FAILED"), DialogText());
 		NCMBStore.networkDown = false;
-		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().Retry();
+		CloseDialogs();
+		room.CallRoomData(102);
 		Assert.True(StepUntil(() => results.text != ""));
 		Assert.Equal("1/0/0/52\n2/0/0/52\n", results.text);
 	}

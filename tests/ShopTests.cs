@@ -42,7 +42,7 @@ public class ShopTests : GameTest {
 		Assert.Equal(("10man_chip", "100000", "×2"), (Label("0", "itemName").text, Label("0", "itemPrice").text, Label("0", "itemFactor").text));
 		Assert.Equal(("1oku_chip", "100000000"), (Label("6", "itemName").text, Label("6", "itemPrice").text));
 		Assert.Equal(LanguageController.ReadSprite("coin_1oku_btn"), GameObject.Find("J_ItemGroup/6/itemIcon").GetComponent<Image>().sprite);
-		Assert.NotNull(GameObject.Find("FreeChip"));
+		Assert.Equal(LanguageController.Read("freeChipBtn"), GameObject.Find("FreeChip/itemName").GetComponent<Text>().text);
 
 		long credits = DBuser.GetCreditsAll();
 		GameObject.Find("J_ItemGroup/0/J_buttonItem").GetComponent<J_ItemPurchaseBtn>().PushBtn();
@@ -74,7 +74,7 @@ public class ShopTests : GameTest {
 		shop.onItemPurchased(ItemsForSale.CREDITS100000, "");
 		Assert.True(StepUntil(() => DialogText() != null));
 
-		Assert.Equal(LanguageController.Read("MESSAGE_ITEM_PURCHASED"), DialogText());
+		Assert.Equal(LanguageController.Read("MESSAGE_ITEM_PURCHASED").Replace("{3}", string.Empty), DialogText());
 		NCMBObject record = Assert.Single(Find("purchaseTransaction", "itemID", "10man_chip"));
 		Assert.Equal((DBuser.user.ObjectId, 100000.0, signature ?? string.Empty), ((string)record["userObjectId"], (double)record["itemPrice"], (string)record["signature"]));
 		Assert.Equal((chips, free), (Convert.ToInt64(DBuser.userData["paidCredits"]), Convert.ToInt64(DBuser.userData["freeCredits"])));
@@ -98,7 +98,7 @@ public class ShopTests : GameTest {
 
 		NCMBStore.networkDown = false;
 		GameObject.Find("Y_Dialog").GetComponent<Y_Dialog>().Retry();
-		Assert.True(StepUntil(() => DialogText() == LanguageController.Read("MESSAGE_ITEM_PURCHASED")));
+		Assert.True(StepUntil(() => DialogText() == LanguageController.Read("MESSAGE_ITEM_PURCHASED").Replace("{3}", string.Empty)));
 		Assert.Equal("Retry: sig", Assert.Single(Find("purchaseTransaction", "itemID", "50man_chip"))["signature"]);
 		Assert.Equal(1000000L, Convert.ToInt64(DBuser.userData["paidCredits"]));
 	}

@@ -159,12 +159,13 @@ public class SocialTests : GameTest {
 		return lines.ToArray();
 	}
 
-	// Job 17: the following and followers lists; a friend's table joined from the list.
+	// Job 17: the following and followers lists (in the data store's order, each friend with their own avatar); a friend's table joined from the list.
 	[Fact]
 	public void FriendsPaneListsFriendsAndJoinsTheirTable() {
 		GuestInLobby();
-		NCMBObject ann = Player("ANN", "JP", 3, 250000, "101");
 		NCMBObject bob = Player("BOB", "US", 1, 1200, "0");
+		NCMBObject ann = Player("ANN", "JP", 3, 250000, "101");
+		Save("avatarImages", "userObjectId", ann.ObjectId, "imageData", Convert.ToBase64String(new Texture2D(32, 32).EncodeToPNG()));
 		DBuser.userData["following"] = new List<string> { ann.ObjectId, bob.ObjectId };
 		DBuser.userData["followed"] = new List<string> { ann.ObjectId };
 		DBuser.userData.SaveAsync();
@@ -172,7 +173,9 @@ public class SocialTests : GameTest {
 		StepUntil(() => false, 5);
 
 		StepUntilShown(Lobby().PushToScreenH);
-		Assert.Equal(new[] { "ANN JP Lv.3 250,000 101 seated", "BOB US Lv.1 1,200 " }, FriendLines());
+		Assert.Equal(new[] { "BOB US Lv.1 1,200 ", "ANN JP Lv.3 250,000 101 seated" }, FriendLines());
+		Assert.Equal(new[] { Resources.Load<Texture2D>("defaultAvatar").width, 32 },
+			GameObject.Find("H_friends_data").transform.Cast<Transform>().Select(line => line.FindChild("avatarImage").GetComponent<Image>().sprite.texture.width));
 		H_Friends friends = GameObject.Find("H_Script").GetComponent<H_Friends>();
 		StepUntilShown(friends.ShowFollowedData);
 		Assert.Equal(new[] { "ANN JP Lv.3 250,000 101 seated" }, FriendLines());

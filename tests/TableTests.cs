@@ -184,7 +184,7 @@ public class TableTests : GameTest {
 		menu.ChangeToggle("COLOR");
 		Assert.NotEqual(blue, GameObject.Find("BoardLabel_P").GetComponent<Text>().text.Contains("blue"));
 		GameObject.Find("Pair_Toggle").GetComponent<Toggle>().isOn = false;
-		menu.SelectBoardType(1);
+		GameObject.Find("Syokyu").GetComponent<Toggle>().isOn = true;
 		EngineHost.Step();
 		Assert.False(bigRoad.GetChild(0).FindChild("PpImage").GetComponent<Image>().enabled);
 		Assert.Equal("0", BoardText("ppNumTX"));

@@ -19,12 +19,15 @@ public static partial class Scenes {
 	}
 
 	// The script object "J_Script" (looked up by the item buttons), the title, the group the goods are listed in,
-	// the free chip button (its factor label and button) and the app icon, both shown once the store answers.
+	// the free chip button (its label, in the language's words, its factor label and button) and the app icon, both shown once the store answers.
 	public static void J_ItemPurchaseScene() {
 		GameObject root = new GameObject("J_ItemPurchase");
 		Child("J_TitleText", root).AddComponent<Text>();
 		Child("J_ItemGroup", root);
 		GameObject freeChip = Child("FreeChip", root);
+		GameObject freeChipLabel = Child("itemName", freeChip);
+		freeChipLabel.AddComponent<Text>();
+		freeChipLabel.AddComponent<LanguageController>().langParamName = "freeChipBtn";
 		Child("itemFactor", freeChip).AddComponent<Text>();
 		Child("J_buttonAd", freeChip).AddComponent<J_ItemPurchaseBtn>();
 		freeChip.SetActive(false);

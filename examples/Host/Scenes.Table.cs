@@ -249,7 +249,8 @@ public static partial class Scenes {
 		UiChild<Image>("T_Togglr_Checkmark", tie);
 	}
 
-	// The menu (MenuUI on "Setting"): its canvases and the settings' toggles, on as saved in the scene, each handing its key to MenuUI.ChangeToggle.
+	// The menu (MenuUI on "Setting"): its canvases and the settings' toggles, on as saved in the scene, each handing its key to MenuUI.ChangeToggle;
+	// turned on, the board type toggles select their type (1 to 3) and the card direction toggles their direction (1, 2).
 	public static void TableSetting() {
 		GameObject setting = new GameObject("Setting");
 		MenuUI menu = setting.AddComponent<MenuUI>();
@@ -264,8 +265,17 @@ public static partial class Scenes {
 			toggle.isOn = true;
 			toggle.onValueChanged.AddListener(on => menu.ChangeToggle(key));
 		}
-		foreach (string name in new string[] { "Syokyu", "Chukyu", "Kokyu", "Suityoku", "Suihei" }) {
-			UiChild<Toggle>(name, setting);
+		string[] choices = { "Syokyu", "Chukyu", "Kokyu", "Suityoku", "Suihei" };
+		for (int i = 0; i < choices.Length; i++) {
+			bool boardType = i < 3;
+			int type = boardType ? i + 1 : i - 2;
+			UiChild<Toggle>(choices[i], setting).onValueChanged.AddListener(on => {
+				if (on && boardType) {
+					menu.SelectBoardType(type);
+				} else if (on) {
+					menu.SelectCardDirection(type);
+				}
+			});
 		}
 		UiChild<Text>("SettingPanelsColorText", setting);
 	}

@@ -144,7 +144,7 @@ public class DBgameRoom {
 				Debug.Log ("********** 008 ************");
 				errorMessage = e.ErrorMessage;
 				retval = false;
-				networkError = (e.ErrorCode == "1");
+				networkError = false;
 			}
 			Debug.Log ("********** 009 ************" + ( _callback == null ));
 			if ( _callback != null ) {

@@ -109,8 +109,9 @@ public static class SystemControl {
 		ShowDialog(LanguageController.Read(message), false);
 	}
 
+	// 値のないメッセージは {3} を空にして表示する
 	public static void ShowMessageDialog(int messageCode) {
-		ShowDialog(LanguageController.Read(messageKeys[messageCode]), false);
+		ShowMessageDialogWithValue(messageCode, 0, 0, 0, string.Empty);
 	}
 
 	// テキストの {0}〜{2} に数値、{3} に文字列を入れて表示する

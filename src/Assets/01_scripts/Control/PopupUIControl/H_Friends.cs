@@ -273,7 +273,7 @@ public class H_Friends : MonoBehaviour {
 
             NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("avatarImages");
 
-            query.WhereEqualTo("userObjectId", DBuserList.userObjectId[i]);
+            query.WhereEqualTo("userObjectId", DBuser.targetUserDataAll[i].ObjectId);
             waitHere = true;
             query.FindAsync((objList, e) =>
                {
@@ -332,7 +332,7 @@ public class H_Friends : MonoBehaviour {
             if (grabbingUserNames == false) break;
 
             NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("user");
-            query.WhereEqualTo("objectId", DBuserList.userObjectId[i]);
+            query.WhereEqualTo("objectId", DBuser.targetUserDataAll[i].ObjectId);
             waitHere = true;
             query.FindAsync((objList, e) =>
                {
