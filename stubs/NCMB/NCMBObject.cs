@@ -18,7 +18,8 @@ namespace NCMB {
 		public string ObjectId { get; internal set; }
 		public DateTime? CreateDate { get; internal set; }
 		public DateTime? UpdateDate { get; internal set; }
-		public NCMBACL ACL { get; set; }
+		// not kept: the store has no access rights
+		public NCMBACL ACL { set { } }
 
 		public object this[string key] {
 			get { return fields[key]; }

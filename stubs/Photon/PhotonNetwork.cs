@@ -231,7 +231,6 @@ namespace ExitGames.Client.Photon {
 				TryGetValue(key, out value);
 				return value;
 			}
-			set { base[key] = value; }
 		}
 
 		internal void Merge(Hashtable values) {

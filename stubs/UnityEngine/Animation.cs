@@ -1,4 +1,4 @@
-// Stands in for Unity's Animation, Animator and ParticleSystem: nothing moves; plays are recorded and a clip counts as finished at once.
+// Stands in for Unity's Animation, Animator and ParticleSystem: nothing moves; a clip counts as finished at once.
 namespace UnityEngine {
 	public class AnimationClip : Object {
 		public float length;
@@ -13,7 +13,6 @@ namespace UnityEngine {
 		readonly System.Collections.Generic.Dictionary<string, AnimationState> states = new System.Collections.Generic.Dictionary<string, AnimationState>();
 
 		public AnimationClip clip;
-		public bool isPlaying { get; private set; }
 
 		public AnimationState this[string name] {
 			get {
@@ -23,20 +22,16 @@ namespace UnityEngine {
 				return state;
 			}
 		}
-		public string lastPlayed { get; private set; }
 
 		public bool Play() {
-			isPlaying = true;
 			return true;
 		}
 
 		public bool Play(string animation) {
-			lastPlayed = animation;
-			return Play();
+			return true;
 		}
 
 		public void Stop() {
-			isPlaying = false;
 		}
 	}
 

@@ -10,8 +10,7 @@ namespace UnityEngine {
 		// Host-settable: what the device's network answers.
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-		// Recorded for the host: Quit asked, last URL opened.
-		public static bool quitRequested;
+		// Recorded for the host: the last URL opened.
 		public static string openedURL;
 
 		// UNITY_PERSISTENT_DATA_PATH, else ~/.baccarat3d; created when missing.
@@ -57,7 +56,6 @@ namespace UnityEngine {
 		}
 
 		public static void Quit() {
-			quitRequested = true;
 		}
 	}
 
@@ -125,11 +123,8 @@ namespace UnityEngine {
 	}
 
 	public static class Handheld {
-		// Recorded: the device does not vibrate.
-		public static int vibrations;
-
+		// The device does not vibrate.
 		public static void Vibrate() {
-			vibrations++;
 		}
 	}
 

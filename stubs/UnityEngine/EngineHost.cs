@@ -18,9 +18,6 @@ namespace UnityEngine {
 		// The collider under the pointer: what Physics.Raycast hits and what gets OnMouseDown/Drag/Up.
 		public static Collider pointerOver;
 
-		// The world point under the pointer (RaycastHit.point).
-		public static Vector3 pointerPoint;
-
 		// Whether the mouse button (or a finger) is held during the next frames.
 		public static bool mouseHeld;
 
@@ -51,7 +48,6 @@ namespace UnityEngine {
 			pendingLoads.Clear();
 			Frame = null;
 			pointerOver = null;
-			pointerPoint = Vector3.zero;
 			mouseHeld = false;
 			Input.Reset();
 			Time.Reset();

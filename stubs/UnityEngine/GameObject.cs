@@ -11,7 +11,6 @@ namespace UnityEngine {
 		Transform _transform;
 
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") {
 		}

@@ -44,7 +44,7 @@ namespace UnityEngine {
 			return null;
 		}
 
-		// Unity's serializer: public (and [SerializeField]) fields of a new script get empty arrays, lists, strings and [Serializable] objects.
+		// Unity's serializer: public fields of a new script get empty arrays, lists, strings and [Serializable] objects.
 		internal static void FillSerialized(object target) {
 			if (!(target is MonoBehaviour) && !(target is ScriptableObject))
 				return;
@@ -139,10 +139,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public class YieldInstruction {
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction {
+	public sealed class WaitForSeconds {
 		internal float seconds;
 
 		public WaitForSeconds(float seconds) {
@@ -150,7 +147,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public sealed class Coroutine : YieldInstruction {
+	public sealed class Coroutine {
 		readonly MonoBehaviour owner;
 		readonly IEnumerator routine;
 		internal readonly string methodName;

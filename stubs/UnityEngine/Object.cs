@@ -109,7 +109,6 @@ namespace UnityEngine {
 		static GameObject CopyTree(GameObject src, Transform parent, Dictionary<object, object> map) {
 			GameObject go = new GameObject(src.name, src.transform is RectTransform, src.activeSelf);
 			go.tag = src.tag;
-			go.layer = src.layer;
 			map[src] = go;
 			map[src.transform] = go.transform;
 			go.transform.CopyLocal(src.transform);
@@ -129,7 +128,7 @@ namespace UnityEngine {
 		internal static bool Serialized(FieldInfo f) {
 			if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)))
 				return false;
-			return f.IsPublic || f.IsDefined(typeof(SerializeField));
+			return f.IsPublic;
 		}
 
 		static void CopyFields(object src, object dst, Type type, Dictionary<object, object> map) {

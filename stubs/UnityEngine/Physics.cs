@@ -1,4 +1,4 @@
-// Stands in for Unity's physics and camera: no physics engine; a ray hits the collider that the host put under the pointer (EngineHost.pointerOver).
+// Stands in for Unity's physics and camera: no physics engine and no layers; a ray hits the collider that the host put under the pointer (EngineHost.pointerOver), whatever the mask.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -10,18 +10,11 @@ namespace UnityEngine {
 	}
 
 	public struct Ray {
-		public Vector3 origin;
-		public Vector3 direction;
-
-		public Ray(Vector3 origin, Vector3 direction) {
-			this.origin = origin;
-			this.direction = direction;
-		}
 	}
 
 	public struct RaycastHit {
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
+		public Vector3 point { get; }
 	}
 
 	public static class Physics {
@@ -32,10 +25,9 @@ namespace UnityEngine {
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) {
 			hitInfo = new RaycastHit();
 			Collider c = EngineHost.pointerOver;
-			if (!c || !c.enabled || !c.gameObject.activeInHierarchy || (layerMask & 1 << c.gameObject.layer) == 0)
+			if (!c || !c.enabled || !c.gameObject.activeInHierarchy)
 				return false;
 			hitInfo.collider = c;
-			hitInfo.point = EngineHost.pointerPoint;
 			return true;
 		}
 	}
@@ -61,7 +53,7 @@ namespace UnityEngine {
 		}
 
 		public Ray ScreenPointToRay(Vector3 position) {
-			return new Ray(position, transform.forward);
+			return new Ray();
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position) {

@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine.PlayerPrefs: ints, floats and strings kept in the file PlayerPrefs.txt under Application.persistentDataPath.
+// Stands in for Unity's UnityEngine.PlayerPrefs: ints and strings kept in the file PlayerPrefs.txt under Application.persistentDataPath.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -9,7 +9,7 @@ namespace UnityEngine {
 		static string loadedFrom;
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-		// One line a key: key, type (i, f or s) and value, tab-separated; \t, \n and \\ escaped.
+		// One line a key: key, type (i or s) and value, tab-separated; \t, \n and \\ escaped.
 		static Dictionary<string, object> Values() {
 			string file = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 			if (loadedFrom == file)
@@ -23,7 +23,7 @@ namespace UnityEngine {
 				if (p.Length != 3)
 					continue;
 				string key = Unescape(p[0]), v = Unescape(p[2]);
-				values[key] = p[1] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : p[1] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+				values[key] = p[1] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
 			}
 			return values;
 		}
@@ -36,7 +36,7 @@ namespace UnityEngine {
 		public static void Save() {
 			StringBuilder sb = new StringBuilder();
 			foreach (KeyValuePair<string, object> kv in Values()) {
-				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+				string type = kv.Value is int ? "i" : "s";
 				sb.Append(Escape(kv.Key)).Append('\t').Append(type).Append('\t').Append(Escape(string.Format(CultureInfo.InvariantCulture, "{0}", kv.Value))).Append('\n');
 			}
 			File.WriteAllText(loadedFrom, sb.ToString(), Encoding.UTF8);

@@ -132,7 +132,6 @@ namespace UnityEngine {
 
 		public Material material {
 			get { return _materials[0]; }
-			set { _materials[0] = value; }
 		}
 
 		public Material[] materials {
