@@ -30,13 +30,6 @@ namespace NCMB {
 			}
 		}
 
-		static NCMBStore() {
-			string path = Path.Combine(AppContext.BaseDirectory, "NCMBMaster.json");
-			if (File.Exists(path)) {
-				Load(path);
-			}
-		}
-
 		// clears every class and user, logs out, then seeds the classes of the master data file
 		public static void Load(string masterDataPath) {
 			classes.Clear();
@@ -174,7 +167,7 @@ namespace NCMB {
 			} else {
 				stored = Stored(obj);
 				if (stored == null) {
-					return new NCMBException("E404001", "No data available.");
+					return new NCMBException("E404001", "no such record in the store");
 				}
 				keys = new List<string>(obj.changed);
 			}
@@ -210,7 +203,7 @@ namespace NCMB {
 			}
 			NCMBObject stored = Stored(obj);
 			if (stored == null) {
-				return new NCMBException("E404001", "No data available.");
+				return new NCMBException("E404001", "no such record in the store");
 			}
 			Fill(obj, stored);
 			return null;
@@ -223,7 +216,7 @@ namespace NCMB {
 			}
 			foreach (NCMBObject stored in Class("user")) {
 				if (Equals(Field(stored, "userName"), user.UserName) || user.Email != null && Equals(Field(stored, "mailAddress"), user.Email)) {
-					return new NCMBException("E409001", "Duplication error.");
+					return new NCMBException("E409001", "that user name or mail address is taken");
 				}
 			}
 			return Save(user);

@@ -40,7 +40,7 @@ namespace NCMB {
 			if (error == null) {
 				NCMBUser user = NCMBStore.LogIn(userName, password);
 				if (user == null) {
-					error = new NCMBException(NCMBException.INCORRECT_PASSWORD, "Authentication error by header incorrect.");
+					error = new NCMBException(NCMBException.INCORRECT_PASSWORD, "wrong user name or password");
 				} else {
 					CurrentUser = user;
 				}
@@ -63,7 +63,7 @@ namespace NCMB {
 		public static void RequestPasswordResetAsync(string email, NCMBCallback callback) {
 			NCMBException error = NCMBStore.Check();
 			if (error == null && NCMBStore.Class("user").Find(u => Equals(NCMBStore.Field(u, "mailAddress"), email)) == null) {
-				error = new NCMBException("E404001", "No data available.");
+				error = new NCMBException("E404001", "no user has that mail address");
 			}
 			if (callback != null) {
 				NCMBStore.Answer(() => callback(error));

@@ -87,7 +87,7 @@ public static class PhotonNetwork {
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group) {
 		GameObject prefab = Resources.Load(prefabName) as GameObject;
 		if (prefab == null) {
-			Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder.");
+			Debug.LogError("PhotonNetwork.Instantiate: no prefab " + prefabName + " (the host registers prefabs with EngineHost.RegisterPrefab)");
 			return null;
 		}
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);

@@ -49,7 +49,7 @@ public class PhotonView : UnityEngine.MonoBehaviour {
 						mb.StartCoroutine((IEnumerator)result);
 				}
 		if (!found)
-			Debug.LogError("PhotonView of " + name + " has no method \"" + methodName + "\" marked with the [PunRPC] property! Args: " + parameters.Length);
+			Debug.LogError("RPC " + methodName + ": no script on " + name + " has a [PunRPC] method of that name taking " + parameters.Length + " arguments");
 	}
 }
 

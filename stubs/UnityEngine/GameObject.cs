@@ -171,7 +171,7 @@ namespace UnityEngine {
 				if (c is MonoBehaviour && !c.destroyed)
 					received |= ((MonoBehaviour)c).Receive(methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				Debug.LogError("SendMessage: no script on " + name + " has a method " + methodName);
 		}
 
 		public static GameObject Find(string name) {

@@ -83,7 +83,7 @@ namespace UnityEngine {
 		public Coroutine StartCoroutine(string methodName, object value) {
 			MethodInfo m = FindMethod(GetType(), methodName, value != null);
 			if (m == null) {
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				Debug.LogError("StartCoroutine: " + GetType().Name + " has no method " + methodName);
 				return null;
 			}
 			IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new object[] { value } : null);
@@ -93,7 +93,7 @@ namespace UnityEngine {
 		Coroutine StartCoroutine(IEnumerator routine, string methodName) {
 			Coroutine c = new Coroutine(this, routine, methodName);
 			if (!_gameObject.activeInHierarchy) {
-				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				Debug.LogError("StartCoroutine: " + name + " is not active, so the coroutine does not run");
 				c.done = true;
 				return c;
 			}
@@ -131,7 +131,7 @@ namespace UnityEngine {
 				if (i.at > Time.time || !invokes.Remove(i))
 					continue;
 				if (!Receive(i.method, null))
-					Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + i.method + " couldn't be called.");
+					Debug.LogError("Invoke: " + GetType().Name + " has no method " + i.method);
 			}
 			foreach (Coroutine c in coroutines.ToArray())
 				if (c.Ready())
