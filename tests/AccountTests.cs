@@ -176,6 +176,7 @@ public class AccountTests : GameTest {
 		Popup<K_Mypage>("K_Mypage").PushToScreenE();
 		Assert.Equal(Read("fbBonusLongTxt") + "\n200,000 " + Read("chipPresentTxt"), Dialog());
 		Assert.Equal("C_Lobby", Application.loadedLevelName);
+		Settle();
 		NCMBObject user = User("mailAddress", FB_EMAIL);
 		Assert.Equal((2L, chips + 200000, true), (user["loginType"], DBuser.GetCreditsAll(user), user["isFacebookBonus"]));
 		Assert.Equal(Config.CONFIG_LOGIN_MODE_FACEBOOK, Config.loginMode);

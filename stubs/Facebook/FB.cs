@@ -63,12 +63,7 @@ public sealed class FB {
 			result = new FBResult(JsonConvert.SerializeObject(me));
 		}
 		// the answer comes on the next frame, as the SDK's web requests do
-		Action answer = null;
-		answer = () => {
-			EngineHost.Frame -= answer;
-			Answer(callback, result);
-		};
-		EngineHost.Frame += answer;
+		EngineHost.NextFrame(() => Answer(callback, result));
 	}
 
 	public static void AppRequest(string message, string[] to, List<object> filters, string[] excludeIds, int? maxRecipients, string data, string title, FacebookDelegate callback) {

@@ -54,14 +54,14 @@ namespace NCMB {
 		public void SaveAsync(NCMBCallback callback = null) {
 			NCMBException error = NCMBStore.Save(this);
 			if (callback != null) {
-				NCMBStore.Answer(() => callback(error));
+				UnityEngine.EngineHost.NextFrame(() => callback(error));
 			}
 		}
 
 		public void FetchAsync(NCMBCallback callback) {
 			NCMBException error = NCMBStore.Fetch(this);
 			if (callback != null) {
-				NCMBStore.Answer(() => callback(error));
+				UnityEngine.EngineHost.NextFrame(() => callback(error));
 			}
 		}
 	}

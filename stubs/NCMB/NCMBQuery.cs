@@ -51,7 +51,7 @@ namespace NCMB {
 					found.Add(NCMBStore.CopyOut<T>(row));
 				}
 			}
-			NCMBStore.Answer(() => callback(found, error));
+			UnityEngine.EngineHost.NextFrame(() => callback(found, error));
 		}
 
 		int Compare(NCMBObject a, NCMBObject b) {

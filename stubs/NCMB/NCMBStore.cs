@@ -13,28 +13,11 @@ namespace NCMB {
 		static Dictionary<string, List<NCMBObject>> classes = new Dictionary<string, List<NCMBObject>>();
 		static Dictionary<string, string> passwords = new Dictionary<string, string>();
 		static Random random = new Random();
-		static List<Action> answers = new List<Action>();
-
-		// an answer reaches its callback on the next frame, as the SDK's do
-		internal static void Answer(Action answer) {
-			answers.Add(answer);
-			UnityEngine.EngineHost.Frame -= Deliver;
-			UnityEngine.EngineHost.Frame += Deliver;
-		}
-
-		static void Deliver() {
-			Action[] now = answers.ToArray();
-			answers.Clear();
-			foreach (Action answer in now) {
-				answer();
-			}
-		}
 
 		// clears every class and user, logs out, then seeds the classes of the master data file
 		public static void Load(string masterDataPath) {
 			classes.Clear();
 			passwords.Clear();
-			answers.Clear();
 			NCMBUser.CurrentUser = null;
 			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(masterDataPath))) {
 				foreach (JsonProperty table in doc.RootElement.EnumerateObject()) {

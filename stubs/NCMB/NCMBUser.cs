@@ -31,7 +31,7 @@ namespace NCMB {
 				CurrentUser = this;
 			}
 			if (callback != null) {
-				NCMBStore.Answer(() => callback(error));
+				UnityEngine.EngineHost.NextFrame(() => callback(error));
 			}
 		}
 
@@ -46,7 +46,7 @@ namespace NCMB {
 				}
 			}
 			if (callback != null) {
-				NCMBStore.Answer(() => callback(error));
+				UnityEngine.EngineHost.NextFrame(() => callback(error));
 			}
 		}
 
@@ -56,7 +56,7 @@ namespace NCMB {
 				CurrentUser = null;
 			}
 			if (callback != null) {
-				NCMBStore.Answer(() => callback(error));
+				UnityEngine.EngineHost.NextFrame(() => callback(error));
 			}
 		}
 
@@ -66,7 +66,7 @@ namespace NCMB {
 				error = new NCMBException("E404001", "no user has that mail address");
 			}
 			if (callback != null) {
-				NCMBStore.Answer(() => callback(error));
+				UnityEngine.EngineHost.NextFrame(() => callback(error));
 			}
 		}
 

@@ -1,7 +1,7 @@
 // Stands in for Photon Unity Networking's PhotonNetwork, rooms, players and ExitGames.Client.Photon.Hashtable: one client and no server.
 // Connecting joins the lobby; this client creates, joins and leaves rooms and is the master of the room it is in. The room list holds
 // the rooms that have players: this client's own and those the host declares for other players (PhotonHost). Callbacks are sent to
-// every active script on the next frame (EngineHost.Frame), held while isMessageQueueRunning is false.
+// every active script on the next frame (EngineHost.NextFrame), held while isMessageQueueRunning is false.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,7 +14,6 @@ public enum ConnectionState {
 
 public static class PhotonNetwork {
 	internal static readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
-	static readonly List<Action> pending = new List<Action>();
 
 	public static ConnectionState connectionState { get; private set; }
 	public static Room room { get; private set; }
@@ -115,20 +114,14 @@ public static class PhotonNetwork {
 		Send("OnReceivedRoomListUpdate");
 	}
 
+	// Held while isMessageQueueRunning is false: put off to the frame after.
 	internal static void Later(Action action) {
-		pending.Add(action);
-		EngineHost.Frame -= Deliver;
-		EngineHost.Frame += Deliver;
-	}
-
-	static void Deliver() {
-		if (!isMessageQueueRunning)
-			return;
-		EngineHost.Frame -= Deliver;
-		Action[] actions = pending.ToArray();
-		pending.Clear();
-		foreach (Action action in actions)
-			action();
+		EngineHost.NextFrame(() => {
+			if (isMessageQueueRunning)
+				action();
+			else
+				Later(action);
+		});
 	}
 
 	// A callback to every active script, once per GameObject as SendMessage reaches all of its scripts.
@@ -141,8 +134,6 @@ public static class PhotonNetwork {
 
 	internal static void Reset() {
 		rooms.Clear();
-		pending.Clear();
-		EngineHost.Frame -= Deliver;
 		connectionState = ConnectionState.Disconnected;
 		room = null;
 		player = new PhotonPlayer();

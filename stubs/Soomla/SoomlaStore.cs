@@ -1,5 +1,5 @@
 // Stands in for Soomla Store (billing): no app store behind it, so it answers unpaid. The market lists the goods of the game's
-// IStoreAssets; every purchase ends in OnMarketPurchaseCancelled. Events come on the next frame (EngineHost.Frame), as the native
+// IStoreAssets; every purchase ends in OnMarketPurchaseCancelled. Events come on the next frame (EngineHost.NextFrame), as the native
 // store's answers do.
 using System;
 using System.Collections.Generic;
@@ -21,19 +21,18 @@ namespace Soomla.Store {
 
 	public static class SoomlaStore {
 		internal static IStoreAssets assets;
-		static readonly List<Action> pending = new List<Action>();
 
 		public static void Initialize(IStoreAssets storeAssets) {
 			assets = storeAssets;
-			Later(() => StoreEvents.OnSoomlaStoreInitialized());
+			EngineHost.NextFrame(() => StoreEvents.OnSoomlaStoreInitialized());
 		}
 
 		public static void StartIabServiceInBg() {
-			Later(() => StoreEvents.OnIabServiceStarted());
+			EngineHost.NextFrame(() => StoreEvents.OnIabServiceStarted());
 		}
 
 		public static void StopIabServiceInBg() {
-			Later(() => StoreEvents.OnIabServiceStopped());
+			EngineHost.NextFrame(() => StoreEvents.OnIabServiceStopped());
 		}
 
 		// The market's details of the goods sold for money: title from the good's name (its id when it has none), the price as it is set.
@@ -46,21 +45,7 @@ namespace Soomla.Store {
 					item.MarketPriceAndCurrency = item.Price.ToString();
 					items.Add(item);
 				}
-			Later(() => StoreEvents.OnMarketItemsRefreshFinished(items));
-		}
-
-		internal static void Later(Action action) {
-			pending.Add(action);
-			EngineHost.Frame -= Deliver;
-			EngineHost.Frame += Deliver;
-		}
-
-		static void Deliver() {
-			EngineHost.Frame -= Deliver;
-			Action[] actions = pending.ToArray();
-			pending.Clear();
-			foreach (Action action in actions)
-				action();
+			EngineHost.NextFrame(() => StoreEvents.OnMarketItemsRefreshFinished(items));
 		}
 	}
 
@@ -71,7 +56,7 @@ namespace Soomla.Store {
 			foreach (VirtualGood good in SoomlaStore.assets.GetGoods())
 				if (good.ItemId == itemId)
 					bought = good;
-			SoomlaStore.Later(() => StoreEvents.OnMarketPurchaseCancelled(bought));
+			EngineHost.NextFrame(() => StoreEvents.OnMarketPurchaseCancelled(bought));
 		}
 	}
 }

@@ -11,9 +11,7 @@ namespace UnityEngine {
 		static readonly List<MonoBehaviour> deferred = new List<MonoBehaviour>();
 		static int building;
 		static readonly List<KeyValuePair<string, bool>> pendingLoads = new List<KeyValuePair<string, bool>>();
-
-		// Raised once per Step before the scripts' updates.
-		public static event Action Frame;
+		static readonly List<Action> nextFrame = new List<Action>();
 
 		// The collider under the pointer: what Physics.Raycast hits and what gets OnMouseDown/Drag/Up.
 		public static Collider pointerOver;
@@ -24,6 +22,11 @@ namespace UnityEngine {
 		// The key is down during the next Step (Input.GetKeyDown).
 		public static void PressKey(KeyCode key) {
 			Input.Press(key);
+		}
+
+		// The outside services' answers (data store, Photon, billing, Facebook): run at the start of the next Step, before the scripts' updates, in the order given.
+		public static void NextFrame(Action action) {
+			nextFrame.Add(action);
 		}
 
 		public static void RegisterScene(string name, Action build) {
@@ -46,7 +49,7 @@ namespace UnityEngine {
 			deferred.Clear();
 			building = 0;
 			pendingLoads.Clear();
-			Frame = null;
+			nextFrame.Clear();
 			pointerOver = null;
 			mouseHeld = false;
 			Input.Reset();
@@ -59,8 +62,10 @@ namespace UnityEngine {
 		public static void Step(float deltaTime = 1f / 30f) {
 			Time.Advance(deltaTime);
 			Input.NextFrame(mouseHeld);
-			if (Frame != null)
-				Frame();
+			Action[] answers = nextFrame.ToArray();
+			nextFrame.Clear();
+			foreach (Action answer in answers)
+				answer();
 			foreach (MonoBehaviour mb in Behaviours())
 				if (mb.awoken && !mb.started && mb.isActiveAndEnabled && !mb.destroyed) {
 					mb.started = true;
