@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using NCMB;
 using UnityEngine;
 using Xunit;
