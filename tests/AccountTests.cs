@@ -65,13 +65,6 @@ public class AccountTests : GameTest {
 		return Assert.Single(Find("user", key, value));
 	}
 
-	// A user made as D_CreateAccount (mail) or the Facebook log-in makes it.
-	static void Registered(string name, string password, string email, bool facebook) {
-		bool done = false;
-		DBuser.CreateUser((bool result, bool networkError) => done = result, name, password, email, facebook);
-		Assert.True(StepUntil(() => done));
-	}
-
 	static void Guest() {
 		Registration().PushToScreenC();
 		InLobby();

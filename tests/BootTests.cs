@@ -44,9 +44,7 @@ public class BootTests : GameTest {
 	// Login mode 5: the registered user saved in the config logs in by mail and password at the start.
 	[Fact]
 	public void SavedMailUserLogsBackInToTheLobby() {
-		bool done = false;
-		DBuser.CreateUser((bool result, bool networkError) => done = result, "hanako", "secret", "hanako@example.com", false);
-		Assert.True(StepUntil(() => done));
+		Registered("hanako", "secret", "hanako@example.com", false);
 		Config.loginMode = Config.CONFIG_LOGIN_MODE_REGUSER;
 		Config.localEmail = "hanako@example.com";
 		Config.localPassword = "secret";

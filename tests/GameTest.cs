@@ -59,6 +59,13 @@ public abstract class GameTest : IDisposable {
 		return done();
 	}
 
+	// A user made as D_CreateAccount (mail) or the Facebook log-in makes it.
+	internal static void Registered(string name, string password, string email, bool facebook) {
+		bool done = false;
+		DBuser.CreateUser((bool result, bool networkError) => done = result, name, password, email, facebook);
+		Assert.True(StepUntil(() => done));
+	}
+
 	// The records of a class whose key holds the value, once the data store has answered.
 	internal static List<NCMBObject> Find(string className, string key, object value) {
 		List<NCMBObject> found = null;
