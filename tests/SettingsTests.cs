@@ -91,15 +91,20 @@ public class SettingsTests : GameTest {
 		string playerFirst = "<color=red>" + LanguageController.Read("playerTxt") + "</color>  <color=blue>" + LanguageController.Read("bankerTxt") + "</color>";
 		Assert.Equal(playerFirst, GameObject.Find("SettingPanelsColorText").GetComponent<Text>().text);
 
-		menu.SelectBoardType(1);
-		menu.SelectCardDirection(2);
+		// Each set is one choice: the toggle turned on turns the others off, and a tap on the one on leaves it on.
+		Tap("Syokyu");
+		Tap("Suihei");
+		Tap("Suihei");
 		menu.ChangeToggle("COLOR");
-		Assert.Equal((1, 2, 1), (PlayerPrefs.GetInt("BOARDTYPE"), PlayerPrefs.GetInt("CARDDIRECTION"), PlayerPrefs.GetInt("COLOR")));
-		Assert.True(Board.isColorChange);
+		Assert.Equal((1, false, 2, false, 1), (PlayerPrefs.GetInt("BOARDTYPE"), Toggle("Kokyu").isOn, PlayerPrefs.GetInt("CARDDIRECTION"), Toggle("Suityoku").isOn, PlayerPrefs.GetInt("COLOR")));
+		Assert.True(Toggle("Suihei").isOn && Board.isColorChange);
 
 		OpenSettings();
 		Assert.Equal((true, false, true, false), (Toggle("Syokyu").isOn, Toggle("Kokyu").isOn, Toggle("Suihei").isOn, Toggle("Suityoku").isOn));
 		Assert.Equal(playerFirst.Replace("red", "x").Replace("blue", "red").Replace("x", "blue"), GameObject.Find("SettingPanelsColorText").GetComponent<Text>().text);
+		Tap("Kokyu");
+		Tap("Suityoku");
+		Assert.Equal((3, false, 1, false), (PlayerPrefs.GetInt("BOARDTYPE"), Toggle("Syokyu").isOn, PlayerPrefs.GetInt("CARDDIRECTION"), Toggle("Suihei").isOn));
 	}
 
 	[Fact]

@@ -250,7 +250,7 @@ public static partial class Scenes {
 	}
 
 	// The menu (MenuUI on "Setting"): its canvases and the settings' toggles, on as saved in the scene, each handing its key to MenuUI.ChangeToggle;
-	// turned on, the board type toggles select their type (1 to 3) and the card direction toggles their direction (1, 2).
+	// turned on, the board type toggles select their type (1 to 3) and the card direction toggles their direction (1, 2), one of each set on.
 	public static void TableSetting() {
 		GameObject setting = new GameObject("Setting");
 		MenuUI menu = setting.AddComponent<MenuUI>();
@@ -266,11 +266,20 @@ public static partial class Scenes {
 			toggle.onValueChanged.AddListener(on => menu.ChangeToggle(key));
 		}
 		string[] choices = { "Syokyu", "Chukyu", "Kokyu", "Suityoku", "Suihei" };
+		Toggle[] set = new Toggle[choices.Length];
 		for (int i = 0; i < choices.Length; i++) {
 			bool boardType = i < 3;
 			int type = boardType ? i + 1 : i - 2;
-			UiChild<Toggle>(choices[i], setting).onValueChanged.AddListener(on => {
-				if (on && boardType) {
+			Toggle toggle = set[i] = UiChild<Toggle>(choices[i], setting);
+			toggle.onValueChanged.AddListener(on => {
+				// Each set is one choice, as a toggle group: the toggle turned on turns the others of its set off, and the one on stays on.
+				int first = boardType ? 0 : 3, count = boardType ? 3 : 2;
+				for (int j = first; on && j < first + count; j++) {
+					set[j].isOn = set[j] == toggle;
+				}
+				if (!on && System.Array.FindIndex(set, first, count, other => other.isOn) < 0) {
+					toggle.isOn = true;
+				} else if (on && boardType) {
 					menu.SelectBoardType(type);
 				} else if (on) {
 					menu.SelectCardDirection(type);
