@@ -269,11 +269,10 @@ public static partial class Scenes {
 		Toggle[] set = new Toggle[choices.Length];
 		for (int i = 0; i < choices.Length; i++) {
 			bool boardType = i < 3;
-			int type = boardType ? i + 1 : i - 2;
+			int type = boardType ? i + 1 : i - 2, first = boardType ? 0 : 3, count = boardType ? 3 : 2;
 			Toggle toggle = set[i] = UiChild<Toggle>(choices[i], setting);
 			toggle.onValueChanged.AddListener(on => {
 				// Each set is one choice, as a toggle group: the toggle turned on turns the others of its set off, and the one on stays on.
-				int first = boardType ? 0 : 3, count = boardType ? 3 : 2;
 				for (int j = first; on && j < first + count; j++) {
 					set[j].isOn = set[j] == toggle;
 				}
