@@ -231,6 +231,21 @@ public class TableTests : GameTest {
 		Assert.Equal("0", DBuser.userData["nowRoom"]);
 	}
 
+	// Job 28: with no other table free at the stake the player stays at the table, the loading closed.
+	[Fact]
+	public void ChangingTableWithNoOtherTableFreeStays() {
+		SeedRoom();
+		Sit(chips: 500);
+		LobbyTableBtnController.roomNumbers = new int[] { 2, 2, 2, 2, 2, 2 };
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET));
+		GameObject.Find("RoomController").GetComponent<RoomController>().PushRoomIn(GameObject.Find("RoomChangeBtn").GetComponent<Button>());
+		EngineHost.Step();
+		GameObject.Find("W_InputDialog").GetComponent<W_InputDialog>().PushYes();
+		StepUntil(() => false, 10);
+		Assert.False(SystemControl.showingLoading);
+		Assert.Equal("101", PhotonNetwork.room.name);
+	}
+
 	// Job 28: the table's colour by stake, the watch and room number, chat messages, the chip stacks and the win effects.
 	[Fact]
 	public void TheTableShowsItsStakeWatchChatStacksAndWinEffects() {

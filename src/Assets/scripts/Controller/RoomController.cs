@@ -141,6 +141,11 @@ public class RoomController : MonoBehaviour {
 			}
 		}
 
+		if (roomName == string.Empty) {
+			X_Loading.CloseThisDialog();
+			return;
+		}
+
 		DBgameRoom.roomNo = int.Parse(roomName);
 
 		DBgameRoom.RefreshUserNum(null, PhotonNetwork.room.playerCount - 1);
@@ -151,6 +156,7 @@ public class RoomController : MonoBehaviour {
 	private void PushRoomIn_callback(bool retrievingDataOK, bool networkError) {
 		if (networkError) {
 			SystemControl.ShowNetworkErrorDialog();
+			X_Loading.CloseThisDialog();
 			return;
 		}
 		if (retrievingDataOK) {
