@@ -267,6 +267,22 @@ public class LobbyTests : GameTest {
 		}
 	}
 
+	// A room that lets nobody in yet is waited for, and joined once it does.
+	[Fact]
+	public void JoiningWaitsUntilTheRoomLetsPlayersIn() {
+		EnterLobby();
+		SeedRoom(104, 2, 2);
+		Room room = PhotonHost.AddRoom("104", 2, 5, new ExitGames.Client.Photon.Hashtable() { { "rn", "104" }, { "speed", "2" } });
+		EngineHost.Step();
+		Settle();
+		OpenPreview("104");
+		Tables().GoToTable();
+		StepUntil(() => false, 60);
+		Assert.Null(DialogText());
+		room.SetCustomProperties(Enter());
+		Assert.True(StepUntil(() => Application.loadedLevelName == "table_1", 60));
+	}
+
 	static void PushRoomIn() {
 		GameObject.Find("C_Script").GetComponent<C_Lobby>().PushRoomIn(GameObject.Find("C_buttonRoomIn").GetComponent<Button>());
 	}

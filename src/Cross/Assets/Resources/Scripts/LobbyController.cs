@@ -99,12 +99,30 @@ public class LobbyController : Photon.MonoBehaviour {
 			// ゲームデータを全取得
 			DBgameRoom.RetrieveGameDataAll(Refresh_callback);
         }
+
+        // 入室許可待ちの間、タイマごとに入室許可を確認する
+        if (isEnterRoomWait)
+        {
+            enterRoomTimer -= Time.deltaTime;
+            if (enterRoomTimer <= 0f)
+            {
+                RoomInLoop();
+            }
+        }
     }
 
     private static void RoomInLoop()
     {
-        while(isEnterRoomWait)
+        if (isEnterRoomWait)
         {
+            // ルーム一覧から入室対象ルームの最新のRoomInfoを取り直す
+            foreach (RoomInfo room in PhotonNetwork.GetRoomList())
+            {
+                if (room.name == reloadRoomName)
+                {
+                    targetRoom = room;
+                }
+            }
             Debug.Log("targetRoom " + enterRoomTimer + ":" + targetRoom);
             Debug.Log(targetRoom.customProperties);
 
@@ -115,6 +133,7 @@ public class LobbyController : Photon.MonoBehaviour {
                 {
                     isEnterRoomWait = false;
                     PhotonNetwork.JoinRoom(reloadRoomName);
+                    return;
                 }
             }
 
