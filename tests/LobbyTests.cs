@@ -314,12 +314,15 @@ public class LobbyTests : GameTest {
 		Assert.Equal(table, PhotonNetwork.room.name);
 	}
 
+	// Too few or too many chips, or the tables' records not read: refused, the button usable again.
 	[Theory]
-	[InlineData(99, "ERROR_LESS_CHIP")]
-	[InlineData(1000000000, "ERROR_OVER_CHIP")]
-	public void QuickSeatRefusesTooFewAndTooManyChips(long chips, string message) {
+	[InlineData(99, "ERROR_LESS_CHIP", false)]
+	[InlineData(1000000000, "ERROR_OVER_CHIP", false)]
+	[InlineData(100000, "ERROR_RETRIEVING_ROOMDATA_FAILED", true)]
+	public void QuickSeatRefusals(long chips, string message, bool networkDown) {
 		EnterLobby();
 		DBuser.userData["freeCredits"] = chips;
+		NCMBStore.networkDown = networkDown;
 		PushRoomIn();
 		Assert.True(StepUntil(() => DialogText() != null));
 		Assert.Equal(Read(message), DialogText());

@@ -206,6 +206,7 @@ public class C_Lobby : MonoBehaviour {
 	void RoomIn_callback (bool retrievingDataOK, bool networkError) {
 		if (networkError == true) {
 			SystemControl.ShowNetworkErrorDialog ();
+			btn.interactable = true;
 			X_Loading.CloseThisDialog();
 			return;
 		}
@@ -213,6 +214,7 @@ public class C_Lobby : MonoBehaviour {
 			ChoiseRoom ();
 		}else{
 			SystemControl.ShowErrorDialog (LanguageController.Read ("ERROR_RETRIEVING_ROOMDATA_FAILED"));
+			btn.interactable = true;
 			X_Loading.CloseThisDialog();
 		}
 	}
@@ -273,6 +275,8 @@ public class C_Lobby : MonoBehaviour {
 	void PushRoomIn_callback (bool retrievingDataOK, bool networkError) {
 		if (networkError == true) {
 			SystemControl.ShowNetworkErrorDialog ();
+			btn.interactable = true;
+			X_Loading.CloseThisDialog();
 			return;
 		}
 		if (retrievingDataOK == true) {
