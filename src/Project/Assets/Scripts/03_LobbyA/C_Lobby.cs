@@ -308,6 +308,10 @@ public class C_Lobby : MonoBehaviour {
 			expRect.localScale = new Vector3 (scaleX,1f,1f);
 			flagImg.sprite   = Resources.Load("Textures/flag/" + PlayerPrefs.GetString("flag","_UNKNOWN"), typeof(Sprite)) as Sprite;
 
+			if (myAvatarSprite != null) {
+				Destroy (myAvatarSprite.texture);
+				Destroy (myAvatarSprite);
+			}
 			Texture2D tex = new Texture2D (2048, 2048);
 			tex.LoadImage (SystemControl.myAvatar);
 			tex.Apply(true, true);
