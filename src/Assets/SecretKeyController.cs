@@ -60,7 +60,7 @@ public class SecretKeyController : MonoBehaviour
 	  NCMB.NCMBQuery<NCMBObject> query = new NCMB.NCMBQuery<NCMBObject>("gameRoom");
 	  query.WhereEqualTo("roomNo",roomNo);
 	  query.FindAsync ((List<NCMBObject> objList ,NCMBException e) => {
-	      if (e != null) {
+	      if (e != null || objList.Count == 0) {
 	          //取得失敗時
               if(MenuUI.isSound)SoundControl.ButtonSE.PlayOneShot(SoundControl.ButtonSE.clip);
 	          Debug.Log ("取得時エラー発生");
@@ -104,15 +104,16 @@ public class SecretKeyController : MonoBehaviour
 			Debug.Log("roomNo="+roomNo);
 	    query.WhereEqualTo("roomNo",roomNo);
 	    query.FindAsync ((List<NCMBObject> objList ,NCMBException e) => {
-	        if (e != null) {
+	        if (e != null || objList.Count == 0) {
 	            //取得失敗時
 	            Debug.Log ("取得時エラー発生");
+	            SystemControl.ShowErrorDialog(LanguageController.Read("SecretKeyTxt4"));
 
 	        } else {
 	            //取得成功時
                 if(MenuUI.isSound)SoundControl.ButtonSE.PlayOneShot(SoundControl.ButtonSE.clip);
 
-				if(objList[0]["secretKey"].ToString() == secretKey.text){
+				if(System.Convert.ToString(objList[0]["secretKey"]) == secretKey.text){
 					Debug.Log("入室");
 					LobbyTableBtnGUI.nowObject.SelectTable();
 					isSetSecretKey = false;
