@@ -142,6 +142,22 @@ public class SocialTests : GameTest {
 		Assert.Equal(new[] { "1 NEWCOMER 20,000 US", "2 RIVAL 9,000 JP" }, RankingLines());
 	}
 
+	// A board shown again from the cache and left before its avatar came: the avatar does not land on the next board's line.
+	[Fact]
+	public void RankingTabLeftWhileAnAvatarLoads() {
+		GuestInLobby();
+		Save("avatarImages", "userObjectId", "r1", "imageData", Convert.ToBase64String(new Texture2D(32, 32).EncodeToPNG()));
+		Save("leaderBoardDaily", "userName", "RIVAL", "userObjectId", "r1", "credits", 9000L, "recordDate", Day(DateTime.UtcNow.Date.AddDays(-1)), "country", "JP");
+		Save("leaderBoardYearly", "userName", "ANN", "userObjectId", "a1", "credits", 500L, "recordDate", DateTime.UtcNow.Year.ToString(), "country", "US");
+		StepUntilShown(Lobby().PushToScreenG);
+		G_Ranking ranking = GameObject.Find("G_Ranking").GetComponent<G_Ranking>();
+		StepUntilShown(ranking.ShowLeaderData);
+		ranking.ShowDailyData();
+		StepUntilShown(ranking.ShowLeaderData);
+		Assert.Equal(new[] { "1 ANN 500 US" }, RankingLines());
+		Assert.Same(ranking.defAvater, RankingAvatar(0));
+	}
+
 	static NCMBObject Player(string name, string country, long level, long freeCredits, string nowRoom) {
 		return Save("user", "userName", name, "country", country, "level", level, "freeCredits", freeCredits, "paidCredits", 0L, "gold", 0L,
 			"exp", 0L, "nowRoom", nowRoom, "following", new List<string>(), "followed", new List<string>());

@@ -334,6 +334,7 @@ public class G_Ranking : MonoBehaviour {
 		if (DBuserList.leadersCount > nowId && DBuserList.userObjectId[nowId] != null && grabbingAvatarImages == true)
 		{
 			NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("avatarImages");
+			GameObject[] chips = rankingChip; // 問い合わせ中にリストが作り直されたら、この連鎖は止める
 
 			query.WhereEqualTo("userObjectId", DBuserList.userObjectId[nowId]);
 			query.FindAsync((objList, e) =>
@@ -361,7 +362,7 @@ public class G_Ranking : MonoBehaviour {
 
                         Sprite myAvatarSprite = Sprite.Create(t, new Rect(0f, 0f, t.width, t.height), Vector2.zero);
 
-						if (grabbingAvatarImages == true && nowId < rankingChip.Length && rankingChip[nowId] != null)
+						if (grabbingAvatarImages == true && chips == rankingChip && nowId < rankingChip.Length && rankingChip[nowId] != null)
 						{
 							rankingChip[nowId].transform.FindChild("avatarImage").gameObject.GetComponent<Image>().sprite = myAvatarSprite;
 						}
@@ -370,7 +371,7 @@ public class G_Ranking : MonoBehaviour {
 					}
 					// 再帰的に呼び出し。
 
-					if (grabbingAvatarImages == true && DBuserList.leadersCount > (nowId + 1))
+					if (grabbingAvatarImages == true && chips == rankingChip && DBuserList.leadersCount > (nowId + 1))
 					{
                         Debug.Log("images loop " + nowId);
 						CollectLeadersAvatarImages(nowId + 1);
