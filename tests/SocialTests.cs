@@ -175,7 +175,11 @@ public class SocialTests : GameTest {
 		return lines.ToArray();
 	}
 
-	// Job 17: the following and followers lists (in the data store's order, each friend with their own avatar); a friend's table joined from the list.
+	static Texture2D[] FriendAvatars() {
+		return GameObject.Find("H_friends_data").transform.Cast<Transform>().Select(line => line.FindChild("avatarImage").GetComponent<Image>().sprite.texture).ToArray();
+	}
+
+	// Job 17: the following and followers lists (in the data store's order, each friend with their own avatar, loaded again when the list refreshes); a friend's table joined from the list.
 	[Fact]
 	public void FriendsPaneListsFriendsAndJoinsTheirTable() {
 		GuestInLobby();
@@ -190,9 +194,13 @@ public class SocialTests : GameTest {
 
 		StepUntilShown(Lobby().PushToScreenH);
 		Assert.Equal(new[] { "BOB US Lv.1 1,200 ", "ANN JP Lv.3 250,000 101 seated" }, FriendLines());
-		Assert.Equal(new[] { Resources.Load<Texture2D>("defaultAvatar").width, 32 },
-			GameObject.Find("H_friends_data").transform.Cast<Transform>().Select(line => line.FindChild("avatarImage").GetComponent<Image>().sprite.texture.width));
+		Texture2D[] shown = FriendAvatars();
+		Assert.Equal(new[] { Resources.Load<Texture2D>("defaultAvatar").width, 32 }, shown.Select(t => t.width));
 		H_Friends friends = GameObject.Find("H_Script").GetComponent<H_Friends>();
+		friends.onRefresh();
+		StepUntil(() => false, 8);
+		Assert.True(shown.All(t => t == null));
+		Assert.Equal(new[] { Resources.Load<Texture2D>("defaultAvatar").width, 32 }, FriendAvatars().Select(t => t.width));
 		StepUntilShown(friends.ShowFollowedData);
 		Assert.Equal(new[] { "ANN JP Lv.3 250,000 101 seated" }, FriendLines());
 

@@ -204,6 +204,11 @@ public class H_Friends : MonoBehaviour {
 
 		foreach (Transform n in sourceParent.transform)
 		{
+			Sprite avatar = n.FindChild("avatarImage").GetComponent<Image>().sprite;
+			if (avatar != friendLine.transform.FindChild("avatarImage").GetComponent<Image>().sprite) { // 読み込んだアバター画像だけを破棄する
+				Destroy(avatar.texture);
+				Destroy(avatar);
+			}
 			Destroy(n.gameObject);
 		}
 
@@ -253,9 +258,7 @@ public class H_Friends : MonoBehaviour {
 		}
 
 
-		if (!isAutoRefresh) {
-            StartCoroutine("CollectLeadersAvatarImages");
-		}
+        StartCoroutine("CollectLeadersAvatarImages");
 
 		X_Loading.CloseThisDialog ();
 	}
@@ -265,6 +268,7 @@ public class H_Friends : MonoBehaviour {
     {
         bool waitHere = false;
         grabbingAvatarImages = true;
+        GameObject[] chips = friendChip; // 止められた後に届いた画像は、作り直したリストに入れない
 
         int i = 0;
         while (i < DBuserList.friendsCount)
@@ -303,7 +307,7 @@ public class H_Friends : MonoBehaviour {
 
                    Sprite myAvatarSprite = Sprite.Create(t, new Rect(0f, 0f, t.width, t.height), Vector2.zero);
 
-                   if (i < friendChip.Length && friendChip[i] != null)
+                   if (chips == friendChip && i < friendChip.Length && friendChip[i] != null)
                    {
                        friendChip[i].transform.FindChild("avatarImage").gameObject.GetComponent<Image>().sprite = myAvatarSprite;
                    }
