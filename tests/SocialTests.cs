@@ -99,8 +99,10 @@ public class SocialTests : GameTest {
 		Assert.Equal(DateTime.UtcNow.Year.ToString(), Header());
 		Assert.Equal(new[] { "1 " + me + " 3,000 " + DBuser.GetCountry() }, RankingLines());
 		Assert.NotSame(ranking.defAvater, RankingAvatar(0));
+		Texture2D mine = RankingAvatar(0).texture;
 
 		StepUntilShown(ranking.ShowGoldData);
+		Assert.True(mine == null);
 		Assert.Null(GameObject.Find("G_rankingHeader"));
 		Assert.Equal(new[] { "1 RIVAL 3 JP", "2 " + me + " 0 " + DBuser.GetCountry() }, RankingLines());
 		StepUntil(() => false, 5);

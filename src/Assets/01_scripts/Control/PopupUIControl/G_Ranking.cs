@@ -259,6 +259,7 @@ public class G_Ranking : MonoBehaviour {
 				{
                     if(n.FindChild("avatarImage").gameObject.GetComponent<Image>().sprite.name != defAvater.name)
                     {
+                        Destroy(n.FindChild("avatarImage").gameObject.GetComponent<Image>().sprite.texture);
                         Destroy(n.FindChild("avatarImage").gameObject.GetComponent<Image>().sprite);
                     }
                     Destroy(n.gameObject);
