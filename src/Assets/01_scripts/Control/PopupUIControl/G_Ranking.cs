@@ -90,7 +90,7 @@ public class G_Ranking : MonoBehaviour {
 
     }
 
-	void onDestroy(){
+	void OnDestroy(){
 		QuitCollectingLeadersAvatarImages();
 	}
 
