@@ -54,8 +54,8 @@ public class H_Friends : MonoBehaviour {
 	}
 
 	// 画面が閉じられた時に呼ばれる。
-	void onDestroy(){
-		QuitCollectingFriendsUserNames();
+	void OnDestroy(){
+		QuitCollectingFriendsAvatarImages();
 		QuitCollectingFriendsUserNames();
 	}
 
@@ -168,6 +168,9 @@ public class H_Friends : MonoBehaviour {
 		if (result != null)
 		{
 			var resultDictionary = Facebook.MiniJSON.Json.Deserialize(result.Text) as Dictionary<string, object>;
+			if (resultDictionary == null) {
+				return;
+			}
 			object obj = 0;
 			if (resultDictionary.TryGetValue ("cancelled", out obj)) {
 				Debug.Log("Request cancelled");
@@ -389,6 +392,11 @@ public class H_Friends : MonoBehaviour {
 	// ランキング情報を取り出した後の挙動
 	void StartLoadedList_callback(bool result, bool networkError)
 	{
+		if (networkError || (!result && DBuserList.friendsCount > 0)) { // フォローが空なら取り出すユーザーもないので、そのまま作る
+			SystemControl.ShowErrorDialog(LanguageController.Read(networkError ? "ERROR_NETWORK_FAILED" : "ERROR_RETRIEVING_USERDATA_FAILED"));
+			X_Loading.CloseThisDialog();
+			return;
+		}
 		CreateFriendsList();
 	}
 
