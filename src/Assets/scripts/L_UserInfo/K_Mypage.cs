@@ -248,6 +248,10 @@ public class K_Mypage : MonoBehaviour {
 			Texture2D tempTexture = new Texture2D(2048, 2048);
 			tempTexture.LoadImage(SystemControl.myAvatar);
 			tempTexture.Apply(true, true);
+			if (myAvatarSprite != null) {
+				Destroy(myAvatarSprite.texture);
+				Destroy(myAvatarSprite);
+			}
 			myAvatarSprite = Sprite.Create(tempTexture, new Rect(0, 0, tempTexture.width, tempTexture.height), Vector2.zero);
 			GameObject tempObj = GameObject.Find("K_myImage");
 			tempObj.GetComponent<Image>().sprite = myAvatarSprite;
@@ -273,6 +277,10 @@ public class K_Mypage : MonoBehaviour {
 				Texture2D tempTexture = new Texture2D(2048, 2048);
 				tempTexture.LoadImage(avatarData);
 				tempTexture.Apply(true, true);
+				if (myAvatarSprite != null) {
+					Destroy(myAvatarSprite.texture);
+					Destroy(myAvatarSprite);
+				}
 				myAvatarSprite = Sprite.Create(tempTexture, new Rect(0, 0, tempTexture.width, tempTexture.height), Vector2.zero);
 				GameObject tempObj = GameObject.Find("K_myImage");	//for check no crush, because many to go to next and past page on the same time
 				if (tempObj != null) {
@@ -289,6 +297,10 @@ public class K_Mypage : MonoBehaviour {
 	
 	//	Follow callback
 	void AddFollowing_callback(bool resultOK, bool networkError) {
+		if (!resultOK) {
+			SystemControl.ShowNetworkErrorDialog();
+			return;
+		}
 		SystemControl.ShowMessageDialogWithValue(501, 0, 0, 0, "Following");
 	}
 	
@@ -298,6 +310,10 @@ public class K_Mypage : MonoBehaviour {
 	}
 	
 	void UnFollowing_callback(bool resultOK, bool networkError) {
+		if (!resultOK) {
+			SystemControl.ShowNetworkErrorDialog();
+			return;
+		}
 		SystemControl.ShowMessageDialogWithValue(502, 0, 0, 0, "Following");
 	}
 
