@@ -766,10 +766,10 @@ public class DBuser {
 					networkError = false;
 					retval = false;
 				}
-				// コールバク関数を呼び出す
-				if (_callback != null) {
-					_callback(retval, networkError);
-				}
+			}
+			// コールバク関数を呼び出す
+			if (_callback != null) {
+				_callback(retval, networkError);
 			}
 		});
 	}
@@ -796,10 +796,10 @@ public class DBuser {
 					networkError = false;
 					retval = false;
 				}
-				// コールバク関数を呼び出す
-				if (_callback != null) {
-					_callback(retval, networkError);
-				}
+			}
+			// コールバク関数を呼び出す
+			if (_callback != null) {
+				_callback(retval, networkError);
 			}
 		});
 	}
@@ -825,9 +825,9 @@ public class DBuser {
 					networkError = false;
 					retval = false;
 				}
-				if (_callback != null) {
-					_callback(retval, networkError);
-				}
+			}
+			if (_callback != null) {
+				_callback(retval, networkError);
 			}
 		});
 	}
