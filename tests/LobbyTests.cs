@@ -416,6 +416,7 @@ public class LobbyTests : GameTest {
 	}
 
 	// Job 15: the room record's results; when the data store can't be read, the room data error, then the record on the next call.
+	// A record with a null key reloads; a new table's record that can't be saved is the room data error too.
 	[Fact]
 	public void RoomRecordScreenShowsTheResultsAfterARoomDataError() {
 		EnterLobby();
@@ -434,5 +435,16 @@ public class LobbyTests : GameTest {
 		room.CallRoomData(102);
 		Assert.True(StepUntil(() => results.text != ""));
 		Assert.Equal("1/0/0/52\n2/0/0/52\n", results.text);
+
+		DBgameRoom.objectGameRoom["secretKey"] = null;
+		DBgameRoom.objectGameRoom.SaveAsync();
+		bool reloaded = false;
+		DBgameRoom.ReloadGameData((bool result, bool networkError) => reloaded = result);
+		Assert.True(StepUntil(() => reloaded));
+		Assert.Equal("", DBgameRoom.secretKey);
+		room.CallRoomData(150);
+		NCMBStore.networkDown = true;
+		Assert.True(StepUntil(() => DialogText() != null));
+		Assert.Equal(Read("ERROR_RETRIEVING_ROOMDATA_FAILED"), DialogText());
 	}
 }

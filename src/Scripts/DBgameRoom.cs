@@ -96,7 +96,11 @@ public class DBgameRoom {
 							retval = false;
 							networkError = false;
 						}
+						if ( _callback != null ) {
+							_callback( retval, networkError );
+						}
 					});
+					return;
 				} else {
 					// 「gameRoom」にデータがある場合
 					Debug.Log ("********** 007 ************");
@@ -183,7 +187,7 @@ public class DBgameRoom {
 					scoreNumber.Add( Convert.ToInt32( tmpList[i] ) );
 				}
 				// 秘密鍵の更新
-				secretKey = objectGameRoom["secretKey"].ToString();
+				secretKey = Convert.ToString(objectGameRoom["secretKey"]);
 				retval = true;
 				networkError = false;
 			} else {
