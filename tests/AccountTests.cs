@@ -356,24 +356,32 @@ public class AccountTests : GameTest {
 		Assert.Equal(savedGuest ? "C_Lobby" : "B_Registration", Application.loadedLevelName);
 	}
 
-	// D_CreateAccount's retry signs the user up.
-	[Fact]
-	public void CreateAccountNetworkFailureRetriesTheSignUp() {
+	// D_CreateAccount's retry signs the user up, taking over a guest (logged out first) as the first try does.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void CreateAccountNetworkFailureRetriesTheSignUp(bool guest) {
+		if (guest) {
+			Guest();
+			DBuser.ChangeUserData(null, "level", 3);
+		}
 		Registration().PushToScreenD();
 		D_CreateAccount create = Popup<D_CreateAccount>("D_CreateAccount");
 		GameObject.Find("AgreementToggle").GetComponent<Toggle>().isOn = true;
 		Type("D_InputUserID", "jiro");
 		Type("D_InputPassword", "secret");
 		Type("D_InputEmail", "jiro@example.com");
-		NCMBStore.networkDown = true;
+		NCMBStore.networkDown = !guest;
 		create.PushToScreenC();
+		NCMBStore.networkDown = true;
 		Assert.Equal(Read("ERROR_NETWORK_FAILED"), Dialog());
 		NCMBStore.networkDown = false;
 		Retry();
 
 		Assert.Equal(Read("MESSAGE_ACCOUNT_CREATED"), Dialog());
 		Assert.Equal(("C_Lobby", Config.CONFIG_LOGIN_MODE_REGUSER), (Application.loadedLevelName, Config.loginMode));
-		Assert.Equal(1L, User("mailAddress", "jiro@example.com")["loginType"]);
+		NCMBObject user = User("mailAddress", "jiro@example.com");
+		Assert.Equal((1L, guest ? 3L : 1L), (user["loginType"], user["level"]));
 	}
 
 	// F_Login's retry logs in again when the log-in itself failed.

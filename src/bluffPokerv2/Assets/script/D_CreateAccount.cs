@@ -38,7 +38,7 @@ public class D_CreateAccount : MonoBehaviour
 			SystemControl.networkErrorStatus = 0;
 			
 			if ( SystemControl.networkJob == 12 )
-				DBuser.CreateUser(PushToScreenC_callback, userName, password, email, false);
+				DBuser.GetTargetUserData(Exist_callback, "mailAddress", email);
 			return;
 		}
 		
