@@ -109,7 +109,8 @@ public class SocialTests : GameTest {
 		Assert.Equal(32, RankingAvatar(0).texture.width);
 	}
 
-	// Previous and next term move the board's date, next hidden at the newest; a board fetched once comes from the cache (flags too) until the pane opens again.
+	// Previous and next term move the board's date, next hidden at the newest; a board fetched once comes from the cache (flags too) until the pane opens again;
+	// one that can't be fetched is the network error.
 	[Fact]
 	public void RankingTermsAndCache() {
 		GuestInLobby();
@@ -142,6 +143,10 @@ public class SocialTests : GameTest {
 		StepUntilShown(lobby.PushToScreenH);
 		StepUntilShown(lobby.PushToScreenG);
 		Assert.Equal(new[] { "1 NEWCOMER 20,000 US", "2 RIVAL 9,000 JP" }, RankingLines());
+
+		NCMBStore.networkDown = true;
+		StepUntilShown(ranking.ShowLeaderData);
+		Assert.Equal(LanguageController.Read("ERROR_NETWORK_FAILED"), DialogText());
 	}
 
 	// A board shown again from the cache and left before its avatar came: the avatar does not land on the next board's line.

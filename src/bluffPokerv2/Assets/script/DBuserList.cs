@@ -159,8 +159,8 @@ public class DBuserList {
 				userValue = new long[0];
 				userObjectId = new string[0];
 				errorMessage = e.ErrorMessage;
-				retval = true;
-				networkError = false;
+				retval = false;
+				networkError = e.ErrorCode == "1";
 				if(_callback != null){ _callback(retval, networkError); }
 			}
 		});
