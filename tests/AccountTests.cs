@@ -330,6 +330,28 @@ public class AccountTests : GameTest {
 		Assert.Equal(FB_NAME, DBuser.user.UserName);
 	}
 
+	// Job 6 from B_Registration: the user is found by its e-mail, under a new Facebook name too.
+	[Fact]
+	public void FacebookLogInFindsTheUserByItsEmail() {
+		Registered(FB_NAME, StringUtils.EncryptRJ256(FB_EMAIL), FB_EMAIL, true);
+		string id = DBuser.user.ObjectId;
+		Facebook("Taro Renamed", FB_EMAIL);
+		Registration().PushToScreenE();
+		InLobby();
+		Assert.Equal(id, DBuser.user.ObjectId);
+	}
+
+	// A guest's Facebook name that another user has: the user can't be created, the loading closed.
+	[Fact]
+	public void FacebookNameOfAnotherUserIsRefused() {
+		Guest();
+		Registered(FB_NAME, "secret", "hanako@example.com", false);
+		Facebook(FB_NAME, FB_EMAIL);
+		Registration().PushToScreenE();
+		Assert.StartsWith(Read("ERROR_CREATEUSER_FAILED"), Dialog());
+		Assert.False(SystemControl.showingLoading);
+	}
+
 	// The data store down on B_Registration's buttons: the network dialog; its retry goes back to the title, which logs in a saved guest.
 	[Theory]
 	[InlineData("guest", false)]

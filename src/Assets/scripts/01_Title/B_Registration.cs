@@ -109,6 +109,7 @@ public class B_Registration : MonoBehaviour {
 			Application.LoadLevel("C_Lobby");
 		}else{
 			SystemControl.ShowErrorDialog (LanguageController.Read ("ERROR_AVATAR_REGIST_FAILED")+"(code:102)");
+			X_Loading.CloseThisDialog();
 		}
 	}
 	
@@ -200,7 +201,7 @@ public class B_Registration : MonoBehaviour {
 
 				// 新規会員のチェック
 				Debug.Log("GetTargetUserData "+userName+" "+email);
-				DBuser.GetTargetUserData (FBAuthCallback3, "userName", userName);
+				DBuser.GetTargetUserData (FBAuthCallback3, "mailAddress", email);
 			}else{
 				SystemControl.ShowErrorDialog (LanguageController.Read ("ERROR_LOGIN_FAILED")+"(code:109)");
 				X_Loading.CloseThisDialog();
@@ -242,6 +243,7 @@ public class B_Registration : MonoBehaviour {
 			DBuser.CreateUser (GuestCopy2_callback, userName, StringUtils.EncryptRJ256(email) , email, true);
 		}else{
 			SystemControl.ShowErrorDialog (LanguageController.Read ("ERROR_CREATEUSER_FAILED")+":" + DBuser.errorMessage+"(code:110)");
+			X_Loading.CloseThisDialog();
 		}
 	}
 
@@ -269,6 +271,7 @@ public class B_Registration : MonoBehaviour {
 			DBuser.ChangeUserData (Login_callback, "isActive", false);
 		}else{
 			SystemControl.ShowErrorDialog (LanguageController.Read ("ERROR_CREATEUSER_FAILED")+":" + DBuser.errorMessage+"(code:111)");
+			X_Loading.CloseThisDialog();
 		}
 	}
 	
