@@ -352,6 +352,19 @@ public class AccountTests : GameTest {
 		Assert.False(SystemControl.showingLoading);
 	}
 
+	// Job 6 at the start (mode 19) with the e-mail withheld from Facebook: that message, then the title.
+	[Fact]
+	public void FacebookWithoutEmailAtTheStartGoesToTheTitle() {
+		Facebook(FB_NAME, null);
+		Config.loginMode = Config.CONFIG_LOGIN_MODE_FACEBOOK;
+		Config.SaveConfig();
+		Launch();
+		string shown = Dialog();
+		Assert.Equal(Read("ERROR_FB_EMAIL_NONE"), shown);
+		CloseDialogs();
+		Assert.True(StepUntil(() => Application.loadedLevelName == "B_Registration"));
+	}
+
 	// The data store down on B_Registration's buttons: the network dialog; its retry goes back to the title, which logs in a saved guest.
 	[Theory]
 	[InlineData("guest", false)]

@@ -257,6 +257,12 @@ public class A_Splash : MonoBehaviour
 		}
 		else if (FB.IsLoggedIn) {
 			IDictionary dict = Json.Deserialize (result.Text) as IDictionary;
+			if (!dict.Contains ("email")) {
+				SystemControl.ShowErrorDialog(LanguageController.Read("ERROR_FB_EMAIL_NONE"));
+				X_Loading.CloseThisDialog();
+				initialLoginStatus = INITIAL_LOGIN_FAILED;
+				return;
+			}
 			userName = dict ["name"].ToString ();
 			email = dict ["email"].ToString ();
 			DBuser.GetTargetUserData(FBAuthCallback3, "mailAddress", email);
