@@ -448,7 +448,9 @@ public class DBuser {
 
 	public static void AddChips(DBuserCallBack _callback, long _chipsToAdd, bool isFreeCredits, string id) {
 		if (addChipId != id) {
-			addChipId = id;
+			if (!isAddChipUsing) {
+				addChipId = id;
+			}
 			AddChips(_callback, _chipsToAdd, isFreeCredits);
 		}
 	}
@@ -460,6 +462,9 @@ public class DBuser {
 	// isFreeCredits : 1 --- free chip
 	public static void AddChips(DBuserCallBack _callback, long _chipsToAdd, bool isFreeCredits) {
 		if (isAddChipUsing) {
+			if (_callback != null) {
+				_callback(false, false);
+			}
 			return;
 		}
 		isAddChipUsing = true;
