@@ -646,9 +646,6 @@ public class DBuser {
 										networkError = false;
 										retval = false;
 									}
-									networkError = false;
-									retval = false;
-									errorMessage = LanguageController.Read("ERROR_EXCHANGE_CHIPS_TO_GOLDS_FAILED");
 								}
 								if (_callback != null) {
 									_callback(retval, networkError);
@@ -728,10 +725,8 @@ public class DBuser {
 				}
 			}
 			targetUserData.SaveAsync(delegate(NCMBException eeTarget) {
-				//ユーザー情報の更新に成功した場合
-				if(eeTarget == null) {
-					retval = true;
-				} else {
+				//ユーザー情報の更新に失敗した場合
+				if(eeTarget != null) {
 					// error
 					errorMessage = eeTarget.ErrorMessage;
 					ncmbError = eeTarget;
