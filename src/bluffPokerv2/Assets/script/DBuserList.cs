@@ -56,6 +56,7 @@ public class DBuserList {
 				int tmp = dailyDate.Year * 10000 + dailyDate.Month * 100 + dailyDate.Day;
 				if( SearchRankingCache(tmp.ToString()) )
 				{
+					currentCategory = _category;
 					if(_callback != null){ _callback(true, false); }
 					return;
 				}
@@ -69,6 +70,7 @@ public class DBuserList {
 				int tmp2 = yearlyDate.Year;
 				if( SearchRankingCache(tmp2.ToString()) )
 				{
+					currentCategory = _category;
 					if(_callback != null){ _callback(true, false); }
 					return;
 				}
@@ -81,6 +83,7 @@ public class DBuserList {
 		   case LEADER_GOLD: // 資産
 				if( SearchRankingCache("gold") )
 				{
+					currentCategory = _category;
 					if(_callback != null){ _callback(true, false); }
 					return;
 				}
@@ -158,6 +161,7 @@ public class DBuserList {
 				userName = new string[0];
 				userValue = new long[0];
 				userObjectId = new string[0];
+				userCountry = new string[0];
 				errorMessage = e.ErrorMessage;
 				retval = false;
 				networkError = e.ErrorCode == "1";
