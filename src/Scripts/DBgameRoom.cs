@@ -137,6 +137,7 @@ public class DBgameRoom {
 					// 入室ユーザー数が無い場合は新規登録
 					if( !objectGameRoom.ContainsKey("userNum") ){
 						objectGameRoom.Add("userNum", 0);
+						userNum = 0;
 					}
 					else{
 						userNum = Int32.Parse( objectGameRoom["userNum"].ToString() );

@@ -52,6 +52,7 @@ public class DBleaderBoard {
 					}
 				});
 			} else {
+				errorMessage = e.ErrorMessage;
 				if ( _callback != null ) {
 					_callback( retval, networkError );
 				}
@@ -100,6 +101,7 @@ public class DBleaderBoard {
 					}
 				});
 			} else {
+				errorMessage = e.ErrorMessage;
 				if ( _callback != null ) {
 					_callback( retval, networkError );
 				}
