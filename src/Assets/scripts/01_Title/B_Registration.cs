@@ -338,7 +338,7 @@ public class B_Registration : MonoBehaviour {
 			
 			if (img != null) {
 				//WWWを使わずに、Texture2Dに変換
-				img.sprite = Sprite.Create(result.Texture, new Rect(0, 0, 140, 140), new Vector2(0, 0));
+				img.sprite = Sprite.Create(result.Texture, new Rect(0, 0, result.Texture.width, result.Texture.height), new Vector2(0, 0));
 				Debug.Log("Facebookから写真を正常に取得・設定しました。");
 
 				System.IO.File.WriteAllBytes (Application.persistentDataPath+"/myAvatar.png", result.Texture.EncodeToPNG());
