@@ -73,6 +73,7 @@ public class DBgameRoom {
 					scoreNatural = new List<int> ();					// 新しい配列を生成する
 					scoreNumber = new List<int> ();						// 新しい配列を生成する
 					gameSpeed = 0;										// ゲーム速度は未決定
+					userNum = 0;										// 入室ユーザー数はまだいない
 					objectGameRoom = new NCMBObject ("gameRoom");		// 「gameRoom」クラスの新規オブジェクトを生成する
 					objectGameRoom.Add("roomNo", roomNo);				// ゲームルーム番号
 					objectGameRoom.Add("gameNo", 0);					// ゲーム番号。ヒストリーとしてだけ使う。
