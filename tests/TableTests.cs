@@ -335,6 +335,20 @@ public class TableTests : GameTest {
 		Assert.Equal(new int[] { pair, natural }, new int[] { DBgameRoom.scorePair[1], DBgameRoom.scoreNatural[1] });
 	}
 
+	// The payout's banker draw goes by this round's player card: the player drew last round, stands now; banker 5 draws a 3 and wins.
+	[Fact]
+	public void PayoutDrawsTheBankerByThisRoundsPlayerCard() {
+		SeedRoom();
+		Sit();
+		Deal(2, 3, 1, 3, 4, 0);
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET));
+		long chips = DBuser.GetCreditsAll();
+		Drop(3, "B_area");
+		Deal(3, 4, 0, 2, 3, 3);
+		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET));
+		Assert.Equal(chips + 950, DBuser.GetCreditsAll());
+	}
+
 	// The bet's limit (tens x TENS_FACTOR), Player and Banker not both bet, swap, a stack moved, undo, clear; after a round, same bet, double and max.
 	[Fact]
 	public void BetButtonsKeepTheLimitAndTheirOwnMeaning() {

@@ -1199,7 +1199,8 @@ public class DealControl : MonoBehaviour
 		bankerPoint += trumpCards.allCards[cardIDs[4]].value;
 		
 		//player3D
-		if (playerPoint % 10 <= 5 && bankerPoint % 10 < 8 && cardIDs[2] != -1) {
+		playerHit3rd = (playerPoint % 10 <= 5 && bankerPoint % 10 < 8 && cardIDs[2] != -1);
+		if (playerHit3rd) {
 			playerPoint += trumpCards.allCards[cardIDs[2]].value;
 			p3rdCardValue = trumpCards.allCards[cardIDs[2]].value;
 		}
