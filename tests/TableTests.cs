@@ -416,6 +416,15 @@ public class TableTests : GameTest {
 		Assert.Equal(new string[] { "10", "5", "4", "1" }, new string[] { "gameNumTX", "pNumTX", "bNumTX", "tNumTX" }.Select(BoardText));
 	}
 
+	// A long shoe of runs of six: the big road's 32 columns, the bead road's 72 beads, the derived roads' dragons to their last square.
+	[Fact]
+	public void ALongShoeFillsTheRoadsToTheirLastSquare() {
+		int[] winners = Enumerable.Range(0, 192).Select(i => i / 6 % 2 + 1).ToArray();
+		SeedRoom(400, winners, new int[192], new int[192], Enumerable.Repeat(95, 192).ToArray());
+		Sit();
+		Assert.Equal(new int[] { 72, 54, 54, 54 }, new string[] { "PanelBreadRoad", "PanelBigEyeRoad", "PanelSmallRoad", "PanelCockroachRoad" }.Select(n => GameObject.Find(n).transform.childCount));
+	}
+
 	// A result saved to the room record (GameResult.ServerSave) and the local record (DataToJson) reads back the same through DataLoad.
 	[Fact]
 	public void ResultsComeBackFromTheRoomAndLocalRecords() {

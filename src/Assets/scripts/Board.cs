@@ -531,8 +531,8 @@ public class Board : MonoBehaviour
 			if (jsonData.resultList [i].winner != "TIE") {
 				pre = jsonData.resultList [i];
 			}
-			GameObject iconII = ResultToBreadRoad(jsonData.resultList[i]);
 			if (i < breadRoadSQs.Length) {
+				GameObject iconII = ResultToBreadRoad(jsonData.resultList[i]);
 				//配置場所(canvasの中の座標体系)
 				RectTransform _rectTransformII = iconII.GetComponent (typeof (RectTransform)) as RectTransform;
 				_rectTransformII.offsetMax = new Vector2 (0, 0);
@@ -922,6 +922,10 @@ public class Board : MonoBehaviour
 		int nowCol = 0;
 
 		for (int i = 0; i < bigEyeIcons.Count; i++) {
+			//ロードに収まらない場合打ち切る
+			if (nowCol + 6 >= bigEyeRoadSQs.Length) {
+				break;
+			}
 			GameObject iconIII = Instantiate (bigEyeRoadIcon, Vector3.zero, transform.rotation) as GameObject;
 			iconIII.transform.SetParent (GameObject.Find ("PanelBigEyeRoad").transform);
 			
@@ -937,7 +941,7 @@ public class Board : MonoBehaviour
 				if (getBigEyeNextSQ (nowSQ).rawNum == 0 || getBigEyeNextSQ(nowSQ).iconColor != null) {
 					nowCol = nowCol + 6;
 					nowSQ = bigEyeRoadSQs [nowCol];
-					while (getBigEyeNextSQ (nowSQ).rawNum != 0 && getBigEyeNextSQ (nowSQ).iconColor == null) {
+					while (nowSQ.sqNum + 1 < bigEyeRoadSQs.Length && getBigEyeNextSQ (nowSQ).rawNum != 0 && getBigEyeNextSQ (nowSQ).iconColor == null) {
 						
 						nowSQ = bigEyeRoadSQs [nowSQ.sqNum + 1];
 						nowCol = nowSQ.sqNum;
@@ -1047,6 +1051,10 @@ public class Board : MonoBehaviour
 		int nowCol = 0;
 		
 		for (int i = 0; i < smallRoadIcons.Count; i++) {
+			//ロードに収まらない場合打ち切る
+			if (nowCol + 6 >= smallRoadSQs.Length) {
+				break;
+			}
 			GameObject iconII = Instantiate (smallRoadIcon, Vector3.zero, transform.rotation) as GameObject;
 			iconII.transform.SetParent (GameObject.Find ("PanelSmallRoad").transform);
 			
@@ -1062,7 +1070,7 @@ public class Board : MonoBehaviour
 				if (getSmallNextSQ (nowSQ).rawNum == 0 || getSmallNextSQ(nowSQ).iconColor != null) {
 					nowCol = nowCol + 6;
 					nowSQ = smallRoadSQs [nowCol];
-					while (getSmallNextSQ (nowSQ).rawNum != 0 && getSmallNextSQ (nowSQ).iconColor == null) {
+					while (nowSQ.sqNum + 1 < smallRoadSQs.Length && getSmallNextSQ (nowSQ).rawNum != 0 && getSmallNextSQ (nowSQ).iconColor == null) {
 						
 						nowSQ = smallRoadSQs [nowSQ.sqNum + 1];
 						nowCol = nowSQ.sqNum;
@@ -1173,6 +1181,10 @@ public class Board : MonoBehaviour
 		int nowCol = 0;
 		
 		for (int i = 0; i < cockroachRoadIcons.Count; i++) {
+			//ロードに収まらない場合打ち切る
+			if (nowCol + 6 >= cockroachRoadSQs.Length) {
+				break;
+			}
 			GameObject iconIII = Instantiate (cockroachRoadIcon, Vector3.zero, transform.rotation) as GameObject;
 			iconIII.transform.SetParent (GameObject.Find ("PanelCockroachRoad").transform);
 			
@@ -1188,7 +1200,7 @@ public class Board : MonoBehaviour
 				if (getCockroachNextSQ (nowSQ).rawNum == 0 || getCockroachNextSQ(nowSQ).iconColor != null) {
 					nowCol = nowCol + 6;
 					nowSQ = cockroachRoadSQs [nowCol];
-					while (getCockroachNextSQ (nowSQ).rawNum != 0 && getCockroachNextSQ (nowSQ).iconColor == null) {
+					while (nowSQ.sqNum + 1 < cockroachRoadSQs.Length && getCockroachNextSQ (nowSQ).rawNum != 0 && getCockroachNextSQ (nowSQ).iconColor == null) {
 						
 						nowSQ = cockroachRoadSQs [nowSQ.sqNum + 1];
 						nowCol = nowSQ.sqNum;
