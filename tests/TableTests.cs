@@ -416,6 +416,15 @@ public class TableTests : GameTest {
 		Assert.Equal(new string[] { "10", "5", "4", "1" }, new string[] { "gameNumTX", "pNumTX", "bNumTX", "tNumTX" }.Select(BoardText));
 	}
 
+	// Seven Players, six Bankers, five Players (columns 7, 6, 5): a Player next would be the third column's sixth, and the first has a sixth: red.
+	[Fact]
+	public void ADragonInTheFirstColumnKeepsTheNextMarks() {
+		int[] winners = "PPPPPPPBBBBBBPPPPP".Select(c => c == 'P' ? 1 : 2).ToArray();
+		SeedRoom(400, winners, new int[18], new int[18], Enumerable.Repeat(95, 18).ToArray());
+		Sit();
+		Assert.Equal("miniRedDot", GameObject.Find("pNextSmallImg").GetComponent<Image>().sprite.name);
+	}
+
 	// A long shoe of runs of six: the big road's 32 columns, the bead road's 72 beads, the derived roads' dragons to their last square.
 	[Fact]
 	public void ALongShoeFillsTheRoadsToTheirLastSquare() {

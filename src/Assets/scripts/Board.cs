@@ -404,14 +404,14 @@ public class Board : MonoBehaviour
 
 	BigRoadSQ getLeftSQ(BigRoadSQ sq) {
 		if (sq.sqNum - 6 < 0) {
-			sq.sqNum = 6;
+			return bigRoadSQs [0];
 		}
 		return bigRoadSQs [sq.sqNum-6];
 	}
 
 	BigRoadSQ getLeftSQ2(BigRoadSQ sq) {
 		if (sq.sqNum - 6 < 0) {
-			sq.sqNum = 6;
+			return bigRoadSQs2 [0];
 		}
 		return bigRoadSQs2 [sq.sqNum-6];
 	}
