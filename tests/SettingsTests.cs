@@ -77,10 +77,11 @@ public class SettingsTests : GameTest {
 	// At the next start the saved settings turn the toggles, and through them the flags, off.
 	[Fact]
 	public void SavedTogglesSetTheFlagsAtStart() {
+		PlayerPrefs.SetInt("SOUND", 0);
 		PlayerPrefs.SetInt("VOICE", 0);
 		PlayerPrefs.SetInt("PAIR", 0);
 		OpenSettings();
-		Assert.Equal((false, false), (MenuUI.isVoice, Board.isPairShow));
+		Assert.Equal((false, false, false), (MenuUI.isSound, MenuUI.isVoice, Board.isPairShow));
 		Assert.Equal((true, true), (MenuUI.isVib, Board.isNumShow));
 	}
 
@@ -105,6 +106,19 @@ public class SettingsTests : GameTest {
 		Tap("Kokyu");
 		Tap("Suityoku");
 		Assert.Equal((3, false, 1, false), (PlayerPrefs.GetInt("BOARDTYPE"), Toggle("Syokyu").isOn, PlayerPrefs.GetInt("CARDDIRECTION"), Toggle("Suihei").isOn));
+	}
+
+	// Away from the tables (the ranking pane open, no GameControler) the board settings are kept all the same.
+	[Fact]
+	public void BoardSettingsAreKeptAwayFromTheTables() {
+		GameObject.Find("C_Script").GetComponent<C_Lobby>().PushToScreenG();
+		EngineHost.Step();
+		Assert.Null(GameObject.Find("GameControler"));
+		MenuUI menu = OpenSettings();
+		Tap("Chukyu");
+		menu.ChangeToggle("COLOR");
+		Tap("Suuji_Toggle");
+		Assert.Equal((2, 1, 0), (PlayerPrefs.GetInt("BOARDTYPE"), PlayerPrefs.GetInt("COLOR"), PlayerPrefs.GetInt("NUMSHOW")));
 	}
 
 	[Fact]

@@ -12,8 +12,12 @@ public class TableTests : GameTest {
 	BaccaratControl baccarat;
 	DealControl deal;
 
+	// Sound, voice and vibration off, as saved: the table's menu sets the flags from the saved settings when it starts.
 	public TableTests() {
 		MenuUI.isSound = MenuUI.isVoice = MenuUI.isVib = false;
+		PlayerPrefs.SetInt("SOUND", 0);
+		PlayerPrefs.SetInt("VOICE", 0);
+		PlayerPrefs.SetInt("VIB", 0);
 	}
 
 	public override void Dispose() {

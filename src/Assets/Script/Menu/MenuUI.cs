@@ -144,7 +144,7 @@ public class MenuUI : MonoBehaviour
 			PlayerPrefs.SetInt("BOARDTYPE", type);
 		
 			// GameControlが存在するときは　動的にボードを張り替える処理を行う
-			Board boardScript = GameObject.Find("GameControler").GetComponent<Board>();
+			Board boardScript = GameObject.Find("GameControler") != null ? GameObject.Find("GameControler").GetComponent<Board>() : null;
 			if(boardScript != null){
 				boardScript.SelectBoardType(type);
 				boardScript.ClearBoards();
@@ -167,7 +167,7 @@ public class MenuUI : MonoBehaviour
 		case "COLOR":
 			ChangeColor(Board.isColorChange);
 			// GameControlが存在するときは　動的にボードを張り替える処理を行う
-			Board colorBoard = GameObject.Find("GameControler").GetComponent<Board>();
+			Board colorBoard = GameObject.Find("GameControler") != null ? GameObject.Find("GameControler").GetComponent<Board>() : null;
 			if(colorBoard != null){
 				colorBoard.ClearBoards();
 				colorBoard.CreateBoards();
@@ -176,7 +176,7 @@ public class MenuUI : MonoBehaviour
 		case "NUMSHOW":
 			ToggleRef("NUMSHOW", numToggle, ref Board.isNumShow);
 			// GameControlが存在するときは　動的にボードを張り替える処理を行う
-			Board suujiBoard = GameObject.Find("GameControler").GetComponent<Board>();
+			Board suujiBoard = GameObject.Find("GameControler") != null ? GameObject.Find("GameControler").GetComponent<Board>() : null;
 			if(suujiBoard != null){
 				suujiBoard.ClearBoards();
 				suujiBoard.CreateBoards();
@@ -251,7 +251,7 @@ public class MenuUI : MonoBehaviour
 		}
 	}
 	
-	private void InitToggle(string pkey, GameObject toggleObj, bool changeVar, bool startBool){
+	private void InitToggle(string pkey, GameObject toggleObj, ref bool changeVar, bool startBool){
 		// SEを一時的に止める
 		bool SE_BACK = isSound; 
 		isSound = false;
@@ -265,13 +265,13 @@ public class MenuUI : MonoBehaviour
 		}else{
 			toggleObj.GetComponent<Toggle>().isOn = startBool;
 		}
+		// SEを再開する
+		isSound = SE_BACK;
 		if(toggleObj.GetComponent<Toggle>().isOn){
 			changeVar = true;
 		}else{
 			changeVar = false;
 		}
-		// SEを再開する
-		isSound = SE_BACK;
 	}
 
 	private void InitColor(){
@@ -327,15 +327,15 @@ public class MenuUI : MonoBehaviour
 		alarmToggle              = GameObject.Find("Alarm_Toggle");
 		
 		// 初期化
-		InitToggle("SQUEEZE",   squeezeToggle, isSqueeze, true);
-		InitToggle("SOUND",   soundToggle, isSound, true);
-		InitToggle("VOICE",   voiceToggle, isVoice, true);
-		InitToggle("VIB",   vibToggle, isVib, true);
-		InitToggle("AUTO",  autoToggle, Board.isAutoBoardShow, true);
-		InitToggle("PAIR",  pairToggle, Board.isPairShow, true);
-		InitToggle("NUMSHOW", numToggle,Board.isNumShow, true);
+		InitToggle("SQUEEZE",   squeezeToggle, ref isSqueeze, true);
+		InitToggle("SOUND",   soundToggle, ref isSound, true);
+		InitToggle("VOICE",   voiceToggle, ref isVoice, true);
+		InitToggle("VIB",   vibToggle, ref isVib, true);
+		InitToggle("AUTO",  autoToggle, ref Board.isAutoBoardShow, true);
+		InitToggle("PAIR",  pairToggle, ref Board.isPairShow, true);
+		InitToggle("NUMSHOW", numToggle,ref Board.isNumShow, true);
 		InitColor();
-		InitToggle("ALARM",  alarmToggle, isAlarm, true);
+		InitToggle("ALARM",  alarmToggle, ref isAlarm, true);
 
 		// ボードタイプ選択
 		GameObject.Find("Syokyu").GetComponent<Toggle>().isOn		= PlayerPrefs.GetInt("BOARDTYPE", 3) == 1;	// 初級
