@@ -288,6 +288,24 @@ public class TableTests : GameTest {
 		Assert.False(effect.haloObj.activeSelf || effect.coinTowerObj.activeSelf);
 	}
 
+	// Two other players sit down; the one in seat 1 leaves. The squeeze number the master gives the player in seat 2 still reaches them.
+	[Fact]
+	public void TheMasterNumbersASqueezerBehindAnEmptySeat() {
+		SeedRoom();
+		Sit();
+		NetworkPlayer[] others = new int[] { 2, 3 }.Select(id => {
+			GameObject other = PhotonNetwork.Instantiate("NetworkPlayer", Vector3.zero, Quaternion.identity, 0);
+			other.GetComponent<PhotonView>().ownerId = id;
+			return other.GetComponent<NetworkPlayer>();
+		}).ToArray();
+		EngineHost.Step();
+		UnityEngine.Object.Destroy(others[0].gameObject);
+		EngineHost.Step();
+		baccarat.SetSqueezeNumMaster(3);
+		EngineHost.Step();
+		Assert.Equal(1, others[1].squeezeNum);
+	}
+
 	// The drawing rules: the player draws on 0 to 5; the banker by its total against the player's third card; naturals stand.
 	[Theory]
 	[InlineData(2, 3, 1, 3, 4, 1, 6, 7, false, false)]	// player 5 draws, banker 7 stands

@@ -672,10 +672,13 @@ public class BaccaratControl : Photon.MonoBehaviour {
 	public void SetSqueezeNumMaster(int ownerId) {
 		NetworkPlayer networkPlayer = null;
 		foreach (var item in userScripts) {
-			if (item.photonView.ownerId == ownerId) {
+			if (item != null && item.photonView.ownerId == ownerId) {
 				networkPlayer = item;
 				break;
 			}
+		}
+		if (networkPlayer == null) {
+			return;
 		}
 		squeezeNumMaster++;
 		networkPlayer.photonView.RPC("SetSqueezeNum", PhotonTargets.AllBuffered, squeezeNumMaster);
