@@ -179,6 +179,13 @@ public class TableTests : GameTest {
 		Assert.True(bigRoad.GetChild(0).FindChild("PpImage").GetComponent<Image>().enabled);
 		Assert.True(GameObject.Find("PanelBigRoad2").transform.GetChild(1).FindChild("TieImage").GetComponent<Image>().enabled);
 		Assert.Equal(3, GameObject.Find("PanelBreadRoad").transform.childCount);
+		Transform today = GameObject.Find("PanelRightSideOver").transform;
+		Vector3 closed = today.position;
+		board.OpenTotalResult();
+		Play(() => false, 2);
+		board.CloseTotalResult();
+		Play(() => false, 2);
+		Assert.Equal(closed, today.position);
 
 		MenuUI menu = GameObject.Find("Setting").GetComponent<MenuUI>();
 		GameObject.Find("Suuji_Toggle").GetComponent<Toggle>().isOn = false;

@@ -217,7 +217,7 @@ public class Board : MonoBehaviour
 	}
 	//当日収支を閉じる
 	public void CloseTotalResult() {
-		iTween.MoveBy (totalResultPanel, iTween.Hash ("x", 100, "time", 0.2, "easeType", "linear"));
+		iTween.MoveBy (totalResultPanel, iTween.Hash ("x", 120, "time", 0.2, "easeType", "linear"));
 	}
 
 	//ボード設定を開く
