@@ -274,7 +274,7 @@ public class DraggableReBet : MonoBehaviour
             return;
         }
 
-        if (baccara.userScripts[0].betTable[gameObject.tag] == TableControl.tens * TableControl.TENS_FACTOR)
+        if (sum == max)
         {
             //Effect
 			if(MenuUI.isSound){

@@ -101,7 +101,7 @@ public class LanguageController : MonoBehaviour
 
         Sprite s = targetLang.SpriteRead(code);
 
-        res = s.texture;
+        res = (s != null) ? s.texture : null;
 
         return res;
     }
