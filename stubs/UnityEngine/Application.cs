@@ -90,11 +90,11 @@ namespace UnityEngine {
 			time += deltaTime;
 		}
 
+		// frameCount goes on, as it does in Unity: a frame that a script kept from before stays in the past.
 		internal static void Reset() {
 			time = 0f;
 			deltaTime = 0f;
 			timeScale = 1f;
-			frameCount = 0;
 		}
 	}
 

@@ -128,6 +128,8 @@ namespace UnityEngine {
 		internal static bool Serialized(FieldInfo f) {
 			if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)))
 				return false;
+			if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() != typeof(List<>))
+				return false;	// a Dictionary is not serialized: the copy keeps its own initial value
 			return f.IsPublic;
 		}
 
