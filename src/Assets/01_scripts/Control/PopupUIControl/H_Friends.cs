@@ -24,8 +24,6 @@ public class H_Friends : MonoBehaviour {
 
     GameObject[] friendChip = new GameObject[0];
 
-	bool isAutoRefresh = false; // 30秒毎のフレンズリスト更新用フラグ
-
 	// Use this for initialization
 	void Start () {
 
@@ -66,7 +64,6 @@ public class H_Friends : MonoBehaviour {
 		// フレンズタブかフォローワータブ、または画面が開いている時だけ、
 		if (tabImages[0].sprite == tabSprites[1] || tabImages[1].sprite == tabSprites[1])
 		{
-			isAutoRefresh = true;
 			DBuser.GetTargetUserDataAll(ShowData, DBuserList.userObjectId);
 		}
 	}
@@ -76,8 +73,6 @@ public class H_Friends : MonoBehaviour {
 		{
 			SoundControl.ButtonSE.PlayOneShot (SoundControl.ButtonSE.clip);
 		}
-
-		isAutoRefresh = false;
 
 		// タブの更新:ついてきた人たち
 		tabImages[0].sprite = tabSprites[0];
@@ -100,7 +95,6 @@ public class H_Friends : MonoBehaviour {
 			}
 		}
 
-		isAutoRefresh = false;
 		// タブの更新:ついている人たち
 		tabImages[0].sprite = tabSprites[1];
         tabImages[1].sprite = tabSprites[0];
