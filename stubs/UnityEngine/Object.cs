@@ -129,7 +129,7 @@ namespace UnityEngine {
 			if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)))
 				return false;
 			if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() != typeof(List<>))
-				return false;	// a Dictionary is not serialized: the copy keeps its own initial value
+				return false;	// no generic type but List is serialized (a Dictionary neither): the copy keeps its own initial value
 			return f.IsPublic;
 		}
 
