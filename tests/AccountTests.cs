@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 2 to 8 (account): from B_Registration's buttons and the popups of examples/Host, with the data store from the master data
+// The account: from B_Registration's buttons and the popups of examples/Host, with the data store from the master data
 // and the Facebook stand-in; then the refusals and the network failures.
 public class AccountTests : GameTest {
 	const string FB_NAME = "Taro Facebook";
@@ -78,7 +78,7 @@ public class AccountTests : GameTest {
 		EngineHost.Step();
 	}
 
-	// Job 2: a new guest with the starting chips, saved in Config, its avatar on the server; pressed again on the title, the same guest.
+	// Guest play: a new guest with the starting chips, saved in Config, its avatar on the server; pressed again on the title, the same guest.
 	[Fact]
 	public void GuestPlayEntersTheLobbyAndComesBackAsTheSameGuest() {
 		Registration().PushToScreenC();
@@ -96,7 +96,7 @@ public class AccountTests : GameTest {
 		Assert.Single(Find("user", "loginType", 0));
 	}
 
-	// Job 3, from my page in the lobby: the guest's chips, level and friends go to the new user, its avatar too, the logs are cleared.
+	// Sign-up, from my page in the lobby: the guest's chips, level and friends go to the new user, its avatar too, the logs are cleared.
 	[Fact]
 	public void CreateAccountFromMyPageTakesOverTheGuest() {
 		Guest();
@@ -127,7 +127,7 @@ public class AccountTests : GameTest {
 		Assert.Empty(LogToJson.gameLogList);
 	}
 
-	// Job 4: the registered user logs in with mail and password.
+	// The registered user logs in with mail and password.
 	[Fact]
 	public void LogInWithMailAndPasswordEntersTheLobby() {
 		B_Registration title = Registration();
@@ -143,7 +143,7 @@ public class AccountTests : GameTest {
 		Assert.Equal((Config.CONFIG_LOGIN_MODE_REGUSER, "hanako@example.com", "secret"), (Config.loginMode, Config.localEmail, Config.localPassword));
 	}
 
-	// Job 5: the reminder goes to a known address, then the popup closes.
+	// The reminder goes to a known address, then the popup closes.
 	[Fact]
 	public void PasswordReminderIsSentToAKnownAddress() {
 		B_Registration title = Registration();
@@ -159,7 +159,7 @@ public class AccountTests : GameTest {
 		Assert.NotNull(GameObject.Find("F_Login"));
 	}
 
-	// Job 6 from my page: a guest's data goes to the new Facebook user with the first-login bonus; the next start logs it in again, no second bonus.
+	// Facebook log-in from my page: a guest's data goes to the new Facebook user with the first-login bonus; the next start logs it in again, no second bonus.
 	[Fact]
 	public void FacebookLogInTakesOverTheGuestWithItsBonusOnce() {
 		Facebook(FB_NAME, FB_EMAIL);
@@ -189,7 +189,7 @@ public class AccountTests : GameTest {
 		Assert.Equal(chips + 200000, DBuser.GetCreditsAll(User("mailAddress", FB_EMAIL)));
 	}
 
-	// Job 6 from E_Facebook: connected there, the next start (A_Splash, mode 19) creates the Facebook user.
+	// Facebook log-in from E_Facebook: connected there, the next start (A_Splash, mode 19) creates the Facebook user.
 	[Fact]
 	public void FacebookConnectedFromItsPopupLogsInAtTheNextStart() {
 		Facebook(FB_NAME, FB_EMAIL);
@@ -206,7 +206,7 @@ public class AccountTests : GameTest {
 		Assert.Equal((FB_NAME, 2L, 300000L), (DBuser.user.UserName, user["loginType"], DBuser.GetCreditsAll(user)));
 	}
 
-	// Job 7: the yes of W_InputDialog, from the lobby or from my page: the device released, logged out, the title without auto-login.
+	// Log-out: the yes of W_InputDialog, from the lobby or from my page: the device released, logged out, the title without auto-login.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -232,7 +232,7 @@ public class AccountTests : GameTest {
 		Assert.Equal((false, ""), (user["isActive"], user["activeDevice"]));
 	}
 
-	// Job 8: the terms from D_CreateAccount, help and FAQ from the settings menu.
+	// The terms from D_CreateAccount, help and FAQ from the settings menu.
 	[Fact]
 	public void TermsHelpAndFaqShowTheirTexts() {
 		Registration().PushToScreenD();
@@ -251,7 +251,7 @@ public class AccountTests : GameTest {
 		}
 	}
 
-	// Job 3's refusals: the agreement, an empty field, a used e-mail; the log-out before it failing.
+	// Sign-up's refusals: the agreement, an empty field, a used e-mail; the log-out before it failing.
 	[Theory]
 	[InlineData(false, "jiro", false, "ERROR_NOT_AGREEMENT")]
 	[InlineData(true, "", false, "ERROR_ALL_REQUIRED_FIELDS_ARE_NOT_FILLED")]
@@ -276,7 +276,7 @@ public class AccountTests : GameTest {
 		Assert.NotNull(GameObject.Find("D_CreateAccount"));
 	}
 
-	// Job 4's refusals: an empty field, an unknown e-mail, a wrong password, a Facebook user's e-mail.
+	// Log-in's refusals: an empty field, an unknown e-mail, a wrong password, a Facebook user's e-mail.
 	[Theory]
 	[InlineData("hanako@example.com", "", "ERROR_ALL_REQUIRED_FIELDS_ARE_NOT_FILLED")]
 	[InlineData("nobody@example.com", "secret", "ERROR_LOGIN_FAILED")]
@@ -296,7 +296,7 @@ public class AccountTests : GameTest {
 		Assert.Equal(("B_Registration", Config.CONFIG_LOGIN_MODE_UNPLAYED), (Application.loadedLevelName, Config.loginMode));
 	}
 
-	// Job 5's refusals: an empty field, an unknown address, the data store down.
+	// The password reminder's refusals: an empty field, an unknown address, the data store down.
 	[Theory]
 	[InlineData(" ", false, "ERROR_ALL_REQUIRED_FIELDS_ARE_NOT_FILLED")]
 	[InlineData("nobody@example.com", false, "ERROR_PASSWORD_REMINDER_NOT_SENT")]
@@ -313,7 +313,7 @@ public class AccountTests : GameTest {
 		Assert.NotNull(GameObject.Find("R_PasswordReset"));
 	}
 
-	// Job 6 from B_Registration with no Facebook account: the login-failed message, and the button works again once there is one.
+	// Facebook log-in from B_Registration with no Facebook account: the login-failed message, and the button works again once there is one.
 	[Fact]
 	public void FacebookWithoutAnAccountFails() {
 		B_Registration title = Registration();
@@ -330,7 +330,7 @@ public class AccountTests : GameTest {
 		Assert.Equal(FB_NAME, DBuser.user.UserName);
 	}
 
-	// Job 6 from B_Registration: the user is found by its e-mail, under a new Facebook name too.
+	// Facebook log-in from B_Registration: the user is found by its e-mail, under a new Facebook name too.
 	[Fact]
 	public void FacebookLogInFindsTheUserByItsEmail() {
 		Registered(FB_NAME, StringUtils.EncryptRJ256(FB_EMAIL), FB_EMAIL, true);
@@ -352,7 +352,7 @@ public class AccountTests : GameTest {
 		Assert.False(SystemControl.showingLoading);
 	}
 
-	// Job 6 at the start (mode 19) with the e-mail withheld from Facebook: that message, then the title.
+	// Facebook log-in at the start (mode 19) with the e-mail withheld from Facebook: that message, then the title.
 	[Fact]
 	public void FacebookWithoutEmailAtTheStartGoesToTheTitle() {
 		Facebook(FB_NAME, null);

@@ -2,7 +2,7 @@ using NCMB;
 using UnityEngine;
 using Xunit;
 
-// Job 1 (boot): A_Splash as the host starts it, with the scenes of examples/Host and the data store from the master data.
+// Boot: A_Splash as the host starts it, with the scenes of examples/Host and the data store from the master data.
 public class BootTests : GameTest {
 	[Fact]
 	public void FirstStartReachesRegistration() {

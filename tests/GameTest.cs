@@ -6,7 +6,7 @@ using NCMB;
 using UnityEngine;
 using Xunit;
 
-// The tests' fixture: a fresh persistentDataPath, the data store from the master data, nobody logged in; and the steps the jobs start from.
+// The tests' fixture: a fresh persistentDataPath, the data store from the master data, nobody logged in; and the steps the tests start from.
 public abstract class GameTest : IDisposable {
 	protected string dir = Path.Combine(Path.GetTempPath(), "baccarat-test-" + Guid.NewGuid().ToString("N"));
 	string before = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 25: LanguageStarter picks the device's language and loads Resources/LanguageData; LanguageController reads from it.
+// LanguageStarter picks the device's language and loads Resources/LanguageData; LanguageController reads from it.
 public class LanguageTests : GameTest {
 	public LanguageTests() {
 		LanguageController.langs = null;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 9 to 15: the lobby (C_Lobby with the Q_RoomSelect pane of examples/Host), the data store from the master data and the Photon stand-in.
+// The lobby (C_Lobby with the Q_RoomSelect pane of examples/Host), the data store from the master data and the Photon stand-in.
 public class LobbyTests : GameTest {
 	public LobbyTests() {
 		DBuserList.rankingCache = null;
@@ -415,7 +415,7 @@ public class LobbyTests : GameTest {
 		Assert.Equal(Read("SecretKeyTxt5"), CloseDialogs()[0]);
 	}
 
-	// Job 15: the room record's results; when the data store can't be read, the room data error, then the record on the next call.
+	// The room record's results; when the data store can't be read, the room data error, then the record on the next call.
 	// A record with a null key reloads; a new table's record that can't be saved is the room data error too.
 	[Fact]
 	public void RoomRecordScreenShowsTheResultsAfterARoomDataError() {

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Job 24: game and bonus logs written to, read back from and deleted in persistentDataPath/Database.
+// Game and bonus logs written to, read back from and deleted in persistentDataPath/Database.
 public class LogTests : GameTest {
 	[Fact]
 	public void GameLogAddsUpPerTableAndReadsBackFromTheFile() {

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 23: the settings menu (MenuUI on "Setting", as at the table) of a guest: toggles kept in PlayerPrefs and in the static flags,
+// The settings menu (MenuUI on "Setting", as at the table) of a guest: toggles kept in PlayerPrefs and in the static flags,
 // board type, card direction, colours, the support mail, the game and bonus logs (X_Log) and the shop.
 public class SettingsTests : GameTest {
 	public SettingsTests() {

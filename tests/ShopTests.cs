@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 21 and 22: the shop (J_ItemPurchase) opened from the lobby by a guest, the store that answers unpaid, and behind the store
+// The shop (J_ItemPurchase) opened from the lobby by a guest, the store that answers unpaid, and behind the store
 // the game's after-purchase handler and the ad reward (Ads.HandleEarnedCurrency); S_ItemPurchase.
 public class ShopTests : GameTest {
 	public override void Dispose() {

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 16 to 20 from the lobby a new guest reaches (the scenes of examples/Host, the data store from the master data):
+// From the lobby a new guest reaches (the scenes of examples/Host, the data store from the master data):
 // the ranking and friends panes, my page and follows, the vault, the avatar; then the rules they rest on.
 public class SocialTests : GameTest {
 	static C_Lobby Lobby() {
@@ -74,7 +74,7 @@ public class SocialTests : GameTest {
 		Assert.False(SystemControl.showingLoading);
 	}
 
-	// Job 16: chips won and lost feed the day's and the year's boards; the ranking pane shows yesterday's board, the year's and the gold board.
+	// Chips won and lost feed the day's and the year's boards; the ranking pane shows yesterday's board, the year's and the gold board.
 	[Fact]
 	public void RankingPaneShowsTheBoardsThatAddChipsFeeds() {
 		GuestInLobby();
@@ -186,7 +186,7 @@ public class SocialTests : GameTest {
 		return GameObject.Find("H_friends_data").transform.Cast<Transform>().Select(line => line.FindChild("avatarImage").GetComponent<Image>().sprite.texture).ToArray();
 	}
 
-	// Job 17: the following and followers lists (in the data store's order, each friend with their own avatar, loaded again when the list refreshes); a friend's table joined from the list.
+	// The following and followers lists (in the data store's order, each friend with their own avatar, loaded again when the list refreshes); a friend's table joined from the list.
 	[Fact]
 	public void FriendsPaneListsFriendsAndJoinsTheirTable() {
 		GuestInLobby();
@@ -272,7 +272,7 @@ public class SocialTests : GameTest {
 		}, "K_Mypage");
 	}
 
-	// Job 18: one's own page with its buttons; another user's page follows and unfollows, on both users' lists.
+	// One's own page with its buttons; another user's page follows and unfollows, on both users' lists.
 	[Fact]
 	public void MyPageShowsOwnPageAndFollowsAnother() {
 		GuestInLobby();
@@ -329,7 +329,7 @@ public class SocialTests : GameTest {
 		return GameObject.Find(name).transform.FindChild("Text").GetComponent<Text>().text;
 	}
 
-	// Job 19: the vault changes EXCHANGE_RATE chips for one gold and back; the fields, my page and the lobby follow.
+	// The vault changes EXCHANGE_RATE chips for one gold and back; the fields, my page and the lobby follow.
 	[Fact]
 	public void VaultExchangesChipsAndGold() {
 		GuestInLobby();
@@ -377,7 +377,7 @@ public class SocialTests : GameTest {
 		return GameObject.Find(image).GetComponent<Image>().sprite.texture.width;
 	}
 
-	// Job 20: a picture from the device (the image selector's callback) becomes myAvatar.png and the avatarImages record, shown in the lobby and my page.
+	// A picture from the device (the image selector's callback) becomes myAvatar.png and the avatarImages record, shown in the lobby and my page.
 	[Fact]
 	public void AvatarFromTheDevice() {
 		GuestInLobby();

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 26 to 28: table_1 as examples/Host builds it, a guest seated alone at table 101 (this client the master of the Photon stand-in).
+// The table: table_1 as examples/Host builds it, a guest seated alone at table 101 (this client the master of the Photon stand-in).
 public class TableTests : GameTest {
 	bool[] sounds = { MenuUI.isSound, MenuUI.isVoice, MenuUI.isVib };
 	BaccaratControl baccarat;
@@ -130,7 +130,7 @@ public class TableTests : GameTest {
 		return System.Text.RegularExpressions.Regex.Replace(GameObject.Find(name).GetComponent<Text>().text, "<[^>]*>", string.Empty);
 	}
 
-	// Job 26: a new shoe is cut, burned and opened with a demo game; then a coin on Player, the deal, the payout, the chips, exp, logs and records.
+	// A new shoe is cut, burned and opened with a demo game; then a coin on Player, the deal, the payout, the chips, exp, logs and records.
 	[Fact]
 	public void ARoundOnANewShoePaysTheBetAndRecordsIt() {
 		Sit();
@@ -167,7 +167,7 @@ public class TableTests : GameTest {
 		Assert.Empty(GameObject.Find("P_area").transform.Cast<Transform>());
 	}
 
-	// Job 27: the board drawn from the table's record when seated, and redrawn by the settings.
+	// The board drawn from the table's record when seated, and redrawn by the settings.
 	[Fact]
 	public void BoardShowsTheRecordAndRedrawsOnTheSettings() {
 		SeedRoom(400, new int[] { 1, 2, 3 }, new int[] { 1, 0, 0 }, new int[] { 0, 2, 0 }, new int[] { 85, 90, 44 });
@@ -207,7 +207,7 @@ public class TableTests : GameTest {
 		Assert.False(GameObject.Find("CanvasBigRoad").GetComponent<Canvas>().enabled);
 	}
 
-	// Job 28: leaving is refused while the player's bet is in play, then back to the lobby; a table change seats the player at another table.
+	// Leaving is refused while the player's bet is in play, then back to the lobby; a table change seats the player at another table.
 	[Fact]
 	public void LeavingTheTableWaitsForTheRoundThenGoesToTheLobbyOrAnotherTable() {
 		SeedRoom();
@@ -242,7 +242,7 @@ public class TableTests : GameTest {
 		Assert.Equal("0", DBuser.userData["nowRoom"]);
 	}
 
-	// Job 28: with no other table free at the stake the player stays at the table, the loading closed.
+	// With no other table free at the stake the player stays at the table, the loading closed.
 	[Fact]
 	public void ChangingTableWithNoOtherTableFreeStays() {
 		SeedRoom();
@@ -257,7 +257,7 @@ public class TableTests : GameTest {
 		Assert.Equal("101", PhotonNetwork.room.name);
 	}
 
-	// Job 28: the table's colour by stake, the watch and room number, chat messages, the chip stacks and the win effects.
+	// The table's colour by stake, the watch and room number, chat messages, the chip stacks and the win effects.
 	[Fact]
 	public void TheTableShowsItsStakeWatchChatStacksAndWinEffects() {
 		SeedRoom();

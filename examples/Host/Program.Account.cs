@@ -1,4 +1,4 @@
-// The session's part of issue 5: the player presses guest play on B_Registration and enters the lobby as a new guest.
+// The session's guest play: the player presses guest play on B_Registration and enters the lobby as a new guest.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The session's part of issue 6: the lobby entry (its messages and bonuses, the user panel), then a quick seat (C_Lobby.PushRoomIn) to table_1.
+// The session's lobby: the lobby entry (its messages and bonuses, the user panel), then a quick seat (C_Lobby.PushRoomIn) to table_1.
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// The session's part of issue 8: back in the lobby after the round, the player opens the ranking pane (C_Lobby.PushToScreenG).
+// The session's ranking: back in the lobby after the round, the player opens the ranking pane (C_Lobby.PushToScreenG).
 // It opens on yesterday's daily board, the newest one the pane shows; the year's board (G_Ranking.ShowLeaderData) already holds today's round.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The session's part of issue 7: at the table, a bet on Player and the round played out, then back to the lobby.
+// The session's round: at the table, a bet on Player and the round played out, then back to the lobby.
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
