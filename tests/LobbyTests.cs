@@ -317,7 +317,7 @@ public class LobbyTests : GameTest {
 	// Too few or too many chips, or the tables' records not read: refused, the button usable again.
 	[Theory]
 	[InlineData(99, "ERROR_LESS_CHIP", false)]
-	[InlineData(1000000000, "ERROR_OVER_CHIP", false)]
+	[InlineData(SystemControl.MAX_CHIP, "ERROR_OVER_CHIP", false)]
 	[InlineData(100000, "ERROR_RETRIEVING_ROOMDATA_FAILED", true)]
 	public void QuickSeatRefusals(long chips, string message, bool networkDown) {
 		EnterLobby();

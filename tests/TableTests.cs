@@ -483,10 +483,10 @@ public class TableTests : GameTest {
 		EngineHost.Step();
 		record.DataLoad();
 		Assert.Equal(2, DBgameRoom.gameSpeed);
-		Assert.Equal(results.Select(JsonUtility), record.resultList.Select(JsonUtility));
+		Assert.Equal(results.Select(ToJson), record.resultList.Select(ToJson));
 	}
 
-	static string JsonUtility(GameResult result) {
+	static string ToJson(GameResult result) {
 		return LitJson.JsonMapper.ToJson(result);
 	}
 
@@ -500,7 +500,7 @@ public class TableTests : GameTest {
 		Deal(2, 4, 0, 3, 4, 0);
 		Assert.True(Play(() => baccarat.state == BaccaratControl.GameState.BET));
 		Assert.Equal(416, baccarat.totalCards);
-		Assert.All(baccarat.GetComponent<TrumpCards>().allCards, card => Assert.Equal(8, card.sets));
+		Assert.All(baccarat.GetComponent<TrumpCards>().allCards, card => Assert.Equal(TrumpCards.DECKS, card.sets));
 		Assert.Empty(baccarat.GetComponent<DataToJson>().resultList);
 		Assert.Empty(DBgameRoom.scoreWinner);
 		Assert.Equal(0, GameObject.Find("PanelBigRoad").transform.childCount);
