@@ -126,13 +126,13 @@ public class A_Splash : MonoBehaviour
 	void Update () {
 		if (SystemControl.showingDialog) {
 			return;
-		} else if (SystemControl.networkErrorStatus == 1) {
+		} else if (SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_YES) {
 			return;
-		} else if (SystemControl.networkErrorStatus == 12) {
+		} else if (SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_YES) {
 			Application.Quit();
 			return;
-		} else if (SystemControl.networkErrorStatus == 11) {
-			SystemControl.networkErrorStatus = 0;
+		} else if (SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_NO) {
+			SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
 			
 			if (SystemControl.networkJob == 10) {
 				Login();

@@ -39,16 +39,16 @@ public class B_Registration : MonoBehaviour {
 			return;
 		}
 
-		if(SystemControl.networkErrorStatus == 1){
+		if(SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_YES){
 			return;
 		}
 
-		if(SystemControl.networkErrorStatus == 12){
+		if(SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_YES){
 			A_Splash.isTitleSound = true;
 			Application.LoadLevel("A_Splash");
 		}
 
-		if(SystemControl.networkErrorStatus == 11){
+		if(SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_NO){
 			A_Splash.isTitleSound = true;
 			Application.LoadLevel("A_Splash");
 			return;

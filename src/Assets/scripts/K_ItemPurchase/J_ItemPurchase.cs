@@ -68,18 +68,18 @@ public class J_ItemPurchase : MonoBehaviour {
 
 		
 		//	Normal condition to continue
-		if (SystemControl.networkErrorStatus == 1) {
+		if (SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_YES) {
 			// When on next status, do not anything
 			
-		} else if (SystemControl.networkErrorStatus == 12) {
+		} else if (SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_YES) {
 			// Retry on network same action
-			SystemControl.networkErrorStatus = 0;
+			SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
 			
 			
-		} else if (SystemControl.networkErrorStatus == 11) {
+		} else if (SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_NO) {
 			// Cancel of network error : return to main menu
 			
-			SystemControl.networkErrorStatus = 0;
+			SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
 			if (SystemControl.networkJob == 201) {
 				DBpurchaseTransaction.AppendTransaction(onMarketPurchase_callback, userObjectId, itemPrice, itemID, itemQty, "Retry: " + signature);
 			}

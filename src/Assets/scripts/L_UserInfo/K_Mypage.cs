@@ -76,16 +76,16 @@ public class K_Mypage : MonoBehaviour {
 
 		
 		//	Normal condition to continue
-		if (SystemControl.networkErrorStatus == 1) {
+		if (SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_YES) {
 			// When on next status, do not anything
 			
-		} else if (SystemControl.networkErrorStatus == 12) {
+		} else if (SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_YES) {
 			// Retry on network same action
-			SystemControl.networkErrorStatus = 0;
+			SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
 			
-		} else if (SystemControl.networkErrorStatus == 11) {
+		} else if (SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_NO) {
 			// Cancel of network error
-			SystemControl.networkErrorStatus = 0;
+			SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
 			return;
 		}
 	}

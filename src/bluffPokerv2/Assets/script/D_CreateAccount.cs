@@ -25,17 +25,17 @@ public class D_CreateAccount : MonoBehaviour
 			return;
 		
 		
-		if ( SystemControl.networkErrorStatus == 1 )
+		if ( SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_YES )
 			return;
 			
-		if ( SystemControl.networkErrorStatus == 12 )
+		if ( SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_YES )
 		{
-			SystemControl.networkErrorStatus = 0;
+			SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
 		}
 		
-		if ( SystemControl.networkErrorStatus == 11 )
+		if ( SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_NO )
 		{
-			SystemControl.networkErrorStatus = 0;
+			SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
 			
 			if ( SystemControl.networkJob == 12 )
 				DBuser.GetTargetUserData(Exist_callback, "mailAddress", email);

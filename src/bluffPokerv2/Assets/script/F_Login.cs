@@ -24,17 +24,17 @@ public class F_Login : MonoBehaviour
 			return;
 		
 		
-		if ( SystemControl.networkErrorStatus == 1 )
+		if ( SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_YES )
 			return;
 			
-		if ( SystemControl.networkErrorStatus == 12 )
+		if ( SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_YES )
 		{
-			SystemControl.networkErrorStatus = 0;
+			SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
 		}
 		
-		if ( SystemControl.networkErrorStatus == 11 )
+		if ( SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_NO )
 		{
-			SystemControl.networkErrorStatus = 0;
+			SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
 			
 			if ( SystemControl.networkJob == 10 )
 			{

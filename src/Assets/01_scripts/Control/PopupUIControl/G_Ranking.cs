@@ -72,15 +72,15 @@ public class G_Ranking : MonoBehaviour {
 		if(SystemControl.showingDialog) return;
 		if(myPopupLevel < SystemControl.popupLevel) return; // 自分以下のポップアップレベルなら抜ける
 			
-		if(SystemControl.networkErrorStatus == 1){ // 取り出しデータなしは無視
+		if(SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_YES){ // 取り出しデータなしは無視
 			return;
 		}
-		if(SystemControl.networkErrorStatus == 12){ // リスタートは無視
-			SystemControl.networkErrorStatus = 0;
+		if(SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_YES){ // リスタートは無視
+			SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
 		}
 
-		if(SystemControl.networkErrorStatus == 11){ // リトライ
-			SystemControl.networkErrorStatus = 0;
+		if(SystemControl.networkErrorStatus == SystemControl.NETWORK_ERROR_PAC_YES_DLG_NO){ // リトライ
+			SystemControl.networkErrorStatus = SystemControl.NETWORK_ERROR_NO;
 
 			if(SystemControl.networkJob == 21){
 				DBuserList.GetLeaders(ShowLeadersList, categoryToRetrieve);
