@@ -205,7 +205,7 @@ public class DBgameRoom {
 	}
 	
 	public static void AppendGameData(DBgameRoomCallBack _callback, int winner, int pair, int natural, int number, int cards, int speed) {
-		SystemControl.networkJob = 83;
+		SystemControl.networkJob = SystemControl.NETWORK_JOB_ROOM_ADD_RESULT;
 		bool retval = false;
 		bool networkError = false;
 		scoreWinner.Add( winner );								// これまでに確定した結果に追加する。

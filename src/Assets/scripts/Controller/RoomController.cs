@@ -149,7 +149,7 @@ public class RoomController : MonoBehaviour {
 		DBgameRoom.roomNo = int.Parse(roomName);
 
 		DBgameRoom.RefreshUserNum(null, PhotonNetwork.room.playerCount - 1);
-		SystemControl.networkJob = 81;
+		SystemControl.networkJob = SystemControl.NETWORK_JOB_ROOM_READ;
 		DBgameRoom.RetrieveGameData(new DBgameRoom.DBgameRoomCallBack(PushRoomIn_callback));
 	}
 

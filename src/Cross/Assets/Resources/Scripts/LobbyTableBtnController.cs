@@ -120,7 +120,7 @@ public class LobbyTableBtnController : MonoBehaviour {
         // テーブル番号を格納する
         DBgameRoom.roomNo = roomNo;
         // エラー番号設定
-        SystemControl.networkJob = 81;
+        SystemControl.networkJob = SystemControl.NETWORK_JOB_ROOM_READ;
 
         // 指定の部屋番号から、ゲームデータを取得する
         DBgameRoom.RetrieveGameData(Start_callback);

@@ -268,7 +268,7 @@ public class C_Lobby : MonoBehaviour {
 		}
 
 		DBgameRoom.roomNo = int.Parse (nowRoomNo);
-		SystemControl.networkJob = 81;
+		SystemControl.networkJob = SystemControl.NETWORK_JOB_ROOM_READ;
 		DBgameRoom.RetrieveGameData(PushRoomIn_callback);
 	}
 
