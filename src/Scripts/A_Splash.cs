@@ -195,16 +195,16 @@ public class A_Splash : MonoBehaviour
 		}
 		else {
 			switch (Config.loginMode) {
-			case 0:
+			case Config.CONFIG_LOGIN_MODE_UNPLAYED:
 				initialLoginStatus = INITIAL_LOGIN_NOT_PLAYED;
 				SystemControl.LoadAvatar();
 				break;
-			case 1:
-			case 5:
+			case Config.CONFIG_LOGIN_MODE_GUEST:
+			case Config.CONFIG_LOGIN_MODE_REGUSER:
 				SystemControl.networkJob = 10;
 				DBuser.Login(Login_callback, Config.localEmail, Config.localPassword);
 				break;
-			case 19:
+			case Config.CONFIG_LOGIN_MODE_FACEBOOK:
 				FB.Login("public_profile,email,user_friends", FBAuthCallback);
 				break;
 			default:
@@ -303,7 +303,7 @@ public class A_Splash : MonoBehaviour
 		else {
 			if (loginOK) {
 
-				Config.loginMode = 19;
+				Config.loginMode = Config.CONFIG_LOGIN_MODE_FACEBOOK;
 				Config.SaveConfig();
 				// 【Facebookログイン】00003.1
 				B_Registration.FBFirstLoginBonus();

@@ -21,7 +21,7 @@ public class Config {
 	public static string handlingFacebookConnect = "No";
 
 	// ログインモード。Config.CONFIG_LOGIN_MODE_xxx のいずれか。
-	public static int loginMode = 0;
+	public static int loginMode = CONFIG_LOGIN_MODE_UNPLAYED;
 
 	// ログインユーザー名
 	public static string localUserName = string.Empty;

@@ -131,7 +131,7 @@ public class D_CreateAccount : MonoBehaviour
 		{
 			SystemControl.networkJob = 12;
 			
-			if ( Config.loginMode == 1 ) 
+			if ( Config.loginMode == Config.CONFIG_LOGIN_MODE_GUEST ) 
 			{ // ゲストユーザーなら引き継ぎ
 				DBuser.GetTargetUserData(GuestCopy_callback, "userName", Config.localUserName);
 			}
@@ -236,7 +236,7 @@ public class D_CreateAccount : MonoBehaviour
 			Config.localUserName = DBuser.user.UserName;
 			Config.localPassword = DBuser.userPassword;
 			Config.localEmail    = DBuser.user.Email;
-			Config.loginMode = 5;
+			Config.loginMode = Config.CONFIG_LOGIN_MODE_REGUSER;
 			Config.SaveConfig();
 			LogToJson.DataDeleteAll(true); 
 			LogToJson.DataDeleteAll(false);

@@ -32,7 +32,7 @@ public class E_Facebook : MonoBehaviour
 	void FBAuthCallback (FBResult result)
 	{
 		if (FB.IsLoggedIn) {
-			Config.loginMode = 19;
+			Config.loginMode = Config.CONFIG_LOGIN_MODE_FACEBOOK;
 			Config.SaveConfig();
 		}
 		

@@ -122,7 +122,7 @@ public class F_Login : MonoBehaviour
 			Config.localUserName = DBuser.user.UserName;
 			Config.localPassword = DBuser.userPassword;
 			Config.localEmail    = DBuser.user.Email;
-			Config.loginMode = 5;
+			Config.loginMode = Config.CONFIG_LOGIN_MODE_REGUSER;
 			Config.SaveConfig();
 			
 			SystemControl.PrepareMessageDialog(103);
