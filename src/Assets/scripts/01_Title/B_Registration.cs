@@ -67,7 +67,7 @@ public class B_Registration : MonoBehaviour {
 		SystemControl.ShowLoading ("データを読み込み中です");
 
 		if (Config.loginMode != Config.CONFIG_LOGIN_MODE_GUEST) {
-			SystemControl.PrepareMessageDialog (101);
+			SystemControl.PrepareMessageDialog (SystemControl.MESSAGE_GUESTPLAY_ADMITTED);
 			SystemControl.networkJob = 11;
 			DBuser.CreateGuest (PushToScreenC_callback);
 		}else{

@@ -219,7 +219,7 @@ public class J_ItemPurchase : MonoBehaviour {
 		if (statusOK) {
 			X_Loading.CloseThisDialog();
 			if (! SystemControl.showingDialog) {
-				SystemControl.ShowMessageDialog(201); // Item purchased!
+				SystemControl.ShowMessageDialog(SystemControl.MESSAGE_ITEM_PURCHASE_SUCCEEDED); // Item purchased!
 			}
 			C_Lobby.UpdateUserInfo();
 			

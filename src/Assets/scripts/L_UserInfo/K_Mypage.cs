@@ -301,7 +301,7 @@ public class K_Mypage : MonoBehaviour {
 			SystemControl.ShowNetworkErrorDialog();
 			return;
 		}
-		SystemControl.ShowMessageDialogWithValue(501, 0, 0, 0, "Following");
+		SystemControl.ShowMessageDialogWithValue(SystemControl.MESSAGE_FOLLOW_ADDED, 0, 0, 0, "Following");
 	}
 	
 	//	Access Unfollow button
@@ -314,7 +314,7 @@ public class K_Mypage : MonoBehaviour {
 			SystemControl.ShowNetworkErrorDialog();
 			return;
 		}
-		SystemControl.ShowMessageDialogWithValue(502, 0, 0, 0, "Following");
+		SystemControl.ShowMessageDialogWithValue(SystemControl.MESSAGE_FOLLOW_REMOVED, 0, 0, 0, "Following");
 	}
 
 

@@ -245,7 +245,7 @@ public class D_CreateAccount : MonoBehaviour
 			
 			if ( GameObject.Find ("C_Lobby") == null ) 
 			{
-				SystemControl.PrepareMessageDialog(102);
+				SystemControl.PrepareMessageDialog(SystemControl.MESSAGE_ACCOUNT_CREATED);
 				Application.LoadLevel ("C_Lobby");
 			}
 			else

@@ -125,7 +125,7 @@ public class F_Login : MonoBehaviour
 			Config.loginMode = Config.CONFIG_LOGIN_MODE_REGUSER;
 			Config.SaveConfig();
 			
-			SystemControl.PrepareMessageDialog(103);
+			SystemControl.PrepareMessageDialog(SystemControl.MESSAGE_LOGIN_OK);
 			Application.LoadLevel("C_Lobby");
 			
 		} else {
