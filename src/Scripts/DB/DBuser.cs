@@ -176,7 +176,7 @@ public class DBuser {
 		user.Add("exp", 0);
 		user.Add("level", 1);
 		user.Add("nowRoom", "0");
-		user.Add("loginType", 0);
+		user.Add("loginType", (int)LOGIN_TYPE.GUEST);
 		user.Add("country", PlayerPrefs.GetString("flag", "unknown"));
 		user.Add("isActive", false);
 
@@ -308,9 +308,9 @@ public class DBuser {
 		user.Add("nowRoom", "0");
 		// if FacebookLogin
 		if (_isFacebook == false) {
-			user.Add("loginType", 1);
+			user.Add("loginType", (int)LOGIN_TYPE.USER);
 		} else {
-			user.Add("loginType", 2);
+			user.Add("loginType", (int)LOGIN_TYPE.FACEBOOK);
 		}
 		user.Add("country", PlayerPrefs.GetString("flag", "unknown"));
 		user.Add("isActive", false);

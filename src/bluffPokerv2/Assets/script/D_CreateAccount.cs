@@ -187,7 +187,7 @@ public class D_CreateAccount : MonoBehaviour
 			DBuser.userData["followed"]   		= DBuser.targetUserData["followed"];
 			DBuser.userData["exp"]         		= DBuser.targetUserData["exp"];
 			DBuser.userData["level"]       		= DBuser.targetUserData["level"];
-			DBuser.userData["loginType"]        = 1;
+			DBuser.userData["loginType"]        = (int)DBuser.LOGIN_TYPE.USER;
 			DBuser.userData["country"] = PlayerPrefs.GetString("lang", "unknown");
 			
 			if ( DBuser.targetUserData.ContainsKey("chipRecoverNum") )
