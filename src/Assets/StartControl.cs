@@ -201,7 +201,7 @@ public class StartControl : MonoBehaviour
         DBuserList.dailyDate = serverTime.Date.AddDays(-1);
 
         //ランキングの取得
-        DBuserList.GetLeaders(new DBuserList.DBuserListCallBack(ShowLeadersList), 1);
+        DBuserList.GetLeaders(new DBuserList.DBuserListCallBack(ShowLeadersList), DBuserList.LEADER_DAILY);
 
     }
     

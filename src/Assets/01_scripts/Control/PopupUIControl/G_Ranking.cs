@@ -41,7 +41,7 @@ public class G_Ranking : MonoBehaviour {
         tabImages[1] = GameObject.Find("G_tabLeader").GetComponent<Image>();
         tabImages[2] = GameObject.Find("G_tabGold").GetComponent<Image>();
 
-        categoryToRetrieve = 1;
+        categoryToRetrieve = DBuserList.LEADER_DAILY;
 
         SystemControl.networkJob = 21; // ランキング
         SystemControl.GetServerTime(UpdateServerTime);
@@ -104,7 +104,7 @@ public class G_Ranking : MonoBehaviour {
 
         QuitCollectingLeadersAvatarImages();
 
-        categoryToRetrieve = 1;
+        categoryToRetrieve = DBuserList.LEADER_DAILY;
         DBuserList.GetLeaders(ShowLeadersList, categoryToRetrieve);
     }
 
@@ -118,7 +118,7 @@ public class G_Ranking : MonoBehaviour {
 
         QuitCollectingLeadersAvatarImages();
 
-        categoryToRetrieve = 2;
+        categoryToRetrieve = DBuserList.LEADER_YEARLY;
         DBuserList.GetLeaders(ShowLeadersList, categoryToRetrieve);
     }
 
@@ -132,7 +132,7 @@ public class G_Ranking : MonoBehaviour {
 
         QuitCollectingLeadersAvatarImages();
 
-        categoryToRetrieve = 3;
+        categoryToRetrieve = DBuserList.LEADER_GOLD;
         DBuserList.GetLeaders(ShowLeadersList, categoryToRetrieve);
     }
 
@@ -149,15 +149,15 @@ public class G_Ranking : MonoBehaviour {
         categoryToRetrieve = DBuserList.currentCategory;
         switch (categoryToRetrieve)
         {
-            case 1: // デイリー
+            case DBuserList.LEADER_DAILY: // デイリー
                 DBuserList.dailyDate = DBuserList.dailyDate.AddDays(1);
                 DBuserList.GetLeaders(ShowLeadersList, categoryToRetrieve);
                 break;
-            case 2: // イヤリー
+            case DBuserList.LEADER_YEARLY: // イヤリー
                 DBuserList.yearlyDate = DBuserList.yearlyDate.AddYears(1);
                 DBuserList.GetLeaders(ShowLeadersList, categoryToRetrieve);
                 break;
-            case 3: // ゴールド
+            case DBuserList.LEADER_GOLD: // ゴールド
                 break;
         }
 
@@ -177,15 +177,15 @@ public class G_Ranking : MonoBehaviour {
         categoryToRetrieve = DBuserList.currentCategory;
         switch (categoryToRetrieve)
         {
-            case 1: // デイリー
+            case DBuserList.LEADER_DAILY: // デイリー
                 DBuserList.dailyDate = DBuserList.dailyDate.AddDays(-1);
                 DBuserList.GetLeaders(ShowLeadersList, categoryToRetrieve);
                 break;
-            case 2: // イヤリー
+            case DBuserList.LEADER_YEARLY: // イヤリー
                 DBuserList.yearlyDate = DBuserList.yearlyDate.AddYears(-1);
                 DBuserList.GetLeaders(ShowLeadersList, categoryToRetrieve);
                 break;
-            case 3: // ゴールド
+            case DBuserList.LEADER_GOLD: // ゴールド
                 break;
         }
 
@@ -199,7 +199,7 @@ public class G_Ranking : MonoBehaviour {
         string headerString = string.Empty;
         bool headerVisible = true;
 
-		if(_category == 1){
+		if(_category == DBuserList.LEADER_DAILY){
             headerString = DBuserList.dailyDate.Year.ToString() + "/" + DBuserList.dailyDate.Month.ToString("00") + "/" + DBuserList.dailyDate.Day.ToString("00");
             headerVisible = true;
 			nextBtnObj.SetActive(DBuserList.dailyDate.Date == serverTime.AddDays(-1).Date ? false : true);
@@ -209,7 +209,7 @@ public class G_Ranking : MonoBehaviour {
             tabImages[1].sprite = tabSprites[0];
             tabImages[2].sprite = tabSprites[0];
 		}
-		if(_category == 2){
+		if(_category == DBuserList.LEADER_YEARLY){
             headerString = DBuserList.yearlyDate.Year.ToString();
             headerVisible = true;
 			nextBtnObj.SetActive(DBuserList.yearlyDate.Year == serverTime.Year ? false : true);
@@ -218,7 +218,7 @@ public class G_Ranking : MonoBehaviour {
             tabImages[1].sprite = tabSprites[1];
             tabImages[2].sprite = tabSprites[0];
         }
-		if(_category == 3){
+		if(_category == DBuserList.LEADER_GOLD){
             headerVisible = false;
 
             tabImages[0].sprite = tabSprites[0];

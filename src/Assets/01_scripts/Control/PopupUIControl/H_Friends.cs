@@ -80,7 +80,7 @@ public class H_Friends : MonoBehaviour {
         tabImages[2].sprite = tabSprites[0];
 
 		// 表示データの更新：ついてきた人たち
-		categoryToRetrieve = 11;
+		categoryToRetrieve = DBuserList.FRIENDS_FOLLOWED;
 		ShowData ();
 	}
 
@@ -101,7 +101,7 @@ public class H_Friends : MonoBehaviour {
         tabImages[2].sprite = tabSprites[0];
 
 		// 表示データの更新：ついている人たち
-        categoryToRetrieve = 12;
+        categoryToRetrieve = DBuserList.FRIENDS_FOLLOWING;
 
 		ShowData ();
 	}
