@@ -37,7 +37,7 @@ public class J_ItemPurchaseBtn : MonoBehaviour {
 		//	Advertisement connection
 		if (Ads.TapJoyIsConnected) {
 			SystemControl.ShowLoading();
-			Ads.TJP_ShowAd(1);	//showAdCode = 1
+			Ads.TJP_ShowAd(Ads.ADMODE_SHOP_REWARD);	//showAdCode = 1
 		}
 	}
 
