@@ -268,9 +268,9 @@ public class Board : MonoBehaviour
 			//ビッグロード　画像の大きさからマージンを計算
 			//パネルのサイズ調整を自動化
 			Texture tex = GameObject.Find("PanelBigRoad").GetComponent<Image> ().sprite.texture;
-			float ratio = Screen.width * 1.0f / (float)tex.width;
-			bigRoadX = (float)tex.width * ratio / ((float)Screen.width * 1.0f) / 33.0f;
-			bigRoadY = (float)tex.height * ratio / ((float)Screen.height * 1.0f) / 6.0f;
+			float ratio = Screen.width * 1.0f / tex.width;
+			bigRoadX = tex.width * ratio / (Screen.width * 1.0f) / 33.0f;
+			bigRoadY = tex.height * ratio / (Screen.height * 1.0f) / 6.0f;
 		}
 
 		for (int y = 0; y < 33; y++) {	//ビッグロード　33列表示
@@ -359,8 +359,8 @@ public class Board : MonoBehaviour
 		GameObject panel = GameObject.Find("PanelBreadRoad");
 		Texture tex = panel.GetComponent<Image> ().sprite.texture;
 		Vector2 v = panel.GetComponent<RectTransform> ().anchorMax;
-		float ratio = Screen.width * v.x / (float)tex.width;
-		breadRoadY = (float)tex.height * ratio/ ((float)Screen.height * v.y) / 6.0f;
+		float ratio = Screen.width * v.x / tex.width;
+		breadRoadY = tex.height * ratio/ (Screen.height * v.y) / 6.0f;
 		
 		for (int y = 0; y < 12; y++) {
 			for (int x = 0; x < 6; x++) {
@@ -494,9 +494,7 @@ public class Board : MonoBehaviour
 					nowSQ = bigRoadSQs [nowCol];
 				}
 			} else {
-				int j = nowSQ.colNum + 1;
-				int z = 0;
-				nowSQ = getBigRoadSQ (j, z);  //新しい次元の０(赤)にvertexを貼る　名前の通り
+				nowSQ = getBigRoadSQ (nowSQ.colNum + 1, 0);  //新しい次元の０(赤)にvertexを貼る　名前の通り
 				if (i != 0) {
 					while (getLeftSQ (nowSQ).winner == null) {
 						nowSQ = getLeftSQ (nowSQ);	//left to the border | red vertex
@@ -569,7 +567,7 @@ public class Board : MonoBehaviour
 			}
 
 
-			pNumTX.text += (pNum / 1).ToString () + "</color>";
+			pNumTX.text += pNum.ToString () + "</color>";
 			bNumTX.text += bNum.ToString () + "</color>";
 			tNumTX.text = tNum.ToString ();
 			nNumTX.text = nNum.ToString ();
@@ -637,9 +635,7 @@ public class Board : MonoBehaviour
 					nowSQ.icon.transform.FindChild ("TieImage").GetComponent<Image> ().enabled = true;
 				}
 			}else {
-				int j = nowSQ.colNum + 1;
-				int z = 0;
-				nowSQ = getBigRoadSQ2 (j, z);  //新しい次元の０(赤)にvertexを貼る　名前の通り
+				nowSQ = getBigRoadSQ2 (nowSQ.colNum + 1, 0);  //新しい次元の０(赤)にvertexを貼る　名前の通り
 				while (getLeftSQ2 (nowSQ).winner == null) {
 					nowSQ = getLeftSQ2 (nowSQ);	//left to the border | red vertex
 				}
@@ -953,9 +949,7 @@ public class Board : MonoBehaviour
 					nowSQ = bigEyeRoadSQs [nowCol];
 				}
 			} else {
-				int j = nowSQ.colNum + 1;
-				int z = 0;
-				nowSQ = getBigEyeRoadSQ (j, z);  //新しい次元の０(赤)にvertexを貼る　名前の通り
+				nowSQ = getBigEyeRoadSQ (nowSQ.colNum + 1, 0);  //新しい次元の０(赤)にvertexを貼る　名前の通り
 				if ( i != 0 ) {
 					while (getBigEyeLeftSQ (nowSQ).iconColor == null) {
 						nowSQ = getBigEyeLeftSQ (nowSQ);	//left to the border | red vertex
@@ -1082,9 +1076,7 @@ public class Board : MonoBehaviour
 					nowSQ = smallRoadSQs [nowCol];
 				}
 			} else {
-				int j = nowSQ.colNum + 1;
-				int z = 0;
-				nowSQ = getSmallRoadSQ (j, z);  //新しい次元の０(赤)にvertexを貼る　名前の通り
+				nowSQ = getSmallRoadSQ (nowSQ.colNum + 1, 0);  //新しい次元の０(赤)にvertexを貼る　名前の通り
 				if ( i != 0 ) {
 					while (getSmallLeftSQ (nowSQ).iconColor == null) {
 						nowSQ = getSmallLeftSQ (nowSQ);	//left to the border | red vertex
@@ -1212,9 +1204,7 @@ public class Board : MonoBehaviour
 					nowSQ = cockroachRoadSQs [nowCol];
 				}
 			} else {
-				int j = nowSQ.colNum + 1;
-				int z = 0;
-				nowSQ = getCockroachRoadSQ (j, z);  //新しい次元の０(赤)にvertexを貼る　名前の通り
+				nowSQ = getCockroachRoadSQ (nowSQ.colNum + 1, 0);  //新しい次元の０(赤)にvertexを貼る　名前の通り
 				if ( i != 0 ) {
 					while (getCockroachLeftSQ (nowSQ).iconColor == null) {
 						nowSQ = getCockroachLeftSQ (nowSQ);	//left to the border | red vertex
