@@ -24,11 +24,11 @@ public class TableControl : MonoBehaviour
 		Vector3 pos = g.transform.position;
 		long value = v;
 		//1万枚ベット     10,000 a
-		long q = (long)Mathf.FloorToInt(value / (10000 * tens));
+		long q = Mathf.FloorToInt(value / (10000 * tens));
 		value = value - q * (10000 * tens);
 
 		//千枚チップベット  1,000    b
-		long r = (long)Mathf.FloorToInt(value / (1000 * tens));
+		long r = Mathf.FloorToInt(value / (1000 * tens));
 		long x;
 		//　千枚チップbが5以上ある場合、5000枚チップをベットして、千枚チップから５以下あまりを持ってきて、千枚チップに乗せるようにする。
 		if (r >= 5) {
@@ -42,7 +42,7 @@ public class TableControl : MonoBehaviour
 
 
 		//百枚チップベットのチップベット数　１００の端数　c
-		long p = (long)Mathf.FloorToInt(value / (100 * tens));
+		long p = Mathf.FloorToInt(value / (100 * tens));
 		long z;
 		//　百枚チップcが5以上ある場合、500枚チップをベットして、残りを百枚チップに乗せるようにする。
 		if (p >= 5) {

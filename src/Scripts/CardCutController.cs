@@ -104,9 +104,9 @@ public class CardCutController : MonoBehaviour {
 		// カットカードの移動距離
 		float cutMove = id * margin - cutCardObj.localPosition.z;
 		// 左側のタイルの移動距離
-		float leftMove = ((float)count * margin) - ((float)(id-1) * margin);
+		float leftMove = (count * margin) - ((id-1) * margin);
 		// 右側のタイルの移動距離
-		float rightMove = (((float)count * margin) - ((float)(count-id+1) * margin)) * -1;
+		float rightMove = ((count * margin) - ((count-id+1) * margin)) * -1;
 
 		// アニメーション
 		// カードを挿入位置まで移動させる

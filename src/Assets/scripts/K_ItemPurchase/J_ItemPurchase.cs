@@ -180,7 +180,7 @@ public class J_ItemPurchase : MonoBehaviour {
 		for(int i = 0; i < goodsCount; i++) {
 			if (itemID == goods[i].ItemId) {
 				itemPrice = ((PurchaseWithMarket) goods[i].PurchaseType).MarketItem.Price;
-				itemPackQty = Mathf.FloorToInt((float)goodsPackQty[i] * SystemControl.systemMaster.purchaseChipFactor * firstBonus);
+				itemPackQty = Mathf.FloorToInt(goodsPackQty[i] * SystemControl.systemMaster.purchaseChipFactor * firstBonus);
 			}
 		}
 		
@@ -203,7 +203,7 @@ public class J_ItemPurchase : MonoBehaviour {
 		if (statusOK) {
 			LogToJson.writeBonusLog(LanguageController.Read("shopBtn"), itemPackQty);
 			SystemControl.networkJob = 111;
-			DBuser.AddChips(onMarketPurchase_callback_callback, (long) itemPackQty, false);
+			DBuser.AddChips(onMarketPurchase_callback_callback, itemPackQty, false);
 		} else {
 			//	ERROR_SAVING_TRANSACTION
 			SystemControl.ShowErrorDialog(LanguageController.Read("ERROR_SAVING_TRANSACTION"));

@@ -53,8 +53,7 @@ public class DBuserList {
 		switch ( _category )
 		{
 			case LEADER_DAILY: // 日次
-				int tmp = dailyDate.Year * 10000 + dailyDate.Month * 100 + dailyDate.Day;
-				if( SearchRankingCache(tmp.ToString()) )
+				if( SearchRankingCache((dailyDate.Year * 10000 + dailyDate.Month * 100 + dailyDate.Day).ToString()) )
 				{
 					currentCategory = _category;
 					if(_callback != null){ _callback(true, false); }
@@ -67,8 +66,7 @@ public class DBuserList {
 				break;
 				
 			case LEADER_YEARLY: // 年次
-				int tmp2 = yearlyDate.Year;
-				if( SearchRankingCache(tmp2.ToString()) )
+				if( SearchRankingCache(yearlyDate.Year.ToString()) )
 				{
 					currentCategory = _category;
 					if(_callback != null){ _callback(true, false); }

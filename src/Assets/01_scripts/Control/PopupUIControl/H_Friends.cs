@@ -144,8 +144,7 @@ public class H_Friends : MonoBehaviour {
 
 		if (FB.IsLoggedIn)
 		{
-            FacebookDelegate appreqCB = this.appRequestCallback;
-            FB.AppRequest("test mode", null, null, null, null, string.Empty, string.Empty, appreqCB);
+            FB.AppRequest("test mode", null, null, null, null, string.Empty, string.Empty, appRequestCallback);
 		}else{
 			if (facebookBtn != null && friendTreeObj != null) {
 				facebookBtn.SetActive (true);
@@ -238,8 +237,7 @@ public class H_Friends : MonoBehaviour {
 
 			long freeCredits = System.Convert.ToInt64(curObj ["freeCredits"]);
 			long paidCredits = System.Convert.ToInt64(curObj ["paidCredits"]);
-			long credits_tmp =  freeCredits + paidCredits;
-			friendChip[j].transform.FindChild ("score").GetComponent<Text>().text = credits_tmp.ToString("N0"); // 桁区切りを入れる
+			friendChip[j].transform.FindChild ("score").GetComponent<Text>().text = (freeCredits + paidCredits).ToString("N0"); // 桁区切りを入れる
 
 
 			string tableId = curObj ["nowRoom"].ToString();

@@ -163,7 +163,7 @@ public class C_Lobby : MonoBehaviour {
 		// Poll FB.IsLoggedIn to see if the logout was successful
 		if(FB.IsLoggedIn)
 		{
-			yield return new WaitForSeconds((float) 0.1);
+			yield return new WaitForSeconds(0.1f);
 			StartCoroutine("CheckForSuccussfulLogout");
 		}else{
 			// Log the user out of NCMB
