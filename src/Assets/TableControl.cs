@@ -19,82 +19,82 @@ public class TableControl : MonoBehaviour
 
 	// チップをベット金額に積み上げていくメソッド
 	// チップの配置はRPCで全プレイヤーに反映される
-	public void StackCoins(GameObject g, long v)
+	public void StackCoins(GameObject betArea, long amount)
 	{
-		Vector3 pos = g.transform.position;
-		long value = v;
+		Vector3 pos = betArea.transform.position;
+		long value = amount;
 		//1万枚ベット     10,000 a
-		long q = Mathf.FloorToInt(value / (10000 * tens));
-		value = value - q * (10000 * tens);
+		long fifthCoinCount = Mathf.FloorToInt(value / (10000 * tens));
+		value = value - fifthCoinCount * (10000 * tens);
 
 		//千枚チップベット  1,000    b
-		long r = Mathf.FloorToInt(value / (1000 * tens));
-		long x;
+		long thirdCoinCount = Mathf.FloorToInt(value / (1000 * tens));
+		long fourthCoinCount;
 		//　千枚チップbが5以上ある場合、5000枚チップをベットして、千枚チップから５以下あまりを持ってきて、千枚チップに乗せるようにする。
-		if (r >= 5) {
-			r = r - 5;
-			x = 1;
+		if (thirdCoinCount >= 5) {
+			thirdCoinCount = thirdCoinCount - 5;
+			fourthCoinCount = 1;
 		} else {
-			x = 0;
+			fourthCoinCount = 0;
 		}
 		//ベットValueから千枚チップをベットする数字　１０００以下の端数を取得
-		value = value - r * (1000 * tens) - x * (5000 * tens);
+		value = value - thirdCoinCount * (1000 * tens) - fourthCoinCount * (5000 * tens);
 
 
 		//百枚チップベットのチップベット数　１００の端数　c
-		long p = Mathf.FloorToInt(value / (100 * tens));
-		long z;
+		long firstCoinCount = Mathf.FloorToInt(value / (100 * tens));
+		long secondCoinCount;
 		//　百枚チップcが5以上ある場合、500枚チップをベットして、残りを百枚チップに乗せるようにする。
-		if (p >= 5) {
-			p = p - 5;
-			z = 1;
+		if (firstCoinCount >= 5) {
+			firstCoinCount = firstCoinCount - 5;
+			secondCoinCount = 1;
 		} else {
-			z = 0;
+			secondCoinCount = 0;
 		}
 
 
-		DestroyChildren(g.tag);
+		DestroyChildren(betArea.tag);
 
 
 		//万枚チップのプレハブを実体化して、ベット数を登録
-		for (long k = 0; k < q; k++) {
+		for (long k = 0; k < fifthCoinCount; k++) {
 
 			pos.y += (float)coinHeight;
 			// coin5に対するプレハブを用意
 			GameObject newChip = PhotonNetwork.Instantiate(fifthCoin.name, pos, fifthCoin.transform.rotation, 0);
-			newChip.GetPhotonView().RPC("Init", PhotonTargets.AllBufferedViaServer, g.tag);
+			newChip.GetPhotonView().RPC("Init", PhotonTargets.AllBufferedViaServer, betArea.tag);
 		}
 
 		// 5千枚チップを実態化してベット
-		if (x != 0) {
+		if (fourthCoinCount != 0) {
 			pos.y += (float)coinHeight;
 			// coin4に対するプレハブを用意
 			GameObject newChip = PhotonNetwork.Instantiate(fourthCoin.name, pos, fourthCoin.transform.rotation, 0);
-			newChip.GetPhotonView().RPC("Init", PhotonTargets.AllBufferedViaServer, g.tag);
+			newChip.GetPhotonView().RPC("Init", PhotonTargets.AllBufferedViaServer, betArea.tag);
 		}
 
 		//千枚チップ　数
-		for (int m = 0; m < r; m++) {
+		for (int m = 0; m < thirdCoinCount; m++) {
 			pos.y += (float)coinHeight;
 			// coin3に対するプレハブを用意
 			GameObject newChip = PhotonNetwork.Instantiate(thirdCoin.name, pos, thirdCoin.transform.rotation, 0);
-			newChip.GetPhotonView().RPC("Init", PhotonTargets.AllBufferedViaServer, g.tag);
+			newChip.GetPhotonView().RPC("Init", PhotonTargets.AllBufferedViaServer, betArea.tag);
 		}
 
 		//5百枚チップ
-		if (z != 0) {
+		if (secondCoinCount != 0) {
 			pos.y += (float)coinHeight;
 			// coin2に対するプレハブを用意
 			GameObject newChip = PhotonNetwork.Instantiate(secondCoin.name, pos, secondCoin.transform.rotation, 0);
-			Extensions.GetPhotonView(newChip).RPC("Init", PhotonTargets.AllBufferedViaServer, g.tag);
+			Extensions.GetPhotonView(newChip).RPC("Init", PhotonTargets.AllBufferedViaServer, betArea.tag);
 		}
 
 		//百枚チップ数
-		for (int n = 0; n < p; n++) {
+		for (int n = 0; n < firstCoinCount; n++) {
 			pos.y += (float)coinHeight;
 			// coin1に対するプレハブを用意
 			GameObject newChip = PhotonNetwork.Instantiate(firstCoin.name, pos, firstCoin.transform.rotation, 0);
-			Extensions.GetPhotonView(newChip).RPC("Init", PhotonTargets.AllBufferedViaServer, g.tag);
+			Extensions.GetPhotonView(newChip).RPC("Init", PhotonTargets.AllBufferedViaServer, betArea.tag);
 		}
 
 
@@ -123,25 +123,25 @@ public class TableControl : MonoBehaviour
 	}
 
 	// Betした金額表示関数
-	private void BetValueSet(Text i, string j)
+	private void BetValueSet(Text valueText, string betName)
 	{
-		if (i != null) {
-			i.transform.forward = Camera.main.transform.forward;
-			if (baccarat.userScripts [0].betTable [j] == 0) {
-				i.enabled = false;
+		if (valueText != null) {
+			valueText.transform.forward = Camera.main.transform.forward;
+			if (baccarat.userScripts [0].betTable [betName] == 0) {
+				valueText.enabled = false;
 			} else {
-				i.enabled = true;
-				i.text = baccarat.userScripts [0].betTable [j].ToString("N0");
+				valueText.enabled = true;
+				valueText.text = baccarat.userScripts [0].betTable [betName].ToString("N0");
 			}
 		}
 	}
 
 	// 得点表示関数
-	private void DealScoreSet(GameObject i, int j)
+	private void DealScoreSet(GameObject scoreObj, int point)
 	{
-		if (i != null) {
+		if (scoreObj != null) {
 			// 0-9で表示用に加工　例:12点=2点
-			i.GetComponent<Text>().text = (j % 10).ToString();
+			scoreObj.GetComponent<Text>().text = (point % 10).ToString();
 		}
 	}
 

@@ -81,18 +81,18 @@ public class CardCutController : MonoBehaviour {
 	private IEnumerator CardMove( string hitName ) {
 		// タッチされたオブジェクトの挿入位置を取得する
 		int id = int.Parse(hitName.Substring(11));		// "CardCutSet_"は11文字分
-		Transform[] baby = new Transform[ count ];				// タイルの配列
+		Transform[] tiles = new Transform[ count ];				// タイルの配列
 		int i = 0;
 		// タイルを配列に入れる
 		foreach( Transform t in transform ){
 			if( t.name != "CardCutSet_Left" && t.name != "CardCutSet_Right" && t.name != "cutcard" ){
-				baby[ i ] = t;
+				tiles[ i ] = t;
 				++i;
 			}
 		}
 		// タイルを分ける
-		for( int j = 0; j < baby.Length; ++j ){
-			Transform t = baby[ j ];
+		for( int j = 0; j < tiles.Length; ++j ){
+			Transform t = tiles[ j ];
 			if( j < id ){
 				t.parent = leftRoot;
 			}

@@ -336,25 +336,25 @@ public class BaccaratControl : Photon.MonoBehaviour {
 		
 		Debug.Log("preBetTableOne.Count " + preBetTableOne.Count);
 		if (preBetTableOne.Count > 0) {
-			var downCount = preBetTableOne.Count - 1;
-			var log = preBetTableOne[downCount];
+			var lastIndex = preBetTableOne.Count - 1;
+			var log = preBetTableOne[lastIndex];
 			Debug.Log("preBetTableOne.log " + log.name + " " + log.number);
 			if (log.name == "ExchangeB") {
 				userScripts[0].betTable["Player"] = log.number;
-				preBetTableOne.RemoveAt(downCount);
-				userScripts[0].betTable["Banker"] = preBetTableOne[downCount - 1].number;
-				preBetTableOne.RemoveAt(downCount - 1);
+				preBetTableOne.RemoveAt(lastIndex);
+				userScripts[0].betTable["Banker"] = preBetTableOne[lastIndex - 1].number;
+				preBetTableOne.RemoveAt(lastIndex - 1);
 			} else if (log.name == "Exchange") {
-				preBetTableOne.RemoveAt(downCount);
-				userScripts[0].betTable[preBetTableOne[downCount - 1].name] -= preBetTableOne[downCount - 1].number;
-				userScripts[0].betTable[preBetTableOne[downCount - 2].name] += preBetTableOne[downCount - 1].number;
-				preBetTableOne.RemoveAt(downCount - 1);
-				preBetTableOne.RemoveAt(downCount - 2);
+				preBetTableOne.RemoveAt(lastIndex);
+				userScripts[0].betTable[preBetTableOne[lastIndex - 1].name] -= preBetTableOne[lastIndex - 1].number;
+				userScripts[0].betTable[preBetTableOne[lastIndex - 2].name] += preBetTableOne[lastIndex - 1].number;
+				preBetTableOne.RemoveAt(lastIndex - 1);
+				preBetTableOne.RemoveAt(lastIndex - 2);
 			} else {
 				userScripts[0].betTable[log.name] -= log.number;
 				userScripts[0].holdMoney += log.number;
 				nowTurnMoney += log.number;
-				preBetTableOne.RemoveAt(downCount);
+				preBetTableOne.RemoveAt(lastIndex);
 			}
 			ReStack ();
 		}
@@ -563,48 +563,48 @@ public class BaccaratControl : Photon.MonoBehaviour {
 	}
 
 	//下のコイン部分から数字を変数に入れる用の処理
-	public void SetCoin(int i) {
+	public void SetCoin(int coin) {
 		scoreBoard.HideBoard ();
 		if (MenuUI.isSound) {
 			SoundControl.ButtonSE.PlayOneShot(SoundControl.ButtonSE.clip);
 		}
 		
-		betCoin = i;
+		betCoin = coin;
 	}
 
 	//Dragableに付ける
-	public void CoinBet(GameObject j) {
+	public void CoinBet(GameObject betArea) {
 		if (state == BaccaratControl.GameState.BET && totalCards != defTotalCards && 
 		    totalCards < defTotalCards - 2 && userScripts[0].holdMoney >= betCoin) {
-			bool isChipMoved = false;
-			switch (j.tag) {
+			bool isMaxBet = false;
+			switch (betArea.tag) {
 			case "Player" :
 				if (userScripts[0].betTable["Banker"] == 0){ //もしバンカーにベットされていなかったなら
-					isChipMoved = TransferMoney("Player");
+					isMaxBet = TransferMoney("Player");
 				}
 				break;
 			case "Banker" :
 				if (userScripts[0].betTable["Player"] == 0){ //プレイヤーにベットされていない場合
-					isChipMoved = TransferMoney("Banker");
+					isMaxBet = TransferMoney("Banker");
 				}
 				break;
 			case "TIE" :
-				isChipMoved = TransferMoney("TIE");
+				isMaxBet = TransferMoney("TIE");
 				break;
 			case "PP" :
-				isChipMoved = TransferMoney("PP");
+				isMaxBet = TransferMoney("PP");
 				break;
 			case "BP" :
-				isChipMoved = TransferMoney("BP");
+				isMaxBet = TransferMoney("BP");
 				break;
 			}
-			if (j.tag == "Player" && userScripts[0].betTable["Banker"] != 0) { //プレイヤーベットは、バンカーベットが０以外の場合処理を中断
+			if (betArea.tag == "Player" && userScripts[0].betTable["Banker"] != 0) { //プレイヤーベットは、バンカーベットが０以外の場合処理を中断
 				return;
-			} else if (j.tag == "Banker" && userScripts[0].betTable["Player"] != 0) { //バンカーベットはプレイヤーベットが０以外の場合処理を中断
+			} else if (betArea.tag == "Banker" && userScripts[0].betTable["Player"] != 0) { //バンカーベットはプレイヤーベットが０以外の場合処理を中断
 				return;
 			}
 
-			if (isChipMoved) {
+			if (isMaxBet) {
 				if (MenuUI.isSound) {
 					SoundControl.ButtonSE.PlayOneShot(SoundControl.JudgeSE.clip);
 				}
@@ -626,15 +626,15 @@ public class BaccaratControl : Photon.MonoBehaviour {
 		}
 	}
 	
-	private bool TransferMoney (string t) {
-		var total = userScripts[0].betTable[t] + betCoin;
+	private bool TransferMoney (string targetName) {
+		var total = userScripts[0].betTable[targetName] + betCoin;
 		if (total > TableControl.tens * TableControl.TENS_FACTOR) {
 			return false;
 		} else {
-			userScripts[0].betTable[t] += betCoin;
+			userScripts[0].betTable[targetName] += betCoin;
 			userScripts[0].holdMoney = userScripts[0].holdMoney - betCoin;
 			nowTurnMoney -= betCoin;
-			preBetTableOne.Add(new BetLog(t, betCoin));
+			preBetTableOne.Add(new BetLog(targetName, betCoin));
 			return total == (TableControl.tens * TableControl.TENS_FACTOR);
 		}
 	}

@@ -1023,77 +1023,77 @@ public class DealControl : MonoBehaviour
 		}
 	}
 	
-	void CardSetCount(CardAssets i){
-		if (i.sets > 1) {
-			i.sets--;
-		} else if (i.sets == 1) {
-			i.sets--;
-			allCardsTemp.Remove(i);
+	void CardSetCount(CardAssets card){
+		if (card.sets > 1) {
+			card.sets--;
+		} else if (card.sets == 1) {
+			card.sets--;
+			allCardsTemp.Remove(card);
 		}
 	}
 	
-	void PreCardSetCount(List<CardAssets> list, CardAssets i){
-		if (i.sets > 1) {
-			i.sets--;
-		} else if (i.sets == 1) {
-			i.sets--;
-			list.Remove(i);
+	void PreCardSetCount(List<CardAssets> list, CardAssets card){
+		if (card.sets > 1) {
+			card.sets--;
+		} else if (card.sets == 1) {
+			card.sets--;
+			list.Remove(card);
 		}
 	}
 	
-	CardAssets SelectCard(List<CardAssets> k, int m) {
-		int rand = Random.Range (0, m);
-		return k [rand];
+	CardAssets SelectCard(List<CardAssets> cards, int count) {
+		int rand = Random.Range (0, count);
+		return cards [rand];
 	}
 	
-	CardAssets FindMaxCard(List<CardAssets> k, int firstVal) {
-		CardAssets maxCard = k [0];
+	CardAssets FindMaxCard(List<CardAssets> cards, int firstVal) {
+		CardAssets maxCard = cards [0];
 		
-		for(int i=0; i<k.Count; i++){
-			if(((k[i].value+firstVal)%10) >= ((maxCard.value+firstVal)%10)){
-				maxCard = k[i];
+		for(int i=0; i<cards.Count; i++){
+			if(((cards[i].value+firstVal)%10) >= ((maxCard.value+firstVal)%10)){
+				maxCard = cards[i];
 			}
 		}
 		
 		return maxCard;
 	}
 	
-	CardAssets FindMinCard(List<CardAssets> k, int firstVal) {
-		CardAssets minCard = k [0];
+	CardAssets FindMinCard(List<CardAssets> cards, int firstVal) {
+		CardAssets minCard = cards [0];
 		
-		for(int i=0; i<k.Count; i++){
-			if(((k[i].value+firstVal)%10) <= ((minCard.value+firstVal)%10)){
-				minCard = k[i];
+		for(int i=0; i<cards.Count; i++){
+			if(((cards[i].value+firstVal)%10) <= ((minCard.value+firstVal)%10)){
+				minCard = cards[i];
 			}
 		}
 		
 		return minCard;
 	}
 
-	IEnumerator DealAndShow1(GameObject i, Transform j) {
-		iTween.MoveTo (i.gameObject, j.position, 0.5f);
+	IEnumerator DealAndShow1(GameObject card, Transform cardPos) {
+		iTween.MoveTo (card.gameObject, cardPos.position, 0.5f);
 		yield return new WaitForSeconds(0.3f);
 		if (MenuUI.isSound)
 			SoundControl.CardPutSE.PlayOneShot (SoundControl.CardPutSE.clip);
 		if (!isSqueeze || (!IsSqueezeUser (true) && !IsSqueezeUser (false))) {
-			ChangeTexture (i);
+			ChangeTexture (card);
 			yield return new WaitForSeconds(0.3f);
-			iTween.RotateTo (i.gameObject, new Vector3 (0f, 0f, 180f), 0.5f);
+			iTween.RotateTo (card.gameObject, new Vector3 (0f, 0f, 180f), 0.5f);
 			if (MenuUI.isSound)
 				SoundControl.CardShowSE.PlayOneShot (SoundControl.CardShowSE.clip);
 		}
 	}
 
-	IEnumerator DealAndShow2(GameObject i, Transform j) {
-		iTween.MoveTo (i.gameObject, j.position, 0.5f);
-		iTween.RotateTo (i.gameObject, new Vector3(0f, 90f, 0f), 0.5f);
+	IEnumerator DealAndShow2(GameObject card, Transform cardPos) {
+		iTween.MoveTo (card.gameObject, cardPos.position, 0.5f);
+		iTween.RotateTo (card.gameObject, new Vector3(0f, 90f, 0f), 0.5f);
 		yield return new WaitForSeconds(0.3f);
 		if (MenuUI.isSound)
 			SoundControl.CardPutSE.PlayOneShot (SoundControl.CardPutSE.clip);
 		if (!isSqueeze || (!IsSqueezeUser (true) && !IsSqueezeUser (false))) {
 			yield return new WaitForSeconds(0.3f);
-			ChangeTexture(i.gameObject);
-			iTween.RotateTo (i.gameObject, new Vector3(0f, 90f, 180f), 0.5f);
+			ChangeTexture(card.gameObject);
+			iTween.RotateTo (card.gameObject, new Vector3(0f, 90f, 180f), 0.5f);
 			if (MenuUI.isSound)
 				SoundControl.CardShowSE.PlayOneShot (SoundControl.CardShowSE.clip);
 		}
