@@ -5,7 +5,7 @@ public class BigEyeRoadSQ {
     public int sqNum;
     public Vector2 anOffset;
     public int colNum;
-    public int rawNum;
+    public int rowNum;
     public string iconColor;
 
     public BigEyeRoadSQ()

@@ -117,7 +117,7 @@ public class Board : MonoBehaviour
 	//総合成績表示　HideShow
 	public void ShowBoard() {
 		boadCanvas.enabled = true;
-		Image NextImage = GameObject.Find ("T_Toggle_Back").GetComponent<Image> ();
+		Image tieToggleImage = GameObject.Find ("T_Toggle_Back").GetComponent<Image> ();
 		Image CheckImage = GameObject.Find ("T_Togglr_Checkmark").GetComponent<Image> ();
 		Image nextMarkImage = GameObject.Find ("PanelNextMark").GetComponent<Image> ();
 		nextMarkImage.sprite = nextMark;
@@ -136,7 +136,7 @@ public class Board : MonoBehaviour
 			CockroachRoadCanvas.enabled = false;
 			BreadRoadCanvas.enabled = false;
 			NextMarkCanvas.enabled = false;
-			NextImage.enabled = false;
+			tieToggleImage.enabled = false;
 			CheckImage.enabled = false;
 			break;
 		case 2:
@@ -145,7 +145,7 @@ public class Board : MonoBehaviour
 			CockroachRoadCanvas.enabled = true;
 			BreadRoadCanvas.enabled = false;
 			NextMarkCanvas.enabled = true;
-			NextImage.enabled = true;
+			tieToggleImage.enabled = true;
 			if (Board.isTieView) {
 				CheckImage.enabled = true;
 			}
@@ -156,7 +156,7 @@ public class Board : MonoBehaviour
 			CockroachRoadCanvas.enabled = true;
 			BreadRoadCanvas.enabled = true;
 			NextMarkCanvas.enabled = true;
-			NextImage.enabled = true;
+			tieToggleImage.enabled = true;
 			if (Board.isTieView) {
 				CheckImage.enabled = true;
 			}
@@ -170,7 +170,7 @@ public class Board : MonoBehaviour
 			CockroachRoadCanvas.enabled = false;
 			BreadRoadCanvas.enabled = false;
 			NextMarkCanvas.enabled = false;
-			NextImage.enabled = false;
+			tieToggleImage.enabled = false;
 			CheckImage.enabled = false;
 			RightSideCanvas.enabled = false;
 		} else {
@@ -289,7 +289,7 @@ public class Board : MonoBehaviour
 					sqNum = y * 6 + x,
 					anOffset = new Vector2(bigRoadX * y + overX , -1 * bigRoadY * x  + overY),
 					colNum = y,
-					rawNum = x
+					rowNum = x
 				};
         	}
 		}
@@ -308,7 +308,7 @@ public class Board : MonoBehaviour
 					sqNum = y * 6 + x,
 					anOffset = new Vector2(bigEyeRoadX * y + overX , -1 * bigEyeRoadY * x  + overY),
 					colNum = y,
-					rawNum = x
+					rowNum = x
 				};      
 			}
 		}
@@ -327,7 +327,7 @@ public class Board : MonoBehaviour
 					sqNum = y * 6 + x,
 					anOffset = new Vector2(smallRoadX * y + overX , -1 * smallRoadY * x  + overY),
 					colNum = y,
-					rawNum = x
+					rowNum = x
 				};      
 			}
 		}
@@ -346,7 +346,7 @@ public class Board : MonoBehaviour
 					sqNum = y * 6 + x,
 					anOffset = new Vector2(cockroachRoadX * y + overX , -1 * cockroachRoadY * x  + overY),
 					colNum = y,
-					rawNum = x
+					rowNum = x
 				};      
 			}
 		}
@@ -376,30 +376,30 @@ public class Board : MonoBehaviour
 	}
 
 	//indexからBigRoadが持つ情報を取得
-	BigRoadSQ getBigRoadSQ(int colNum,int rawNum) {
-		if (bigRoadSQs.Length <= colNum * 6 + rawNum) {
-			rawNum--;
+	BigRoadSQ getBigRoadSQ(int colNum,int rowNum) {
+		if (bigRoadSQs.Length <= colNum * 6 + rowNum) {
+			rowNum--;
 		}
-		return bigRoadSQs [colNum * 6 + rawNum];
+		return bigRoadSQs [colNum * 6 + rowNum];
 	}
 
-	BigRoadSQ getBigRoadSQ2(int colNum,int rawNum) {
-		if (bigRoadSQs2.Length <= colNum * 6 + rawNum) {
-			rawNum--;
+	BigRoadSQ getBigRoadSQ2(int colNum,int rowNum) {
+		if (bigRoadSQs2.Length <= colNum * 6 + rowNum) {
+			rowNum--;
 		}
-		return bigRoadSQs2 [colNum * 6 + rawNum];
+		return bigRoadSQs2 [colNum * 6 + rowNum];
 	}
 
-	BigEyeRoadSQ getBigEyeRoadSQ(int colNum, int rawNum) {
-		return bigEyeRoadSQs[colNum * 6 + rawNum];
+	BigEyeRoadSQ getBigEyeRoadSQ(int colNum, int rowNum) {
+		return bigEyeRoadSQs[colNum * 6 + rowNum];
 	}
 
-	SmallRoadSQ getSmallRoadSQ(int colNum, int rawNum) {
-		return smallRoadSQs[colNum * 6 + rawNum];
+	SmallRoadSQ getSmallRoadSQ(int colNum, int rowNum) {
+		return smallRoadSQs[colNum * 6 + rowNum];
 	}
 			
-	CockroachRoadSQ getCockroachRoadSQ(int colNum, int rawNum) {
-		return cockroachRoadSQs[colNum * 6 + rawNum];
+	CockroachRoadSQ getCockroachRoadSQ(int colNum, int rowNum) {
+		return cockroachRoadSQs[colNum * 6 + rowNum];
 	}
 
 	BigRoadSQ getLeftSQ(BigRoadSQ sq) {
@@ -476,10 +476,10 @@ public class Board : MonoBehaviour
 
 			nowSQ = bigRoadSQs [nowCol];
 			if (jsonData.resultList[i].winner == pre.winner || jsonData.resultList[i].winner == "TIE"){
-				if (getNextSQ (nowSQ).rawNum == 0 || getNextSQ(nowSQ).winner != null) {
+				if (getNextSQ (nowSQ).rowNum == 0 || getNextSQ(nowSQ).winner != null) {
 					nowCol = nowCol + 6;
 					nowSQ = bigRoadSQs [nowCol];
-					while (getNextSQ (nowSQ).rawNum != 0 && getNextSQ (nowSQ).winner == null) {
+					while (getNextSQ (nowSQ).rowNum != 0 && getNextSQ (nowSQ).winner == null) {
 						
 						if (bigRoadSQs.Length == nowSQ.sqNum + 1) {
 							break;
@@ -592,7 +592,7 @@ public class Board : MonoBehaviour
 			sqNum =  999,
 			anOffset = new Vector2(0,0),
 			colNum = 1000,
-			rawNum = 1000,
+			rowNum = 1000,
 			winner = "Player"
 		};
 		
@@ -612,10 +612,10 @@ public class Board : MonoBehaviour
 			if (bigRoadSQs2 [0].icon == null) {
 				nowSQ = bigRoadSQs2 [0];
 			} else if (jsonData.resultList[i].winner == pre.winner ){
-				if (getNextSQ2 (nowSQ).rawNum == 0 || getNextSQ2(nowSQ).winner != null) {
+				if (getNextSQ2 (nowSQ).rowNum == 0 || getNextSQ2(nowSQ).winner != null) {
 					nowCol = nowCol + 6;
 					nowSQ = bigRoadSQs2 [nowCol];
-					while (getNextSQ2 (nowSQ).rawNum != 0 && getNextSQ2 (nowSQ).winner == null) {
+					while (getNextSQ2 (nowSQ).rowNum != 0 && getNextSQ2 (nowSQ).winner == null) {
 						
 						if (bigRoadSQs2.Length == nowSQ.sqNum + 1) {
 							break;
@@ -934,10 +934,10 @@ public class Board : MonoBehaviour
 			
 			nowSQ = bigEyeRoadSQs [nowCol];
 			if ( bigEyeIcons [i] == preIcon ){
-				if (getBigEyeNextSQ (nowSQ).rawNum == 0 || getBigEyeNextSQ(nowSQ).iconColor != null) {
+				if (getBigEyeNextSQ (nowSQ).rowNum == 0 || getBigEyeNextSQ(nowSQ).iconColor != null) {
 					nowCol = nowCol + 6;
 					nowSQ = bigEyeRoadSQs [nowCol];
-					while (nowSQ.sqNum + 1 < bigEyeRoadSQs.Length && getBigEyeNextSQ (nowSQ).rawNum != 0 && getBigEyeNextSQ (nowSQ).iconColor == null) {
+					while (nowSQ.sqNum + 1 < bigEyeRoadSQs.Length && getBigEyeNextSQ (nowSQ).rowNum != 0 && getBigEyeNextSQ (nowSQ).iconColor == null) {
 						
 						nowSQ = bigEyeRoadSQs [nowSQ.sqNum + 1];
 						nowCol = nowSQ.sqNum;
@@ -1061,10 +1061,10 @@ public class Board : MonoBehaviour
 			
 			nowSQ = smallRoadSQs [nowCol];
 			if ( smallRoadIcons [i] == preIcon ){
-				if (getSmallNextSQ (nowSQ).rawNum == 0 || getSmallNextSQ(nowSQ).iconColor != null) {
+				if (getSmallNextSQ (nowSQ).rowNum == 0 || getSmallNextSQ(nowSQ).iconColor != null) {
 					nowCol = nowCol + 6;
 					nowSQ = smallRoadSQs [nowCol];
-					while (nowSQ.sqNum + 1 < smallRoadSQs.Length && getSmallNextSQ (nowSQ).rawNum != 0 && getSmallNextSQ (nowSQ).iconColor == null) {
+					while (nowSQ.sqNum + 1 < smallRoadSQs.Length && getSmallNextSQ (nowSQ).rowNum != 0 && getSmallNextSQ (nowSQ).iconColor == null) {
 						
 						nowSQ = smallRoadSQs [nowSQ.sqNum + 1];
 						nowCol = nowSQ.sqNum;
@@ -1189,10 +1189,10 @@ public class Board : MonoBehaviour
 			
 			nowSQ = cockroachRoadSQs [nowCol];
 			if ( cockroachRoadIcons [i] == preIcon ){
-				if (getCockroachNextSQ (nowSQ).rawNum == 0 || getCockroachNextSQ(nowSQ).iconColor != null) {
+				if (getCockroachNextSQ (nowSQ).rowNum == 0 || getCockroachNextSQ(nowSQ).iconColor != null) {
 					nowCol = nowCol + 6;
 					nowSQ = cockroachRoadSQs [nowCol];
-					while (nowSQ.sqNum + 1 < cockroachRoadSQs.Length && getCockroachNextSQ (nowSQ).rawNum != 0 && getCockroachNextSQ (nowSQ).iconColor == null) {
+					while (nowSQ.sqNum + 1 < cockroachRoadSQs.Length && getCockroachNextSQ (nowSQ).rowNum != 0 && getCockroachNextSQ (nowSQ).iconColor == null) {
 						
 						nowSQ = cockroachRoadSQs [nowSQ.sqNum + 1];
 						nowCol = nowSQ.sqNum;

@@ -4,7 +4,7 @@ public class CockroachRoadSQ {
     public int sqNum;
     public Vector2 anOffset;
     public int colNum;
-    public int rawNum;
+    public int rowNum;
     public string iconColor;
 
     public CockroachRoadSQ() {

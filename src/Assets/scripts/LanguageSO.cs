@@ -530,11 +530,11 @@ public class LanguageSO : ScriptableObject
 
 
 
-    public string TextRead(string message)
+    public string TextRead(string code)
     {
-        string res = message;
+        string res = code;
 
-        var fieldInfo = GetType().GetField(message, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+        var fieldInfo = GetType().GetField(code, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
 
         if (fieldInfo != null)
         {
@@ -545,11 +545,11 @@ public class LanguageSO : ScriptableObject
         return res;
     }
 
-    public Sprite SpriteRead(string message)
+    public Sprite SpriteRead(string code)
     {
         Sprite res = null;
 
-        var fieldInfo = GetType().GetField(message, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+        var fieldInfo = GetType().GetField(code, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
 
         if (fieldInfo != null)
         {
@@ -560,11 +560,11 @@ public class LanguageSO : ScriptableObject
         return res;
     }
 
-    public Texture TextureRead(string message)
+    public Texture TextureRead(string code)
     {
         Texture res = null;
 
-        var fieldInfo = GetType().GetField(message, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+        var fieldInfo = GetType().GetField(code, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
 
         if (fieldInfo != null)
         {
@@ -575,11 +575,11 @@ public class LanguageSO : ScriptableObject
         return res;
     }
 
-    public AudioClip AudioClipRead(string message)
+    public AudioClip AudioClipRead(string code)
     {
         AudioClip res = null;
 
-        var fieldInfo = GetType().GetField(message, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+        var fieldInfo = GetType().GetField(code, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
 
         if (fieldInfo != null)
         {

@@ -283,8 +283,8 @@ public class MenuUI : MonoBehaviour
 		SetColor();
 	}
 
-	private void ChangeColor(bool isBool){
-		Board.isColorChange = !isBool;
+	private void ChangeColor(bool isColorChange){
+		Board.isColorChange = !isColorChange;
 		int pInt = 0;
 		if(Board.isColorChange){
 			pInt = 1;
