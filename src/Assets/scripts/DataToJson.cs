@@ -54,9 +54,9 @@ public class DataToJson : MonoBehaviour
 	}
 
 	public void saveJson() {
-		string strStreamingAssetsPath = Application.persistentDataPath + "/Database/";
-		if (!Directory.Exists(strStreamingAssetsPath)) {
-			Directory.CreateDirectory(strStreamingAssetsPath);
+		string databasePath = Application.persistentDataPath + "/Database/";
+		if (!Directory.Exists(databasePath)) {
+			Directory.CreateDirectory(databasePath);
 		}
 		File.WriteAllText(FilePath(), JsonMapper.ToJson(resultList));
 	}

@@ -109,16 +109,16 @@ public class LogToJson
 
 
 
-        string strStreamingAssetsPath = Application.persistentDataPath + "/Database/";
+        string databasePath = Application.persistentDataPath + "/Database/";
 
-        if (!Directory.Exists(strStreamingAssetsPath))
+        if (!Directory.Exists(databasePath))
         {
-            Directory.CreateDirectory(strStreamingAssetsPath);
+            Directory.CreateDirectory(databasePath);
         }
 
 
 
-        File.WriteAllText(strStreamingAssetsPath + _fileName + ".json", json);
+        File.WriteAllText(databasePath + _fileName + ".json", json);
     }
 
     public static void DataLoad(bool isGameLog)
@@ -133,9 +133,9 @@ public class LogToJson
             _fileName = "bonuslog";
         }
 
-        string strStreamingAssetsPath = Application.persistentDataPath + "/Database/";
+        string databasePath = Application.persistentDataPath + "/Database/";
 
-        string _filePath = strStreamingAssetsPath + _fileName + ".json";
+        string _filePath = databasePath + _fileName + ".json";
 
         if (!File.Exists(_filePath))
         {

@@ -39,7 +39,7 @@ public class DBuser {
 
 		errorMessage = string.Empty;
 		ncmbError = null;
-		string _user = string.Empty;
+		string userName = string.Empty;
 
 		//Queryオブジェクト作成
 	    NCMBQuery<NCMBUser> query = NCMBUser.GetQuery();
@@ -59,17 +59,17 @@ public class DBuser {
 					//検索成功時の処理
 					foreach (NCMBUser userTemp in userList) {
 						//一致したユーザーのnameフィールドを表示
-						_user = userTemp.UserName;
+						userName = userTemp.UserName;
 					}
 
-					if (_user == string.Empty) {
+					if (userName == string.Empty) {
 						if (_callback != null) {
 							_callback(false, false);
 						}
 						return;
 					}
 
-					NCMBUser.LogInAsync( _user, _password, (NCMBException e_login) => {
+					NCMBUser.LogInAsync( userName, _password, (NCMBException e_login) => {
 						// login error
 						if (e_login != null) {
 							Debug.Log(e_login.Message);
@@ -497,10 +497,10 @@ public class DBuser {
 				paidCreditsToSubtract = chipToSubtractAll;
 				freeCreditsToSubtract = 0;
 			} else {
-				long temp01 = chipToSubtractAll - paidCredits;
-				if (temp01 <= freeCredits) {
+				long freeCreditsNeeded = chipToSubtractAll - paidCredits;
+				if (freeCreditsNeeded <= freeCredits) {
 					paidCreditsToSubtract = paidCredits;
-					freeCreditsToSubtract = temp01;
+					freeCreditsToSubtract = freeCreditsNeeded;
 				} else {
 					paidCreditsToSubtract = paidCredits;
 					freeCreditsToSubtract = freeCredits;
@@ -548,7 +548,7 @@ public class DBuser {
 							long paidCreditsToSubtract = 0;
 							long freeCreditsToSubtract = 0;
 
-							long temp01 = 0;
+							long freeCreditsNeeded = 0;
 
 							bool retval = false;
 							bool networkError = false;
@@ -561,10 +561,10 @@ public class DBuser {
 								freeCreditsToSubtract = 0;
 								retval = true;
 							} else {
-								temp01 = chipsToExchange - paidCredits;
-								if (temp01 <= freeCredits) {
+								freeCreditsNeeded = chipsToExchange - paidCredits;
+								if (freeCreditsNeeded <= freeCredits) {
 									paidCreditsToSubtract = paidCredits;
-									freeCreditsToSubtract = temp01;
+									freeCreditsToSubtract = freeCreditsNeeded;
 									retval = true;
 								} else {
 									retval = false;

@@ -18,7 +18,7 @@ public class Ads
 	public static int admode = ADMODE_NONE;
 	
 	static int amount = 0;
-	static long balance = 0;
+	static long bonusChips = 0;
 
 	private static Dictionary<string, int> placementNames;
 
@@ -78,8 +78,8 @@ public class Ads
 	public static void TJP_HandlePlacementRequestSuccess (TJPlacement placement) {
 		// isContentAvailable()がtrueならば、広告のコンテンツデータがダウンロード済みなので、すぐに表示できる。
 		if (placement.IsContentAvailable ()) {
-			string s = placement.GetName();
-			if (s != null)
+			string placementName = placement.GetName();
+			if (placementName != null)
 			{
 				Dictionary<string,int> dict;
 				if (placementNames == null)
@@ -89,7 +89,7 @@ public class Ads
 					placementNames = dict;
 				}
 				int num;
-				if (placementNames.TryGetValue(s, out num))
+				if (placementNames.TryGetValue(placementName, out num))
 				{
 					switch (num)
 					{
@@ -155,10 +155,10 @@ public class Ads
 	public static void HandleEarnedCurrency(string currencyName, int _amount)
 	{
 		Debug.Log ("C#: HandleEarnedCurrency: currencyName: " + currencyName + ", amount: " + _amount);
-		balance = Mathf.FloorToInt (_amount * (SystemControl.systemMaster.bonusChipFactor));
+		bonusChips = Mathf.FloorToInt (_amount * (SystemControl.systemMaster.bonusChipFactor));
 		amount = _amount;
-		LogToJson.writeBonusLog("Tapjoy", balance );
-		DBpurchaseTransaction.AppendTransaction(transaction_callback, DBuser.user.ObjectId, balance, "Tapjoy", 1, currencyName);
+		LogToJson.writeBonusLog("Tapjoy", bonusChips );
+		DBpurchaseTransaction.AppendTransaction(transaction_callback, DBuser.user.ObjectId, bonusChips, "Tapjoy", 1, currencyName);
 	}
 	
 	public static void HandleSpendCurrencyResponse(string currencyName, int _balance)
@@ -169,7 +169,7 @@ public class Ads
 	private static void transaction_callback (bool result, bool networkError) {
 		if (result && !networkError)
 		{
-			DBuser.AddChips(ProfileRefresh, balance, true);
+			DBuser.AddChips(ProfileRefresh, bonusChips, true);
 			Tapjoy.SpendCurrency (amount);
 		}
 	}

@@ -229,7 +229,7 @@ public class DBuserList {
 			rankingCache = new Dictionary<string, RankingData>{};	
 		}
 		
-		bool b = false;
+		bool found = false;
 		RankingData data;
 		if( rankingCache.TryGetValue(key, out data) ) 
 		{
@@ -238,10 +238,10 @@ public class DBuserList {
 			userObjectId = data.userObjectIds;
 			userValue = data.userValues;
 			userCountry = data.userCountries;
-			b = true;
+			found = true;
 		}
 		
-		return b;
+		return found;
 	}
 	
 	
