@@ -181,15 +181,15 @@ public class K_Mypage : MonoBehaviour {
 			tempObj = GameObject.Find("K_GoldText");
 			tempObj.GetComponent<Text>().text = Convert.ToInt64(tempObject["gold"]).ToString("N0");
 			
-			long currentExp = SystemControl.GetNowBonusMaster(Convert.ToInt32(tempObject["level"])).exp;
+			long nextLevelExp = SystemControl.GetNowBonusMaster(Convert.ToInt32(tempObject["level"])).exp;
 			tempObj = GameObject.Find("K_LevelText");
 			tempObj.GetComponent<Text>().text = "Lv. " + tempObject["level"];
 			tempObj = GameObject.Find("K_ExpText");
-			tempObj.GetComponent<Text>().text = "EXP " +  Convert.ToInt64(tempObject["exp"]).ToString("N0") + "\n/ " + currentExp.ToString("N0");
+			tempObj.GetComponent<Text>().text = "EXP " +  Convert.ToInt64(tempObject["exp"]).ToString("N0") + "\n/ " + nextLevelExp.ToString("N0");
 
 			tempObj = GameObject.Find("K_MyExp");
-			float ballWide = Convert.ToInt64(tempObject["exp"]) * 1f / currentExp;
-			tempObj.GetComponent<RectTransform>().localScale = new Vector3(ballWide, 1, 1);
+			float scaleX = Convert.ToInt64(tempObject["exp"]) * 1f / nextLevelExp;
+			tempObj.GetComponent<RectTransform>().localScale = new Vector3(scaleX, 1, 1);
 
 			//	PushButtons as my page
 			if (isMyData) {
@@ -232,7 +232,7 @@ public class K_Mypage : MonoBehaviour {
 			}
 
 			//	Avatar images
-			CollectLeadersAvatarImages();
+			ShowAvatarImage();
 
 		} else {
 			SystemControl.ShowErrorDialog(LanguageController.Read("ERROR_RETRIEVING_USERDATA_FAILED"));
@@ -240,7 +240,7 @@ public class K_Mypage : MonoBehaviour {
 	}	
 
 	//	Save all image temporarily
-	static void CollectLeadersAvatarImages(){
+	static void ShowAvatarImage(){
 		NCMBObject tempObject = (isMyData)? DBuser.userData : DBuser.targetUserData;
 		
 		if (isMyData) {

@@ -22,11 +22,11 @@ public class P_Room : MonoBehaviour
 		
 		// 必要なデータをストレージから読み出す
 		SystemControl.networkJob = SystemControl.NETWORK_JOB_ROOM_READ;
-		DBgameRoom.RetrieveGameData (Start_callback);
+		DBgameRoom.RetrieveGameData (CallRoomData_callback);
 	}
 
 	//	DBからデータの読み出し終了
-	private void Start_callback (bool retrievingDataOK, bool networkError)
+	private void CallRoomData_callback (bool retrievingDataOK, bool networkError)
 	{
 		if (networkError == true) {
 			SystemControl.ShowNetworkErrorDialog ();
@@ -71,7 +71,7 @@ public class P_Room : MonoBehaviour
 			
 			switch (SystemControl.networkJob) {
 			case SystemControl.NETWORK_JOB_ROOM_READ:
-				DBgameRoom.RetrieveGameData (Start_callback);
+				DBgameRoom.RetrieveGameData (CallRoomData_callback);
 				break;
 			case SystemControl.NETWORK_JOB_ROOM_ADD_RESULT_VIEW:
 				DBgameRoom.ReloadGameData (ShowScore_callback);

@@ -330,7 +330,7 @@ public class G_Ranking : MonoBehaviour {
 
 	void CollectLeadersAvatarImages(int nowId)
 	{
-		byte[] myAvatar = null;
+		byte[] avatarData = null;
 
 		if (DBuserList.leadersCount > nowId && DBuserList.userObjectId[nowId] != null && grabbingAvatarImages == true)
 		{
@@ -347,28 +347,28 @@ public class G_Ranking : MonoBehaviour {
                             string imageText = Convert.ToString(objList[0]["imageData"]);
 
                             // Base64を[]byteに戻してテクスチャデータを生成する
-                            myAvatar = Convert.FromBase64String(imageText);
+                            avatarData = Convert.FromBase64String(imageText);
                         }
 					}
 
-                    Debug.Log("myAvatar " + myAvatar);
+                    Debug.Log("myAvatar " + avatarData);
 
                     //画像取得
-                    if (myAvatar != null && myAvatar.Length > 0)
+                    if (avatarData != null && avatarData.Length > 0)
                     {
                         Texture2D t = new Texture2D(2048, 2048);
 
-                        t.LoadImage(myAvatar);
+                        t.LoadImage(avatarData);
                         t.Apply(true, true);
 
-                        Sprite myAvatarSprite = Sprite.Create(t, new Rect(0f, 0f, t.width, t.height), Vector2.zero);
+                        Sprite avatarSprite = Sprite.Create(t, new Rect(0f, 0f, t.width, t.height), Vector2.zero);
 
 						if (grabbingAvatarImages == true && chips == rankingChip && nowId < rankingChip.Length && rankingChip[nowId] != null)
 						{
-							rankingChip[nowId].transform.FindChild("avatarImage").gameObject.GetComponent<Image>().sprite = myAvatarSprite;
+							rankingChip[nowId].transform.FindChild("avatarImage").gameObject.GetComponent<Image>().sprite = avatarSprite;
 						}
 
-						myAvatar = null;
+						avatarData = null;
 					}
 					// 再帰的に呼び出し。
 

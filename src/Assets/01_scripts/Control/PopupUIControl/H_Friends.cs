@@ -276,35 +276,35 @@ public class H_Friends : MonoBehaviour {
             waitHere = true;
             query.FindAsync((objList, e) =>
                {
-                   byte[] myAvatar;
+                   byte[] avatarData;
                    if (e == null)
                    {
                        if (1 <= objList.Count)
                        {
                            string imageText = System.Convert.ToString(objList[0]["imageData"]);
                            // Base64を[]byteに戻しバイナリデータを生成する
-                           myAvatar = System.Convert.FromBase64String(imageText);
+                           avatarData = System.Convert.FromBase64String(imageText);
                        }
                        else
                        {
-                           myAvatar = SystemControl.GetBinDataOfTheFile("defaultAvatar");
+                           avatarData = SystemControl.GetBinDataOfTheFile("defaultAvatar");
                        }
                    }
                    else
                    {
-                       myAvatar = SystemControl.GetBinDataOfTheFile("defaultAvatar");
+                       avatarData = SystemControl.GetBinDataOfTheFile("defaultAvatar");
                    }
 
                    Texture2D t = new Texture2D(2048, 2048);
 
-                   t.LoadImage(myAvatar);
+                   t.LoadImage(avatarData);
                    t.Apply(true, true);
 
-                   Sprite myAvatarSprite = Sprite.Create(t, new Rect(0f, 0f, t.width, t.height), Vector2.zero);
+                   Sprite avatarSprite = Sprite.Create(t, new Rect(0f, 0f, t.width, t.height), Vector2.zero);
 
                    if (chips == friendChip && i < friendChip.Length && friendChip[i] != null)
                    {
-                       friendChip[i].transform.FindChild("avatarImage").gameObject.GetComponent<Image>().sprite = myAvatarSprite;
+                       friendChip[i].transform.FindChild("avatarImage").gameObject.GetComponent<Image>().sprite = avatarSprite;
                    }
 
                    waitHere = false;

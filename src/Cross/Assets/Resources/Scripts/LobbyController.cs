@@ -51,7 +51,7 @@ public class LobbyController : Photon.MonoBehaviour {
         GetUserData_callback(true, false);
     }
 
-    private void Start2()
+    private void ConnectToLobby()
     {
         // リソースのアンロードを行います
         Resources.UnloadUnusedAssets();
@@ -443,7 +443,7 @@ public class LobbyController : Photon.MonoBehaviour {
 
         if (isStart)
         {
-            Start2();
+            ConnectToLobby();
         }
     }
 }

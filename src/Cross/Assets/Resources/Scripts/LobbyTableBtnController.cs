@@ -123,11 +123,11 @@ public class LobbyTableBtnController : MonoBehaviour {
         SystemControl.networkJob = SystemControl.NETWORK_JOB_ROOM_READ;
 
         // 指定の部屋番号から、ゲームデータを取得する
-        DBgameRoom.RetrieveGameData(Start_callback);
+        DBgameRoom.RetrieveGameData(CallRoomData_callback);
     }
 
     /// <summary> テーブル詳細パネルにボード情報を表示する </summary>
-    private void Start_callback(bool retrievingDataOK, bool networkError)
+    private void CallRoomData_callback(bool retrievingDataOK, bool networkError)
     {
         //キャラクター人数と速度を取得
         if (networkError)
@@ -226,7 +226,7 @@ public class LobbyTableBtnController : MonoBehaviour {
         else if (retrievingDataOK)
         {
             //情報を再取得
-            DBgameRoom.RetrieveGameData(Start_callback);
+            DBgameRoom.RetrieveGameData(CallRoomData_callback);
             //全台情報を再取得する
             DBgameRoom.RetrieveGameDataAll(Refresh_callback);
         }
@@ -259,11 +259,11 @@ public class LobbyTableBtnController : MonoBehaviour {
     }
 
     /// <summary> 速度設定のために速度を更新する </summary>
-    /// <param name="i"> 速度のタイプ 数値が低いほど遅い（速い）</param>
-    public void SpeedSet(int i)
+    /// <param name="speed"> 速度のタイプ 数値が低いほど遅い（速い）</param>
+    public void SpeedSet(int speed)
     {
-        tableSpeed = i;
-        Debug.Log("設定速度は" + i);
+        tableSpeed = speed;
+        Debug.Log("設定速度は" + speed);
     }
 
     //テーブル（プレイルーム）へ遷移
@@ -380,7 +380,7 @@ public class LobbyTableBtnController : MonoBehaviour {
         if (!SecretKeyController.isSetSecretKey) {
 
             // プレイルームに誰も入っていない
-            bool flag = false;
+            bool isRoomInUse = false;
 
             RoomInfo[] rooms = PhotonNetwork.GetRoomList();
             foreach (RoomInfo room in rooms)
@@ -390,13 +390,13 @@ public class LobbyTableBtnController : MonoBehaviour {
 
                 if (roomName == callTableID)
                 {
-                    flag = true;
+                    isRoomInUse = true;
                     break;
                 }
             }
 
             // シークレットキーを作るためのダイアログでキーを設定させる
-            if (!flag) {
+            if (!isRoomInUse) {
                 Debug.Log("シークレットキーを作るためのダイアログを表示します");
 
                 // シークレットキー入力
