@@ -1313,7 +1313,7 @@ public class BaccaratControl : Photon.MonoBehaviour {
 
 				if (!isWaitCardCut) {
 					if (PhotonNetwork.isMasterClient) {
-						IsImMillionaire ();
+						ChooseRichestAsCardCutter ();
 					}
 
 					isWaitCardCut = true;
@@ -1463,7 +1463,7 @@ public class BaccaratControl : Photon.MonoBehaviour {
 		}
 	}
 	
-	private void IsImMillionaire () {
+	private void ChooseRichestAsCardCutter () {
 		var maxId = 0;
 		for (int i = 0; i < userScripts.Length; i++) {
 			if (userScripts[i] != null) {
